@@ -12,9 +12,9 @@ public static class Config {
 	public static readonly string LOAD_PATH_FOR_ANDROID = "file://" + Application.persistentDataPath + "/savedata.bin";
 	public static readonly string PLATFORM = "Android";
 
-	public static readonly string ROOT = "https://api.gameservice.example/";
+	public static readonly string ROOT = System.Environment.GetEnvironmentVariable("GAME_ROOT") ?? "https://api.gameservice.example/";
 	public static readonly string API = ROOT + "obt_main/api/";
-	public static readonly string ASSETBUNDLEROOT = "https://web.gameservice.example/asset_bundle.rel/";
+	public static readonly string ASSETBUNDLEROOT = System.Environment.GetEnvironmentVariable("GAME_ASSETBUNDLE_ROOT") ?? "https://web.gameservice.example/asset_bundle.rel/";
 	public static readonly string INFO = "https://info.gameservice.example/web.view.rel.main/";
 	public static readonly string WEBROOT = "https://web.gameservice.example/web.view.rel.contents/html/";
 

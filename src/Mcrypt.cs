@@ -28,15 +28,15 @@ public class Mcrypt
     /// <summary>
     /// クライアントリクエスト暗号化用の鍵。
     /// </summary>
-    public static string ReqestCryptKey = "<REQUEST_CRYPT_KEY>";
+    public static string ReqestCryptKey = Environment.GetEnvironmentVariable("GAME_REQUEST_KEY") ?? "<REQUEST_CRYPT_KEY>";
     /// <summary>
     /// サーバレスポンス暗号化用の鍵。
     /// </summary>
-    public static string ResponseCryptKey = "<RESPONSE_CRYPT_KEY>";
+    public static string ResponseCryptKey = Environment.GetEnvironmentVariable("GAME_RESPONSE_KEY") ?? "<RESPONSE_CRYPT_KEY>";
     /// <summary>
     /// マスターデータ暗号化用の鍵。
     /// </summary>
-    public static string MasterDataCryptKey = "<MASTER_DATA_CRYPT_KEY>";
+    public static string MasterDataCryptKey = Environment.GetEnvironmentVariable("GAME_MASTERDATA_KEY") ?? "<MASTER_DATA_CRYPT_KEY>";
     /// <summary>
     /// Output layout is IV (16 bytes) followed by ciphertext. For example, 20 input bytes pad to 32
     /// bytes of ciphertext, giving 48 bytes in all.
@@ -107,8 +107,8 @@ public class Mcrypt
         MemoryStream memoryStream = new MemoryStream(data);
         CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 
-        // The result depends on how many bytes this single Read fills.
-        cryptoStream.Read(restoreBinary, 0, restoreBinary.Length);
+        // Read may fill only part of the buffer, so it is called until the stream ends.
+        for (int read = 0, total = 0; (read = cryptoStream.Read(restoreBinary, total, restoreBinary.Length - total)) > 0; total += read) { }
 
         // Trailing zero bytes are trimmed, including any zeros the plaintext itself ends with.
         return RemovePadding(restoreBinary);

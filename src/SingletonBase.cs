@@ -1,0 +1,16 @@
+/// <summary>
+/// プレーンクラスのシングルトン。最初に Instance を読んだときに生成する。
+/// </summary>
+public class SingletonBase<T> where T : class, new()
+{
+	private static T instance;
+
+	public static T Instance {
+		get {
+			if (instance == null) {
+				instance = new T();
+			}
+			return instance;
+		}
+	}
+}
