@@ -323,3 +323,22 @@ namespace UnityEngine
 	public class Font : Object { }
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
 }
+
+namespace UnityEngine
+{
+	public static class RectTransformUtility
+	{
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			var p = rect.position;
+			localPoint = new Vector2(screenPoint.x - p.x, screenPoint.y - p.y);
+			return true;
+		}
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	/// <summary>Scenes are prefabs under SceneController here; src only names this namespace.</summary>
+	internal static class NamespaceAnchor { }
+}
