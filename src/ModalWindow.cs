@@ -641,6 +641,13 @@ public class ModalWindow : MonoBehaviour {
 
 
     /// <summary>
+    /// 標準の名前 ("Modal BG", "Modal Main") のprefabから出力させる
+    /// </summary>
+    public static GameObject ModalObject(GameObject original) {
+        return ModalObject(original, "Modal BG", "Modal Main");
+    }
+
+    /// <summary>
     /// 登録されたprefabから出力させるメソッド　Prefabから呼ぶ時のサポート 
     /// </summary>
     /// <param name="original">生成するmodalオブジェクト</param>

@@ -15,9 +15,7 @@ namespace GameServer
 	{
 		public static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-		/// <summary>
-		/// Bundle name → served bytes; "Android" is the manifest.
-		/// </summary>
+		// bundle name → served bytes; "Android" is the manifest
 		public static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
 
 		static readonly SortedDictionary<string, string> hashes = new SortedDictionary<string, string>(StringComparer.Ordinal);
@@ -42,10 +40,7 @@ namespace GameServer
 			foreach (string path in Sorted(Path.Combine(someDataDir, "text"), "*.*"))
 			{
 				string ext = Path.GetExtension(path);
-				if (ext != ".txt" && ext != ".json")
-				{
-					continue;
-				}
+				if (ext != ".txt" && ext != ".json") continue;
 				JsonObject entry = Entry("assets/text/" + Path.GetFileName(path), "TextAsset");
 				entry["text"] = File.ReadAllText(path);
 				text.Add(entry);
@@ -57,15 +52,9 @@ namespace GameServer
 			foreach (string bundle in new[] { "card", "job", "enemy", "image" })
 			{
 				IEnumerable<string> list = names[bundle] is JsonArray a ? a.Select(n => (string)n) : new string[0];
-				if (bundle == "card")
-				{
-					list = cards.Concat(list);
-				}
+				if (bundle == "card") list = cards.Concat(list);
 				JsonArray sprites = new JsonArray();
-				foreach (string name in list.Distinct())
-				{
-					sprites.Add(Entry("assets/" + bundle + "/" + name + ".png", "Sprite"));
-				}
+				foreach (string name in list.Distinct()) sprites.Add(Entry("assets/" + bundle + "/" + name + ".png", "Sprite"));
 				Add(bundle, sprites, null);
 			}
 			foreach (string bundle in new[] { "bgm", "se", "voice" })
@@ -84,10 +73,7 @@ namespace GameServer
 			}
 
 			JsonObject map = new JsonObject();
-			foreach (KeyValuePair<string, string> hash in hashes)
-			{
-				map[hash.Key] = hash.Value;
-			}
+			foreach (KeyValuePair<string, string> hash in hashes) map[hash.Key] = hash.Value;
 			JsonObject manifest = Entry("AssetBundleManifest", "AssetBundleManifest");
 			manifest["bundles"] = map;
 			Files["Android"] = Bytes(new JsonObject { ["assets"] = new JsonArray(manifest) });
@@ -119,16 +105,11 @@ namespace GameServer
 			Console.WriteLine("[server] bundle " + someName + ": " + someAssets.Count + " assets, " + served.Length + " bytes");
 		}
 
-		/// <summary>
-		/// For each card row: image, "u" + image (field art) and "card" + id in 5 digits.
-		/// </summary>
+		// for each card row: image, "u" + image (field art) and "card" + id in 5 digits
 		static List<string> CardSprites(string somePath)
 		{
 			List<string> result = new List<string>();
-			if (!File.Exists(somePath))
-			{
-				return result;
-			}
+			if (!File.Exists(somePath)) return result;
 			JsonNode rows = JsonNode.Parse(File.ReadAllText(somePath))["cardData"];
 			foreach (JsonNode row in rows.AsArray())
 			{

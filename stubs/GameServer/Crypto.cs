@@ -8,27 +8,18 @@ namespace GameServer
 {
 	public static class Crypto
 	{
-		/// <summary>
-		/// Size of the data header the client writes and reads: type, compress, start (BE4), length (BE4), then a 0.
-		/// </summary>
+		// size of the data header the client writes and reads: type, compress, start (BE4), length (BE4), then a 0
 		public const int HeaderSize = 11;
 
-		/// <summary>
-		/// The key is the key string's UTF-8 bytes; it must be 16 of them (AES-128).
-		/// </summary>
+		// the key is the key string's UTF-8 bytes; it must be 16 of them (AES-128)
 		public static byte[] Key(string someKey)
 		{
 			byte[] key = Encoding.UTF8.GetBytes(someKey ?? string.Empty);
-			if (key.Length != 16)
-			{
-				throw new ArgumentException("a key must be 16 UTF-8 bytes, got " + key.Length);
-			}
+			if (key.Length != 16) throw new ArgumentException("a key must be 16 UTF-8 bytes, got " + key.Length);
 			return key;
 		}
 
-		/// <summary>
-		/// IV[16] + AES-128-CBC-PKCS7(data), with a fresh random IV, as the client's Mcrypt.encode.
-		/// </summary>
+		// IV[16] + AES-128-CBC-PKCS7(data), with a fresh random IV, as the client's Mcrypt.encode
 		public static byte[] Encrypt(byte[] someData, string someKey)
 		{
 			using (Aes aes = Aes.Create())
@@ -44,15 +35,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// The reverse of Encrypt; throws on a wrong length, key or padding.
-		/// </summary>
+		// the reverse of Encrypt; throws on a wrong length, key or padding
 		public static byte[] Decrypt(byte[] someData, string someKey)
 		{
-			if (someData == null || someData.Length < 32 || someData.Length % 16 != 0)
-			{
-				throw new CryptographicException("not IV + whole AES blocks");
-			}
+			if (someData == null || someData.Length < 32 || someData.Length % 16 != 0) throw new CryptographicException("not IV + whole AES blocks");
 			using (Aes aes = Aes.Create())
 			{
 				aes.Key = Key(someKey);
@@ -60,9 +46,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// 01 00 [start BE4 = 11] [length BE4] 00 + UTF-8 JSON: one header, then the 0 that ends the chain.
-		/// </summary>
+		// 01 00 [start BE4 = 11] [length BE4] 00 + UTF-8 JSON: one header, then the 0 that ends the chain
 		public static byte[] Frame(string someJson)
 		{
 			byte[] body = Encoding.UTF8.GetBytes(someJson);
@@ -74,20 +58,12 @@ namespace GameServer
 			return result;
 		}
 
-		/// <summary>
-		/// Reads the client's request header and returns the JSON after it (from the header's start offset).
-		/// </summary>
+		// reads the client's request header and returns the JSON after it (from the header's start offset)
 		public static string Unframe(byte[] somePlain)
 		{
-			if (somePlain.Length < HeaderSize || somePlain[0] == 0)
-			{
-				throw new FormatException("no data header");
-			}
+			if (somePlain.Length < HeaderSize || somePlain[0] == 0) throw new FormatException("no data header");
 			int start = BinaryPrimitives.ReadInt32BigEndian(somePlain.AsSpan(2));
-			if (start < HeaderSize || start > somePlain.Length)
-			{
-				throw new FormatException("bad start offset " + start);
-			}
+			if (start < HeaderSize || start > somePlain.Length) throw new FormatException("bad start offset " + start);
 			return Encoding.UTF8.GetString(somePlain, start, somePlain.Length - start).TrimEnd('\0');
 		}
 	}

@@ -12,21 +12,16 @@ namespace GameServer
 {
 	public static class Program
 	{
-		/// <summary>
-		/// node_head.resource; the bundles are served under Android/RESOURCE/.
-		/// </summary>
+		// node_head.resource; the bundles are served under Android/RESOURCE/
 		public const int Resource = 1;
 
-		static readonly object stateLock = new object();
+		public static readonly object StateLock = new object();
 		static string apiPath, bundlePath, requestKey, responseKey;
 
 		public static int Main(string[] args)
 		{
 			string root = Env("GAME_ROOT", "http://127.0.0.1:8765/");
-			if (!root.EndsWith("/"))
-			{
-				root += "/";
-			}
+			if (!root.EndsWith("/")) root += "/";
 			Uri api = new Uri(root + "obt_main/api/");
 			Uri bundles = new Uri(Env("GAME_ASSETBUNDLE_ROOT", root + "asset_bundle/"));
 			string dataDir = args.Length > 0 ? args[0] : Env("GAME_SERVER_DATA", Path.Combine(AppContext.BaseDirectory, "data"));
@@ -34,19 +29,19 @@ namespace GameServer
 			responseKey = Env("GAME_RESPONSE_KEY", "0123456789abcdef");
 			string masterKey = Env("GAME_MASTERDATA_KEY", "0123456789abcdef");
 			apiPath = api.AbsolutePath.TrimEnd('/');
+			Socket.Url = root + "socket/";
+			Socket.Path = new Uri(Socket.Url).AbsolutePath.TrimEnd('/');
 			bundlePath = bundles.AbsolutePath.TrimEnd('/') + "/Android/" + Resource + "/";
 
 			HttpListener listener = new HttpListener();
 			List<string> prefixes = new List<string>();
 			try
 			{
-				foreach (string key in new[] { requestKey, responseKey, masterKey })
-				{
-					Crypto.Key(key);
-				}
+				foreach (string key in new[] { requestKey, responseKey, masterKey }) Crypto.Key(key);
+				Data.Load(dataDir);
 				Player.LoadSeed(Path.Combine(dataDir, "player.json"));
 				Bundles.Build(dataDir, masterKey);
-				foreach (Uri uri in new[] { api, bundles })
+				foreach (Uri uri in new[] { api, bundles, new Uri(Socket.Url) })
 				{
 					string prefix = uri.GetLeftPart(UriPartial.Authority) + "/";
 					if (!prefixes.Contains(prefix))
@@ -73,10 +68,7 @@ namespace GameServer
 			while (true)
 			{
 				Task<HttpListenerContext> next = listener.GetContextAsync();
-				if (Task.WhenAny(next, stopped).Result == stopped)
-				{
-					break;
-				}
+				if (Task.WhenAny(next, stopped).Result == stopped) break;
 				HttpListenerContext context = next.Result;
 				Task.Run(() => Handle(context));
 			}
@@ -94,10 +86,7 @@ namespace GameServer
 			try
 			{
 				FileSystemInfo target = File.ResolveLinkTarget("/proc/self/fd/0", true);
-				if (target != null && target.FullName == "/dev/null")
-				{
-					return;
-				}
+				if (target != null && target.FullName == "/dev/null") return;
 			}
 			catch (Exception) { }
 			Thread thread = new Thread(() =>
@@ -118,7 +107,11 @@ namespace GameServer
 			{
 				string path = request.Url.AbsolutePath;
 				byte[] file;
-				if (request.HttpMethod == "POST" && path.TrimEnd('/') == apiPath)
+				if (request.IsWebSocketRequest && path.TrimEnd('/') == Socket.Path)
+				{
+					_ = Socket.Run(someContext);
+				}
+				else if (request.HttpMethod == "POST" && path.TrimEnd('/') == apiPath)
 				{
 					MemoryStream body = new MemoryStream();
 					request.InputStream.CopyTo(body);
@@ -152,9 +145,7 @@ namespace GameServer
 			someResponse.Close();
 		}
 
-		/// <summary>
-		/// Decrypts and reads one request, answers it, and returns the encrypted reply (null: unreadable).
-		/// </summary>
+		// decrypts and reads one request, answers it, and returns the encrypted reply (null: unreadable)
 		static byte[] Api(byte[] someBody)
 		{
 			string json;
@@ -167,7 +158,7 @@ namespace GameServer
 				Console.WriteLine("[server] unreadable request (" + someBody.Length + " bytes): " + e.Message);
 				return null;
 			}
-			object reply;
+			string reply;
 			using (JsonDocument doc = JsonDocument.Parse(json))
 			{
 				JsonElement root = doc.RootElement;
@@ -175,12 +166,13 @@ namespace GameServer
 				string code = Str(param, "code") ?? string.Empty;
 				string sid = Str(param, "sid") ?? Str(root, "sid") ?? string.Empty;
 				Console.WriteLine("[server] " + code + " sid=" + sid);
-				lock (stateLock)
+				// written inside the lock: answers may read the state (and the request) lazily
+				lock (StateLock)
 				{
-					reply = Dispatch(code, sid, param);
+					reply = JsonSerializer.Serialize(Dispatch(code, sid, param), Bundles.JsonOptions);
 				}
 			}
-			return Crypto.Encrypt(Crypto.Frame(JsonSerializer.Serialize(reply, Bundles.JsonOptions)), responseKey);
+			return Crypto.Encrypt(Crypto.Frame(reply), responseKey);
 		}
 
 		static object Dispatch(string someCode, string someSid, JsonElement someParam)
@@ -206,15 +198,10 @@ namespace GameServer
 			return new { node_head = player.Head(), node_data = data };
 		}
 
-		/// <summary>
-		/// A member of a JSON object as a string (numbers as written), or null.
-		/// </summary>
+		// a member of a JSON object as a string (numbers as written), or null
 		public static string Str(JsonElement someObject, string someName)
 		{
-			if (someObject.ValueKind != JsonValueKind.Object || !someObject.TryGetProperty(someName, out JsonElement value))
-			{
-				return null;
-			}
+			if (someObject.ValueKind != JsonValueKind.Object || !someObject.TryGetProperty(someName, out JsonElement value)) return null;
 			return value.ValueKind == JsonValueKind.String ? value.GetString() : value.ValueKind == JsonValueKind.Number ? value.GetRawText() : null;
 		}
 

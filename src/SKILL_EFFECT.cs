@@ -1,0 +1,19 @@
+/// <summary>
+/// スキルの効果
+/// </summary>
+public enum SKILL_EFFECT
+{
+	STATUS_UP,
+	STATUS_DOWN,
+	HPM_MOV,
+	CANCEL,
+	SPEED_STOP,
+	ENERGY_STOP,
+	SKILL_DUP,
+	COUNTER_DOWN,
+	SHIELD,
+	SUMMON,
+	SUMMON_ADD,
+	SUMMON_DECK_R1COST_ADD,
+	SUMMON_R1COST_ADD,
+}

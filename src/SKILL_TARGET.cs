@@ -1,0 +1,21 @@
+/// <summary>
+/// スキルの対象
+/// </summary>
+public enum SKILL_TARGET
+{
+	SELF,
+	FRIEND_ALL,
+	ENEMY_ALL,
+	PLAYER_FRIEND_ALL,
+	ENEMY_PLAYER_ENEMY_ALL,
+	ENEMY_R1,
+	ENEMY,
+	ENEMY_AD,
+	NEW_CARD,
+	NEW_CARD_R1,
+	NEW_CARD_R2,
+	ENEMY_PLAYER,
+	SELECT,
+	SELECT_ENEMY,
+	PLAYER,
+}
