@@ -1,0 +1,818 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// ローカルバトルエンジン (クエスト VSCPU・チュートリアル・デバッグPC対戦)。
+/// BattleMain.SetUp と同じ node_data から戦闘を組み、プレイヤーの入力を受け、相手側を動かし、
+/// オンライン対戦で mbt3110 の actarray に来るのと同じ形のアクト {num, player, (種類):{…}} を
+/// 作る。アクトは SendAct (BattleInstance.partial.cs: BattleMain.ActManagerAdd) で渡す。
+/// 1ターン = 1秒。各プレイヤーが毎ターン t_start, (入力/AI の put・sp…), 攻撃, a_end, t_end
+/// を出し、どちらかのプレイヤーの HP が 0 になるか時間切れで b_end を出して止まる。
+/// </summary>
+public partial class BattleInstance
+{
+	// ルール (データに無いものは素朴な値)
+	private const float		TURN_TIME		= 1f;		// 1ターンの秒数 (t_start の turn は経過秒)
+	private const float		ENERGY_START	= 2f;		// 初期エネルギー
+	private const float		ENERGY_UP		= 0.5f;		// 1ターンのエネルギー増加
+	private const float		ENERGY_MAX		= 10f;		// 上限。溢れた分は SP リザーブへ
+	private const float		PUT_MARGIN		= 0.4f;		// BattleMain.IActionPutEnabled の先行入力分
+	private const int		SPR_PER_SP		= 10;		// SP リザーブ (エネルギー 0.1 単位) 10 で SP 1
+	private const int		SP_MAX			= 40;		// BattleCard.spMax と同じ
+	private const int		LANE_MAX		= 3;		// レーン 1〜3
+	private const int		JOB_POSITION	= 11;		// ジョブカードの位置 (BattleCard.SetPlayer と同じ)
+	private const int		DECK_DAMAGE		= 1;		// デッキ切れで引けなかった時のダメージ
+
+	private static BattleInstance _instance;
+
+	/// <summary>
+	/// デバッグ用の PC 対戦 (mbt1210_0214)。自分以外の pc もエンジンの AI が動かす。
+	/// </summary>
+	public static bool						isDebugPCBattle	= false;
+
+	// 終了後 UserData に移し qst1220 で送るもの
+	public static Dictionary<string, object>	BattleLog;			// 結果のまとめ
+	public static List<object>					BattleInputarray;	// [{input_num, player, turn, input}]
+	public static List<object>					BattleActarray;		// [{act:{num, …}}]
+
+	private List<BtPlayer>		players;
+	private BtPlayer			thisPlayer;
+	private List<BtInput>		inputQueue;
+	private Random				random;
+	private HashSet<int>		usedIndexes;
+	private int					actNum;
+	private int					inputNum;
+	private int					turn;
+	private int					battleTime;
+	private float				clock;
+	private bool				isDebug;
+	private bool				isEnd;
+
+	public static BattleInstance Instance
+	{
+		get
+		{
+			if(_instance == null) {
+				_instance = new BattleInstance();
+			}
+			return _instance;
+		}
+	}
+
+	// BattleInstance.partial.cs (BattleMain・csv マスタと一緒にビルドに入る) が実装する
+	partial void SendAct(Dictionary<string, object> act);
+	partial void SendInputResult(int playerNum, int inputNum, int result);
+	static partial void LoadCard(BtCard card);
+	static partial void LoadJobSP(int jobId, ref int spId);
+	static partial void LoadEnemySP(int enemyId, ref int spId);
+	static partial void LoadSP(int spId, ref int cost, ref int recast);
+
+	/// <summary>
+	/// 新しいバトルを組む。前のバトルの状態・ログは捨てる。アクトはまだ出さない (BattleMain は
+	/// この後で oActList を作り直すので、最初のアクトは最初の ActRun で出す)。
+	/// </summary>
+	public void SetUp(Dictionary<string, object> nodeData)
+	{
+		BattleLog = new Dictionary<string, object>();
+		BattleInputarray = new List<object>();
+		BattleActarray = new List<object>();
+		players = new List<BtPlayer>();
+		inputQueue = new List<BtInput>();
+		actNum = 0;
+		inputNum = 0;
+		turn = 0;
+		isEnd = false;
+		// 最初の ActRun ですぐターン0 (初期のエネルギー等) を出す
+		clock = TURN_TIME;
+		battleTime = ToInt(nodeData["time"]);
+		isDebug = nodeData.ContainsKey("debug") && ToInt(nodeData["debug"]) == 1;
+		random = new Random(nodeData.ContainsKey("seed") ? ToInt(nodeData["seed"]) : 0);
+
+		foreach(Dictionary<string, object> statusObj in (List<object>)nodeData["pc_status"]) {
+			BtPlayer player = NewPlayer(statusObj, false);
+			LoadJobSP(ToInt(statusObj["job_id"]), ref player.spId);
+		}
+		if(nodeData.ContainsKey("npc_status")) {
+			foreach(Dictionary<string, object> statusObj in (List<object>)nodeData["npc_status"]) {
+				BtPlayer player = NewPlayer(statusObj, true);
+				LoadEnemySP(ToInt(statusObj["enemy_id"]), ref player.spId);
+			}
+		}
+		foreach(BtPlayer player in players) {
+			if(0 < player.spId) {
+				LoadSP(player.spId, ref player.spCost, ref player.spRecast);
+			}
+		}
+
+		int thisNum = ToInt(nodeData["player"]);
+		thisPlayer = players.Find(p => p.playerNum == thisNum);
+		AddCards(thisPlayer, thisPlayer.handCards, nodeData, "hand_cards");
+		// 敵の手札は BattleMain と同じく自分以外の最初のプレイヤーへ
+		BtPlayer enemy = players.Find(p => p != thisPlayer);
+		if(enemy != null) {
+			AddCards(enemy, enemy.handCards, nodeData, "enemy_hand_cards");
+		}
+		// 山札 (QST1210.cs の deck_cards: index 無し)。無ければ引かない
+		if(nodeData.ContainsKey("deck_cards")) {
+			thisPlayer.hasDeck = true;
+			AddCards(thisPlayer, thisPlayer.deckCards, nodeData, "deck_cards");
+			Shuffle(thisPlayer.deckCards);
+		}
+		usedIndexes = new HashSet<int>();
+		foreach(BtPlayer player in players) {
+			player.lastIndex = player.jobCard.index;
+			foreach(BtCard card in player.handCards) {
+				player.lastIndex = Math.Max(player.lastIndex, card.index);
+				usedIndexes.Add(card.index);
+			}
+			usedIndexes.Add(player.jobCard.index);
+		}
+	}
+
+	/// <summary>
+	/// 戦闘時間を進め、1秒ごとに1ターン分のアクトを出す。
+	/// </summary>
+	public void ActRun(float deltaTime)
+	{
+		if(players == null || isEnd) {
+			return;
+		}
+		clock += deltaTime;
+		while(!isEnd && TURN_TIME <= clock) {
+			clock -= TURN_TIME;
+			PlayTurn();
+			turn++;
+		}
+	}
+
+	/// <summary>
+	/// プレイヤーの入力 {put:{index,pos,select}} {sp:{sp_id,index}} {stamp:{no,group}} {retire:1}
+	/// (debug 時は dev_trash, dev_retire, dev_speed も)。受け付けたら入力番号、断ったら -1 を
+	/// response で返し、次のターンの始めに適用して結果 (1 済み / 0 出来なかった) を SendInputResult で
+	/// 返す (オンラインの input_array と同じ。0 で BattleMain が取り消す)。
+	/// </summary>
+	public void ActManagerInput(int playerNum, Dictionary<string, object> input, Action<int> response)
+	{
+		BtPlayer player = (players == null) ? null : players.Find(p => p.playerNum == playerNum);
+		if(player == null || isEnd || !DoInput(player, input, true)) {
+			response(-1);
+			return;
+		}
+		inputNum++;
+		BtInput btInput = new BtInput();
+		btInput.player = player;
+		btInput.inputNum = inputNum;
+		btInput.input = input;
+		inputQueue.Add(btInput);
+		response(inputNum);
+	}
+
+	/// <summary>
+	/// チュートリアル (BattleObserver SET_SP) 用: 自分の SP を直接決める。次の t_end で出る。
+	/// </summary>
+	public void SetPlayerSP(int sp)
+	{
+		if(thisPlayer != null) {
+			thisPlayer.sp = Math.Max(0, Math.Min(SP_MAX, sp));
+		}
+	}
+
+	// ---- ターン ----
+
+	private void PlayTurn()
+	{
+		if(battleTime <= turn) {
+			TimeUp();
+			return;
+		}
+		foreach(BtPlayer player in players) {
+			TurnStart(player);
+
+			// 受け付け順に適用
+			foreach(BtInput btInput in inputQueue.FindAll(i => i.player == player)) {
+				inputQueue.Remove(btInput);
+				if(DoInput(player, btInput.input, false)) {
+					Dictionary<string, object> inputDic = new Dictionary<string, object>();
+					inputDic["input_num"] = (long)btInput.inputNum;
+					inputDic["player"] = (long)player.playerNum;
+					inputDic["turn"] = (long)turn;
+					inputDic["input"] = btInput.input;
+					BattleInputarray.Add(inputDic);
+					SendInputResult(player.playerNum, btInput.inputNum, 1);
+				}
+				else {
+					SendInputResult(player.playerNum, btInput.inputNum, 0);
+				}
+				if(isEnd) {
+					return;
+				}
+			}
+
+			if(IsComputer(player)) {
+				ComputerPlay(player);
+			}
+			if(isEnd) {
+				return;
+			}
+
+			CardsAct(player);
+			if(isEnd) {
+				return;
+			}
+
+			List<object> cardArray = new List<object>();
+			foreach(BtCard card in player.fieldCards) {
+				cardArray.Add(CardObj(card, "speed", card.speed, "speed_max", card.SpeedMax));
+			}
+			Dictionary<string, object> aEndDic = new Dictionary<string, object>();
+			aEndDic["cardarray"] = cardArray;
+			AddAct(player, "a_end", aEndDic);
+
+			Dictionary<string, object> tEndDic = new Dictionary<string, object>();
+			tEndDic["sp"] = (long)player.sp;
+			tEndDic["spr"] = (long)player.spr;
+			AddAct(player, "t_end", tEndDic);
+		}
+	}
+
+	/// <summary>
+	/// エネルギー増加 (上限を超えた分は SP リザーブ→SP)、リキャスト減少、t_start。
+	/// </summary>
+	private void TurnStart(BtPlayer player)
+	{
+		if(0 < turn) {
+			float energy = Math.Min(ENERGY_MAX, player.energy + ENERGY_UP);
+			player.spr += (int)Math.Round((player.energy + ENERGY_UP - energy) * 10f);
+			player.energy = energy;
+			while(SPR_PER_SP <= player.spr) {
+				player.spr -= SPR_PER_SP;
+				player.sp = Math.Min(SP_MAX, player.sp + 1);
+			}
+		}
+		// BattleMain も自分の t_start ごとに 1 減らす
+		if(0 < player.recastTime) {
+			player.recastTime--;
+		}
+
+		Dictionary<string, object> tStartDic = new Dictionary<string, object>();
+		tStartDic["energy"] = (double)player.energy;
+		tStartDic["energy_up"] = (double)Math.Min(ENERGY_UP, ENERGY_MAX - player.energy);
+		tStartDic["turn"] = (long)turn;
+		AddAct(player, "t_start", tStartDic);
+
+		// 山札の枚数は dd でしか伝わらないので最初に一度出す (dn 0 はダメージ演出になるので出さない)
+		if(turn == 0 && player.hasDeck && 0 < player.deckCards.Count) {
+			AddDeckAct(player, null, 0);
+		}
+	}
+
+	/// <summary>
+	/// 場のカードの行動値を進め、speed_max (カードの充填) に達したら攻撃する。出したターンは進めない。
+	/// </summary>
+	private void CardsAct(BtPlayer player)
+	{
+		List<BtCard> fieldCards = new List<BtCard>(player.fieldCards);
+		fieldCards.Sort((a, b) => a.pos - b.pos);
+		foreach(BtCard card in fieldCards) {
+			if(!player.fieldCards.Contains(card) || card.putTurn == turn || card.isSpeedStop) {
+				continue;
+			}
+			card.speed++;
+			if(card.SpeedMax <= card.speed) {
+				card.speed = 0;
+				Attack(card);
+				if(isEnd) {
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// 同じレーンの敵ユニット、居なければ敵プレイヤーを攻撃する。ユニット同士は反撃を受ける
+	/// (ジョブカードの攻撃力は 0)。value は受けたダメージを負で持つ。
+	/// </summary>
+	private void Attack(BtCard card)
+	{
+		BtPlayer enemy = GetEnemy(card.owner);
+		if(enemy == null) {
+			return;
+		}
+		BtCard defCard = GetFieldCard(enemy, card.pos);
+		if(defCard == null) {
+			defCard = enemy.jobCard;
+		}
+		int damage = card.atk;
+		int counter = defCard.atk;
+		defCard.hp = Math.Max(0, defCard.hp - damage);
+		card.hp = Math.Max(0, card.hp - counter);
+
+		Dictionary<string, object> atkDic = new Dictionary<string, object>();
+		atkDic["atk_card"] = (long)card.index;
+		atkDic["def_card"] = (long)defCard.index;
+		atkDic["cardarray"] = new List<object> {
+			CardObj(card, "def", card.hp, "value", -counter),
+			CardObj(defCard, "def", defCard.hp, "value", -damage),
+		};
+		AddAct(card.owner, "atk", atkDic);
+
+		if(card.hp <= 0) {
+			Trash(card, "trash");
+		}
+		if(defCard != enemy.jobCard && defCard.hp <= 0) {
+			Trash(defCard, "trash");
+		}
+		CheckEnd();
+	}
+
+	// ---- 入力 ----
+
+	/// <summary>
+	/// isCheck: 受付時の確認だけ。false: 適用してアクトを出す。どちらも出来なければ false。
+	/// </summary>
+	private bool DoInput(BtPlayer player, Dictionary<string, object> input, bool isCheck)
+	{
+		if(input.ContainsKey("put")) {
+			Dictionary<string, object> putDic = (Dictionary<string, object>)input["put"];
+			int index = ToInt(putDic["index"]);
+			int pos = ToInt(putDic["pos"]);
+			BtCard card = player.handCards.Find(c => c.index == index);
+			if(card == null || pos < 1 || LANE_MAX < pos || GetFieldCard(player, pos) != null) {
+				return false;
+			}
+			if(isCheck) {
+				// 受付時は BattleMain と同じ余裕を見る (次のターンには増えている)
+				if(player.energy + PUT_MARGIN < card.cost) {
+					return false;
+				}
+				foreach(BtInput btInput in inputQueue) {
+					if(btInput.player == player && btInput.input.ContainsKey("put")) {
+						Dictionary<string, object> queued = (Dictionary<string, object>)btInput.input["put"];
+						if(ToInt(queued["index"]) == index || ToInt(queued["pos"]) == pos) {
+							return false;
+						}
+					}
+				}
+				return true;
+			}
+			if(player.energy < card.cost) {
+				return false;
+			}
+			PutCard(player, card, pos);
+			return true;
+		}
+		if(input.ContainsKey("sp")) {
+			Dictionary<string, object> spDic = (Dictionary<string, object>)input["sp"];
+			if(player.spId <= 0 || ToInt(spDic["sp_id"]) != player.spId || player.sp < player.spCost || 0 < player.recastTime) {
+				return false;
+			}
+			if(!isCheck) {
+				UseSP(player);
+			}
+			return true;
+		}
+		if(input.ContainsKey("stamp")) {
+			Dictionary<string, object> stampDic = (Dictionary<string, object>)input["stamp"];
+			if(!isCheck) {
+				Dictionary<string, object> actDic = new Dictionary<string, object>();
+				actDic["no"] = (long)ToInt(stampDic["no"]);
+				actDic["group"] = (long)ToInt(stampDic["group"]);
+				AddAct(player, "stamp", actDic);
+			}
+			return true;
+		}
+		if(input.ContainsKey("retire")) {
+			if(!isCheck) {
+				Retire(player);
+			}
+			return true;
+		}
+
+		// デバッグ (node_data debug 1 の時だけ)
+		if(!isDebug) {
+			return false;
+		}
+		if(input.ContainsKey("dev_trash")) {
+			BtCard card = FindCard(ToInt(input["dev_trash"]));
+			if(card == null || card == card.owner.jobCard) {
+				return false;
+			}
+			if(!isCheck) {
+				Trash(card, "dev_trash");
+			}
+			return true;
+		}
+		if(input.ContainsKey("dev_retire")) {
+			BtCard card = FindCard(ToInt(input["dev_retire"]));
+			if(card == null || card != card.owner.jobCard) {
+				return false;
+			}
+			if(!isCheck) {
+				Retire(card.owner);
+			}
+			return true;
+		}
+		if(input.ContainsKey("dev_speed")) {
+			Dictionary<string, object> speedDic = (Dictionary<string, object>)input["dev_speed"];
+			BtCard card = FindCard(ToInt(speedDic["index"]));
+			if(card == null) {
+				return false;
+			}
+			if(!isCheck) {
+				card.isSpeedStop = ToInt(speedDic["stop"]) != 0;
+			}
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// 手札のカードを場に出し、山札があれば1枚引く。山札が無くなっていればデッキダメージ。
+	/// </summary>
+	private void PutCard(BtPlayer player, BtCard card, int pos)
+	{
+		player.energy -= card.cost;
+		player.handCards.Remove(card);
+		player.fieldCards.Add(card);
+		card.pos = pos;
+		card.speed = 0;
+		card.putTurn = turn;
+
+		List<object> cardArray = new List<object>();
+		cardArray.Add(CardObj(card, "pos", card.pos, "speed", card.speed, "speed_max", card.SpeedMax, "def", card.hp));
+		BtCard drawCard = null;
+		if(player.hasDeck && 0 < player.deckCards.Count) {
+			drawCard = player.deckCards[0];
+			player.deckCards.RemoveAt(0);
+			drawCard.index = NewIndex(player);
+			player.handCards.Add(drawCard);
+			// 手札に無いカードなので card_id と lv で作らせる
+			cardArray.Add(CardObj(drawCard, "card_id", drawCard.cardId, "lv", drawCard.lv));
+		}
+
+		Dictionary<string, object> putDic = new Dictionary<string, object>();
+		putDic["put_card"] = (long)card.index;
+		putDic["draw_card"] = (long)((drawCard == null) ? 0 : drawCard.index);
+		putDic["energy"] = (double)player.energy;
+		putDic["cardarray"] = cardArray;
+		AddAct(player, "put", putDic);
+
+		if(player.hasDeck) {
+			if(drawCard == null) {
+				player.jobCard.hp = Math.Max(0, player.jobCard.hp - DECK_DAMAGE);
+				AddDeckAct(player, player.jobCard, DECK_DAMAGE);
+				CheckEnd();
+			}
+			else if(0 < player.deckCards.Count) {
+				AddDeckAct(player, null, 0);
+			}
+		}
+	}
+
+	/// <summary>
+	/// SP を使う。SP の技 (SPData.skill1〜5) は Skill が入るまで効果を持たない。
+	/// </summary>
+	private void UseSP(BtPlayer player)
+	{
+		player.sp -= player.spCost;
+		player.recastTime = player.spRecast;
+		Dictionary<string, object> spDic = new Dictionary<string, object>();
+		spDic["sp_id"] = (long)player.spId;
+		spDic["cardarray"] = new List<object>();
+		AddAct(player, "sp", spDic);
+	}
+
+	private void Retire(BtPlayer player)
+	{
+		BtPlayer enemy = GetEnemy(player);
+		BattleEnd((enemy == null) ? 0 : enemy.group, false);
+	}
+
+	/// <summary>
+	/// カードを場 (手札) から捨てる。key は "trash" か "dev_trash"。player は持ち主。
+	/// </summary>
+	private void Trash(BtCard card, string key)
+	{
+		card.owner.fieldCards.Remove(card);
+		card.owner.handCards.Remove(card);
+		card.pos = 0;
+		AddAct(card.owner, key, (long)card.index);
+	}
+
+	// ---- 相手側 (npc、デバッグPC対戦の相手 pc) ----
+
+	private bool IsComputer(BtPlayer player)
+	{
+		if(player == thisPlayer) {
+			return false;
+		}
+		return player.isNpc || isDebugPCBattle;
+	}
+
+	/// <summary>
+	/// 出せる中で一番コストの高いカードを、敵ユニットの正面の空きレーン (無ければ左から) に出す。
+	/// SP は溜まり次第使う。
+	/// </summary>
+	private void ComputerPlay(BtPlayer player)
+	{
+		BtPlayer enemy = GetEnemy(player);
+		BtCard putCard = null;
+		foreach(BtCard card in player.handCards) {
+			if(card.cost <= player.energy && (putCard == null || putCard.cost < card.cost)) {
+				putCard = card;
+			}
+		}
+		int putPos = 0;
+		for(int pos = 1; pos <= LANE_MAX; pos++) {
+			if(GetFieldCard(player, pos) != null) {
+				continue;
+			}
+			if(putPos == 0) {
+				putPos = pos;
+			}
+			if(enemy != null && GetFieldCard(enemy, pos) != null) {
+				putPos = pos;
+				break;
+			}
+		}
+		if(putCard != null && 0 < putPos) {
+			PutCard(player, putCard, putPos);
+			if(isEnd) {
+				return;
+			}
+		}
+		if(0 < player.spId && player.spCost <= player.sp && player.recastTime == 0) {
+			UseSP(player);
+		}
+	}
+
+	// ---- 終了 ----
+
+	/// <summary>
+	/// プレイヤーが倒れて生き残りのグループが1つ以下になったら終わり。
+	/// </summary>
+	private void CheckEnd()
+	{
+		if(isEnd || !players.Exists(p => p.jobCard.hp <= 0)) {
+			return;
+		}
+		List<int> aliveGroups = new List<int>();
+		foreach(BtPlayer player in players) {
+			if(0 < player.jobCard.hp && !aliveGroups.Contains(player.group)) {
+				aliveGroups.Add(player.group);
+			}
+		}
+		if(aliveGroups.Count <= 1) {
+			BattleEnd((aliveGroups.Count == 1) ? aliveGroups[0] : 0, false);
+		}
+	}
+
+	/// <summary>
+	/// 時間切れ: プレイヤー HP の合計が一番多いグループの勝ち、並べば引き分け (0)。
+	/// </summary>
+	private void TimeUp()
+	{
+		Dictionary<int, int> groupHP = new Dictionary<int, int>();
+		foreach(BtPlayer player in players) {
+			groupHP[player.group] = (groupHP.ContainsKey(player.group) ? groupHP[player.group] : 0) + player.jobCard.hp;
+		}
+		int winGroup = 0;
+		int maxHP = -1;
+		foreach(KeyValuePair<int, int> pair in groupHP) {
+			if(maxHP < pair.Value) {
+				maxHP = pair.Value;
+				winGroup = pair.Key;
+			}
+			else if(maxHP == pair.Value) {
+				winGroup = 0;
+			}
+		}
+		BattleEnd(winGroup, true);
+	}
+
+	private void BattleEnd(int winGroup, bool isTimeUp)
+	{
+		Dictionary<string, object> endDic = new Dictionary<string, object>();
+		endDic["win"] = (long)winGroup;
+		endDic["time_up"] = (long)(isTimeUp ? 1 : 0);
+		AddAct(null, "b_end", endDic);
+		isEnd = true;
+		inputQueue.Clear();
+
+		List<object> statusArray = new List<object>();
+		foreach(BtPlayer player in players) {
+			Dictionary<string, object> statusDic = new Dictionary<string, object>();
+			statusDic["player"] = (long)player.playerNum;
+			statusDic["group"] = (long)player.group;
+			statusDic["def"] = (long)player.jobCard.hp;
+			statusDic["deck_num"] = (long)player.deckCards.Count;
+			statusArray.Add(statusDic);
+		}
+		BattleLog["win"] = (long)winGroup;
+		BattleLog["time_up"] = endDic["time_up"];
+		BattleLog["turn"] = (long)turn;
+		BattleLog["status"] = statusArray;
+	}
+
+	// ---- アクト ----
+
+	/// <summary>
+	/// 通し番号 num (1から) と player を付けて記録し、BattleMain に渡す。
+	/// </summary>
+	private void AddAct(BtPlayer player, string key, object value)
+	{
+		actNum++;
+		Dictionary<string, object> act = new Dictionary<string, object>();
+		act["num"] = (long)actNum;
+		if(player != null) {
+			act["player"] = (long)player.playerNum;
+		}
+		act[key] = value;
+		Dictionary<string, object> actObj = new Dictionary<string, object>();
+		actObj["act"] = act;
+		BattleActarray.Add(actObj);
+		SendAct(act);
+	}
+
+	/// <summary>
+	/// dd: dn は山札の残り。dn 0 の時 BattleMain はデッキダメージを見せる。
+	/// </summary>
+	private void AddDeckAct(BtPlayer player, BtCard damageCard, int damage)
+	{
+		List<object> cardArray = new List<object>();
+		if(damageCard != null) {
+			cardArray.Add(CardObj(damageCard, "def", damageCard.hp, "value", -damage));
+		}
+		Dictionary<string, object> ddDic = new Dictionary<string, object>();
+		ddDic["dn"] = (long)player.deckCards.Count;
+		ddDic["cardarray"] = cardArray;
+		AddAct(player, "dd", ddDic);
+	}
+
+	/// <summary>
+	/// cardarray の1件 {card:{index, key1:value1, …}}。値は MiniJSON と同じく long で持つ。
+	/// </summary>
+	private static Dictionary<string, object> CardObj(BtCard card, params object[] keyValues)
+	{
+		Dictionary<string, object> cardInfo = new Dictionary<string, object>();
+		cardInfo["index"] = (long)card.index;
+		for(int i = 0; i + 1 < keyValues.Length; i += 2) {
+			cardInfo[(string)keyValues[i]] = (long)(int)keyValues[i + 1];
+		}
+		Dictionary<string, object> cardObj = new Dictionary<string, object>();
+		cardObj["card"] = cardInfo;
+		return cardObj;
+	}
+
+	// ---- 準備・検索 ----
+
+	private BtPlayer NewPlayer(Dictionary<string, object> statusObj, bool isNpc)
+	{
+		BtPlayer player = new BtPlayer();
+		player.playerNum = ToInt(statusObj["player"]);
+		player.group = ToInt(statusObj["group"]);
+		player.isNpc = isNpc;
+		player.jobCard = new BtCard();
+		player.jobCard.owner = player;
+		player.jobCard.index = ToInt(statusObj["index"]);
+		player.jobCard.hp = ToInt(statusObj["def"]);
+		player.jobCard.pos = JOB_POSITION;
+		players.Add(player);
+		return player;
+	}
+
+	/// <summary>
+	/// node_data[key].cardarray のカード (index, card_id, lv) を cards に足す。
+	/// </summary>
+	private static void AddCards(BtPlayer player, List<BtCard> cards, Dictionary<string, object> nodeData, string key)
+	{
+		if(!nodeData.ContainsKey(key)) {
+			return;
+		}
+		List<object> cardArray = (List<object>)((Dictionary<string, object>)nodeData[key])["cardarray"];
+		foreach(Dictionary<string, object> cardObj in cardArray) {
+			Dictionary<string, object> cardInfo = (Dictionary<string, object>)cardObj["card"];
+			BtCard card = new BtCard();
+			card.owner = player;
+			card.index = cardInfo.ContainsKey("index") ? ToInt(cardInfo["index"]) : 0;
+			card.cardId = ToInt(cardInfo["card_id"]);
+			card.lv = cardInfo.ContainsKey("lv") ? ToInt(cardInfo["lv"]) : 1;
+			LoadCard(card);
+			cards.Add(card);
+		}
+	}
+
+	private void Shuffle(List<BtCard> cards)
+	{
+		for(int i = cards.Count - 1; 0 < i; i--) {
+			int j = random.Next(i + 1);
+			BtCard tmp = cards[i];
+			cards[i] = cards[j];
+			cards[j] = tmp;
+		}
+	}
+
+	/// <summary>
+	/// 引いたカードの index: そのプレイヤーの番号の続きで、このバトルでまだ誰も使っていない番号
+	/// (BattleMain は捨て札も index で探すので使い回さない)。
+	/// </summary>
+	private int NewIndex(BtPlayer player)
+	{
+		int index = player.lastIndex;
+		do {
+			index++;
+		} while(usedIndexes.Contains(index));
+		usedIndexes.Add(index);
+		player.lastIndex = index;
+		return index;
+	}
+
+	private BtCard FindCard(int index)
+	{
+		foreach(BtPlayer player in players) {
+			if(player.jobCard.index == index) {
+				return player.jobCard;
+			}
+			BtCard card = player.fieldCards.Find(c => c.index == index);
+			if(card == null) {
+				card = player.handCards.Find(c => c.index == index);
+			}
+			if(card != null) {
+				return card;
+			}
+		}
+		return null;
+	}
+
+	private static BtCard GetFieldCard(BtPlayer player, int pos)
+	{
+		return player.fieldCards.Find(c => c.pos == pos);
+	}
+
+	/// <summary>
+	/// 別グループで生きている最初のプレイヤー (居なければ別グループの最初)。
+	/// </summary>
+	private BtPlayer GetEnemy(BtPlayer player)
+	{
+		BtPlayer enemy = players.Find(p => p.group != player.group && 0 < p.jobCard.hp);
+		if(enemy == null) {
+			enemy = players.Find(p => p.group != player.group);
+		}
+		return enemy;
+	}
+
+	/// <summary>
+	/// MiniJSON の数値は long (小数は double)。
+	/// </summary>
+	private static int ToInt(object obj)
+	{
+		return Convert.ToInt32(obj);
+	}
+
+	// エンジン側のカード (ジョブカードも)
+	private class BtCard
+	{
+		public BtPlayer		owner;
+		public int			index;
+		public int			cardId;
+		public int			lv;
+		public int			cost;
+		public int			atk;
+		public int			hp;
+		public int			charge		= 1;
+		public int			pos;				// 1〜3 レーン, 11 ジョブ, 0 手札・山札
+		public int			speed;
+		public int			putTurn		= -1;
+		public bool			isSpeedStop;
+
+		// 充填秒ごとに攻撃する
+		public int SpeedMax { get { return Math.Max(1, charge); } }
+	}
+
+	private class BtPlayer
+	{
+		public int				playerNum;
+		public int				group;
+		public bool				isNpc;
+		public BtCard			jobCard;
+		public float			energy		= ENERGY_START;
+		public int				spr;				// SP リザーブ (エネルギー 0.1 単位)
+		public int				sp;
+		public int				spId;
+		public int				spCost		= int.MaxValue;
+		public int				spRecast;
+		public int				recastTime;
+		public bool				hasDeck;
+		public int				lastIndex;
+		public List<BtCard>		handCards	= new List<BtCard>();
+		public List<BtCard>		fieldCards	= new List<BtCard>();
+		public List<BtCard>		deckCards	= new List<BtCard>();
+	}
+
+	private class BtInput
+	{
+		public BtPlayer						player;
+		public int							inputNum;
+		public Dictionary<string, object>	input;
+	}
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// BattleInstance の接続部: アクトと入力結果を BattleMain へ渡し、カード・SP・ジョブ・敵のマスタを
+/// csv (CardStatus, SPAttack, JOBSTATUS, BattleEnemy) から読む。BattleMain と一緒にビルドに入る。
+/// </summary>
+public partial class BattleInstance
+{
+	// オンライン対戦の mbt3110 actarray と同じく oActList へ
+	partial void SendAct(Dictionary<string, object> act)
+	{
+		BattleMain.ActManagerAdd(act);
+	}
+
+	// 入力の結果 (mbt3110 の input_array と同じ。result 0 で BattleMain が取り消す)
+	partial void SendInputResult(int playerNum, int inputNum, int result)
+	{
+		Dictionary<string, object> inputObj = new Dictionary<string, object>();
+		inputObj["player"] = (long)playerNum;
+		inputObj["input_num"] = (long)inputNum;
+		inputObj["result"] = (long)result;
+		BattleMain.ActManagerInputNum(new List<object> { inputObj });
+	}
+
+	// レベルの成長込みの値 (BattleMain の BattleCard と同じ CardStatus から)
+	static partial void LoadCard(BtCard card)
+	{
+		CardStatus status = new CardStatus(card.cardId, card.lv, card.index);
+		card.cost = status.cost;
+		card.atk = status.atk;
+		card.hp = status.def;
+		card.charge = status.charge;
+	}
+
+	static partial void LoadJobSP(int jobId, ref int spId)
+	{
+		if(JOBSTATUS.JobDic.ContainsKey(jobId)) {
+			spId = JOBSTATUS.JobDic[jobId].SP_ID_1;
+		}
+	}
+
+	static partial void LoadEnemySP(int enemyId, ref int spId)
+	{
+		if(BattleEnemy.EnemyDic.ContainsKey(enemyId)) {
+			spId = BattleEnemy.EnemyDic[enemyId].sp1;
+		}
+	}
+
+	static partial void LoadSP(int spId, ref int cost, ref int recast)
+	{
+		if(SPAttack.SpDic.ContainsKey(spId)) {
+			cost = SPAttack.SpDic[spId].cost;
+			recast = SPAttack.SpDic[spId].recast;
+		}
+	}
+}
