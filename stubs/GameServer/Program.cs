@@ -20,37 +20,10 @@ namespace GameServer
 
 		public static int Main(string[] args)
 		{
-			string root = Env("GAME_ROOT", "http://127.0.0.1:8765/");
-			if (!root.EndsWith("/")) root += "/";
-			Uri api = new Uri(root + "obt_main/api/");
-			Uri bundles = new Uri(Env("GAME_ASSETBUNDLE_ROOT", root + "asset_bundle/"));
-			string dataDir = args.Length > 0 ? args[0] : Env("GAME_SERVER_DATA", Path.Combine(AppContext.BaseDirectory, "data"));
-			requestKey = Env("GAME_REQUEST_KEY", "0123456789abcdef");
-			responseKey = Env("GAME_RESPONSE_KEY", "0123456789abcdef");
-			string masterKey = Env("GAME_MASTERDATA_KEY", "0123456789abcdef");
-			apiPath = api.AbsolutePath.TrimEnd('/');
-			Socket.Url = root + "socket/";
-			Socket.Path = new Uri(Socket.Url).AbsolutePath.TrimEnd('/');
-			bundlePath = bundles.AbsolutePath.TrimEnd('/') + "/Android/" + Resource + "/";
-
-			HttpListener listener = new HttpListener();
-			List<string> prefixes = new List<string>();
+			HttpListener listener;
 			try
 			{
-				foreach (string key in new[] { requestKey, responseKey, masterKey }) Crypto.Key(key);
-				Data.Load(dataDir);
-				Player.LoadSeed(Path.Combine(dataDir, "player.json"));
-				Bundles.Build(dataDir, masterKey);
-				foreach (Uri uri in new[] { api, bundles, new Uri(Socket.Url) })
-				{
-					string prefix = uri.GetLeftPart(UriPartial.Authority) + "/";
-					if (!prefixes.Contains(prefix))
-					{
-						prefixes.Add(prefix);
-						listener.Prefixes.Add(prefix);
-					}
-				}
-				listener.Start();
+				listener = Start(args.Length > 0 ? args[0] : Env("GAME_SERVER_DATA", Path.Combine(AppContext.BaseDirectory, "data")));
 			}
 			catch (Exception e)
 			{
@@ -62,9 +35,54 @@ namespace GameServer
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Cancel(); };
 			using PosixSignalRegistration term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Cancel(); });
 			WatchStdin(stop);
+			Serve(listener, stop.Token);
+			Console.WriteLine("[server] stopped");
+			return 0;
+		}
 
+		/// <summary>
+		/// Reads the settings and the data and starts listening (the host or a test then calls Serve).
+		/// </summary>
+		public static HttpListener Start(string dataDir)
+		{
+			string root = Env("GAME_ROOT", "http://127.0.0.1:8765/");
+			if (!root.EndsWith("/")) root += "/";
+			Uri api = new Uri(root + "obt_main/api/");
+			Uri bundles = new Uri(Env("GAME_ASSETBUNDLE_ROOT", root + "asset_bundle/"));
+			requestKey = Env("GAME_REQUEST_KEY", "0123456789abcdef");
+			responseKey = Env("GAME_RESPONSE_KEY", "0123456789abcdef");
+			string masterKey = Env("GAME_MASTERDATA_KEY", "0123456789abcdef");
+			apiPath = api.AbsolutePath.TrimEnd('/');
+			Socket.Url = root + "socket/";
+			Socket.Path = new Uri(Socket.Url).AbsolutePath.TrimEnd('/');
+			bundlePath = bundles.AbsolutePath.TrimEnd('/') + "/Android/" + Resource + "/";
+
+			HttpListener listener = new HttpListener();
+			List<string> prefixes = new List<string>();
+			foreach (string key in new[] { requestKey, responseKey, masterKey }) Crypto.Key(key);
+			Data.Load(dataDir);
+			Player.LoadSeed(Path.Combine(dataDir, "player.json"));
+			Bundles.Build(dataDir, masterKey);
+			foreach (Uri uri in new[] { api, bundles, new Uri(Socket.Url) })
+			{
+				string prefix = uri.GetLeftPart(UriPartial.Authority) + "/";
+				if (!prefixes.Contains(prefix))
+				{
+					prefixes.Add(prefix);
+					listener.Prefixes.Add(prefix);
+				}
+			}
+			listener.Start();
 			Console.WriteLine("[server] listening on " + string.Join(" ", prefixes));
-			Task stopped = Task.Delay(Timeout.Infinite, stop.Token).ContinueWith(t => { });
+			return listener;
+		}
+
+		/// <summary>
+		/// Answers requests until the token is cancelled.
+		/// </summary>
+		public static void Serve(HttpListener listener, CancellationToken stop)
+		{
+			Task stopped = Task.Delay(Timeout.Infinite, stop).ContinueWith(t => { });
 			while (true)
 			{
 				Task<HttpListenerContext> next = listener.GetContextAsync();
@@ -73,8 +91,6 @@ namespace GameServer
 				Task.Run(() => Handle(context));
 			}
 			listener.Close();
-			Console.WriteLine("[server] stopped");
-			return 0;
 		}
 
 		/// <summary>

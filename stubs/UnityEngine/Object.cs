@@ -82,6 +82,13 @@ namespace UnityEngine
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
+			if (sourceGo.placeholder && !sourceGo.InAssetTree)
+			{
+				// A blank object that is instantiated was a prefab: it leaves the scene.
+				Engine.ActiveChanged(sourceGo, false);
+				sourceGo.transform.SetParentSilently(null);
+				sourceGo.isAsset = true;
+			}
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneTree(sourceGo, map);
 			foreach (var pair in map.ToList())
@@ -165,8 +172,7 @@ namespace UnityEngine
 			if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
 			{
 				var copy = CreateInstance(type);
-				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsNotSerialized) f.SetValue(copy, CopyValue(f.GetValue(value), map));
+				foreach (var f in SerializedFields(type)) f.SetValue(copy, CopyValue(f.GetValue(value), map));
 				return copy;
 			}
 			return value;

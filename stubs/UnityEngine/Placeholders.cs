@@ -12,6 +12,7 @@ namespace UnityEngine
 		/// <summary>Gives each serialized Object field of a new component that is still null a blank object, named after the field.</summary>
 		internal static void Fill(Component c)
 		{
+			if (c.GetType().Assembly == typeof(Object).Assembly) return;
 			int depth = 0;
 			for (var t = c.gameObject.transform; t != null && t.gameObject.placeholder; t = t.parent) depth++;
 			foreach (var f in Object.SerializedFields(c.GetType()))

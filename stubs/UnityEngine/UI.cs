@@ -10,12 +10,34 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+	/// <summary>A listener set in the editor: a method of an object, kept across Instantiate.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+	}
+
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		protected readonly List<Delegate> listeners = new List<Delegate>();
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		public void RemoveAllListeners() { listeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+
+		/// <summary>Wires the event to a public method of an object, as the inspector does.</summary>
+		public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+
+		protected void InvokePersistent(object[] args)
+		{
+			foreach (var call in m_PersistentCalls.ToArray())
+			{
+				var m = call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes) ?? call.target.GetType().GetMethod(call.methodName);
+				var result = m.Invoke(call.target, m.GetParameters().Length == 0 ? null : args);
+				if (result is System.Collections.IEnumerator e && call.target is MonoBehaviour mb) mb.StartCoroutine(e);
+			}
+		}
 	}
 
 	[Serializable]
@@ -23,7 +45,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+		public void Invoke() { InvokePersistent(null); foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 
 	[Serializable]
@@ -31,7 +53,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
 	}
 
 	[Serializable]
@@ -88,6 +110,7 @@ namespace UnityEngine.EventSystems
 		/// <summary>A finger on the object: pointer down, up and click, each to the nearest object in its parents that handles it, as Unity sends them.</summary>
 		public static void Click(GameObject target)
 		{
+			if (current != null && !current.enabled) { Debug.LogWarning("input is blocked (EventSystem disabled)"); return; }
 			var data = new PointerEventData(current) { position = target.transform.position, pointerPress = target };
 			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The program as a player meets it: the server stand-in on a free local port and the boot scene, driven through the console's commands.
+/// </summary>
+public static class Game
+{
+	public const string Key = "test-key-0123456";
+	static bool serverStarted;
+
+	/// <summary>Starts the program from the boot scene; a new player unless keepPlayer (then the saved sid logs in again).</summary>
+	public static void Boot(bool keepPlayer = false)
+	{
+		StartServer();
+		if (!keepPlayer) Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", Path.Combine(Path.GetTempPath(), "gameclient-test-" + Guid.NewGuid().ToString("N")));
+		Mcrypt.ReqestCryptKey = Mcrypt.ResponseCryptKey = Mcrypt.MasterDataCryptKey = Key;
+		Engine.Reset();
+		BootScene.Build();
+		Assert.True(WaitFor("TapToStart"), "the title screen did not come");
+	}
+
+	static void StartServer()
+	{
+		if (serverStarted) return;
+		serverStarted = true;
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		foreach (var name in new[] { "GAME_REQUEST_KEY", "GAME_RESPONSE_KEY", "GAME_MASTERDATA_KEY" }) Environment.SetEnvironmentVariable(name, Key);
+		Environment.SetEnvironmentVariable("GAME_ROOT", "http://127.0.0.1:" + port + "/");
+		Environment.SetEnvironmentVariable("GAME_ASSETBUNDLE_ROOT", "http://127.0.0.1:" + port + "/asset_bundle/");
+		var listener = GameServer.Program.Start(Path.Combine(AppContext.BaseDirectory, "data"));
+		new Thread(() => GameServer.Program.Serve(listener, CancellationToken.None)) { IsBackground = true }.Start();
+	}
+
+	/// <summary>Runs frames until an active object of that name is there.</summary>
+	public static bool WaitFor(string name, int frames = 2000)
+	{
+		return Engine.RunUntil(() => Find(name) != null, frames);
+	}
+
+	public static GameObject Find(string name)
+	{
+		try { return HostConsole.Find(name); } catch (ArgumentException) { return null; }
+	}
+
+	/// <summary>Waits for the object, then clicks it.</summary>
+	public static void Click(string name)
+	{
+		Assert.True(WaitFor(name), "no " + name + " to click");
+		Assert.StartsWith("clicked", HostConsole.Execute("click " + name));
+		Engine.RunFrames(2);
+	}
+
+	public static void Type(string name, string text)
+	{
+		Assert.True(WaitFor(name), "no " + name + " to type in");
+		HostConsole.Execute("type " + name + " " + text);
+	}
+
+	/// <summary>The text shown in the active object of that name (or one of its children).</summary>
+	public static string Text(string name)
+	{
+		return Find(name)?.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Length > 0);
+	}
+
+	/// <summary>A new player from the title to the main page: start-mode choice, agreement, name, download.</summary>
+	public static void NewPlayerToMainPage(string name = "Tester")
+	{
+		Boot();
+		Click("TapToStart");
+		Click("LoginButton");
+		Click("btnNewUser");
+		Click("AgreementConfirmModal(Clone)/btnOk");
+		Type("nameInputField", name);
+		Click("PlayerNameInputModal(Clone)/btnOk");
+		Click("Right");
+		Click("DownloadManager(Clone)/btnOk");
+		Assert.True(Engine.RunUntil(() => Text("Header/txtName") == name, 4000), "the main page did not come");
+	}
+}
