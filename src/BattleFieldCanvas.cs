@@ -55,6 +55,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
     {
         START = 0,
         END = 1,
+        SELECT = 2, // 選んだ対象だけ (START と同じく渡した対象に出す)
     }
     
     EffectController.PlayEffectObject putPosEffect;
@@ -369,6 +370,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
                 break;
 
             case EFFECT_ANIMATION.START:
+            case EFFECT_ANIMATION.SELECT:
                 List<EffectController.PlayEffectObject> effects = new List<EffectController.PlayEffectObject>();
                 effects.AddRange(PlayerSPPosEffect.Values);
                 effects.AddRange(EnemySPPosEffect.Values);

@@ -225,7 +225,7 @@ public class BattleStampUI : MonoBehaviour, IPointerClick {
 		if (flag) {
 			// The selection panel closes before the stamp action is sent to battleMain.
 			CloseStampSelect ();
-			battleMain.IActionStamp ( player,  selectNum );
+			battleMain.IActionStamp ( player,  selectNum, BattleStamp.StampDic [ selectNum ].group );
 			return;
 		}
 	}
