@@ -55,7 +55,7 @@ public class UserData : SingletonMonoBehaviour<UserData>
 	public int LastMapPageID;
 	public int SelectedSymbolID;
 	public bool IsHard;
-	public int IsClear;
+	public int IsClear = -1;	// バトルの結果 0〜2 (QuestMainController・TutorialMain が読む)、-1 は無し
 	public bool FromQuestMode;
 	public bool AppearChallengeMode;
 	public string StageName;

@@ -38,6 +38,8 @@ namespace GameServer
 			int win = Num(q, "win", -1);
 			JsonObject b = p.battle, row = b?["row"] as JsonObject;
 			bool story = !someChallenge && q.ValueKind == JsonValueKind.Object && !q.TryGetProperty("battle_log", out _), cleared = row != null && (win == 1 || story);
+			// a won tutorial battle (TutorialMain: no quest battle on) counts the tutorial
+			if (b == null && win == 1 && p.tutorial_count < 4) p.tutorial_count++;
 			p.battle = null;
 			p.battle_type = p.battle_scene = 0;
 			int questId = Data.Int(row, "QUEST_ID"), difficulty = someChallenge ? -1 : Data.Int(row, "DIFFICULITY_ID"), challengeId = Data.Int(row, "CHALLENGE_ID");
@@ -77,7 +79,7 @@ namespace GameServer
 			return new
 			{
 				result = 1, clear_quest_id = difficulty == 1 ? p.clear_quest_id_difficulty_01 : p.clear_quest_id, clear_difficulty_id = Math.Max(0, difficulty), lv = p.lv, p_exp = p.exp, gold = p.gold,
-				user_job_data = p.user_job_data, user_challenge_data = p.user_challenge_data, reward = story ? new object[0] : reward, member = new object[0], battle_record_list = Records(p, false),
+				user_job_data = p.user_job_data, user_challenge_data = p.user_challenge_data, p.tutorial_count, reward = story ? new object[0] : reward, member = new object[0], battle_record_list = Records(p, false),
 			};
 		}
 
