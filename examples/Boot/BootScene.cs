@@ -35,13 +35,13 @@ public static class BootScene
 			.Set("LoginBonus", Splash("LoginBonus", SceneName.MAINPAGE))
 			.Set("QuestScene", Scene("Quest"))
 			.Set("ArcadeScene", Scene("Arcade"))
-			.Set("BattleScene", Scene("Battle"))
+			.Set("BattleScene", BattleScene.Create())
 			.Set("DeckEditScene", Scene("DeckEdit"))
 			.Set("CardManagementScene", Scene("CardManagement"))
 			.Set("StoryPlayBackScene", Scene("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
 			.Set("MenuScene", Scene("Menu"))
-			.Set("TutorialScene", Scene("Tutorial"))
+			.Set("TutorialScene", Scene("Tutorial", typeof(TutorialMain)))
 			.Set("Storytest", Scene("StoryTest"));
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -21,7 +22,12 @@ public static class Game
 	public static void Boot(bool keepPlayer = false)
 	{
 		StartServer();
-		if (!keepPlayer) Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", Path.Combine(Path.GetTempPath(), "gameclient-test-" + Guid.NewGuid().ToString("N")));
+		if (!keepPlayer)
+		{
+			// a new device: its own data folder and an empty bundle cache
+			Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", Path.Combine(Path.GetTempPath(), "gameclient-test-" + Guid.NewGuid().ToString("N")));
+			Caching.CleanCache();
+		}
 		Mcrypt.ReqestCryptKey = Mcrypt.ResponseCryptKey = Mcrypt.MasterDataCryptKey = Key;
 		Engine.Reset();
 		BootScene.Build();
@@ -74,7 +80,17 @@ public static class Game
 		return Find(name)?.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Length > 0);
 	}
 
-	/// <summary>A new player from the title to the main page: start-mode choice, agreement, name, download.</summary>
+	/// <summary>One request through the game's NetworkManager; the whole reply (node_head and node_data).</summary>
+	public static Dictionary<string, object> Call(ConnectionCode code, Dictionary<string, object> param)
+	{
+		param["code"] = code.ToString();
+		string reply = null;
+		SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect_GetAll(code, new Dictionary<string, object> { { "node_param", param } }, s => reply = s);
+		Assert.True(Engine.RunUntil(() => reply != null), "no reply to " + code);
+		return (Dictionary<string, object>)MiniJSON.Json.Deserialize(reply);
+	}
+
+	/// <summary>A new player from the title to the main page: start-mode choice, agreement, name, download (the server counts the tutorial as done).</summary>
 	public static void NewPlayerToMainPage(string name = "Tester")
 	{
 		Boot();
@@ -84,6 +100,8 @@ public static class Game
 		Click("AgreementConfirmModal(Clone)/btnOk");
 		Type("nameInputField", name);
 		Click("PlayerNameInputModal(Clone)/btnOk");
+		Assert.True(WaitFor("Right"));
+		GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).tutorial_count = 4;
 		Click("Right");
 		Click("DownloadManager(Clone)/btnOk");
 		Assert.True(Engine.RunUntil(() => Text("Header/txtName") == name, 4000), "the main page did not come");
