@@ -1,0 +1,26 @@
+// The Network.* namespaces ArenaSceneManager names in using lines; their types are global in src. One placeholder type makes each exist.
+namespace Network.Connection { internal static class NamespaceAnchor { } }
+namespace Network.Data.Replay.Replay1110 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Replay.Replay1130 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Arcade.Arcade1110 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Arcade.Arcade1120 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Arcade.Arcade1210 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Arcade.ArcadeCommonClass { internal static class NamespaceAnchor { } }
+namespace Network.Data.Battle.Battle1240 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1210 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1220 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1230 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1240 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1250 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1260 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1262 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1264 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1270 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.Private1280 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Private.PrivateCommonClass { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Matching1110 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Matching1211 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Matching1220 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Lobby1210 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Lobby1220 { internal static class NamespaceAnchor { } }
+namespace Network.Data.Matching.Lobby1230 { internal static class NamespaceAnchor { } }
