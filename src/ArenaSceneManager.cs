@@ -2431,6 +2431,7 @@ public class ArenaSceneManager : SceneRoot
             // screen for 3 seconds.
             if (Success.is_start == 1)
             {
+                SingletonMonoBehaviour<UserData>.Instance.MatchingID = Success.mid;
                 if (SingletonMonoBehaviour<UserData>.Instance.Battledata.Battletype == BattleType.PRIVATE)
                 {
                     com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("ADJUST_EVENT_TOKEN_PRIVATE_MATCH"));

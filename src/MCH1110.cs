@@ -13,6 +13,7 @@ public class MCH1110
 	public int room_type;
 	public int condition_exists;
 	public int room_num;
+	public int mid;
 	public int challenge_id;
 	public int quest_id;
 	public string quest_name;
