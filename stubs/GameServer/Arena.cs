@@ -30,7 +30,7 @@ namespace GameServer
 		}
 	}
 
-	// an online match (battle_type 31 free, 32 ranked, 34 private room); its acts come from the battle engine through Push
+	// an online match (battle_type 31 free, 32 ranked, 34 private room); its acts come from its Bout through Push
 	public class Match
 	{
 		static int lastMid;
@@ -53,7 +53,21 @@ namespace GameServer
 
 		public Seat SeatOf(Player p) => seats.FirstOrDefault(s => s.player == p);
 
-		public JsonObject Setup(Player p) => Codes.Setup(SeatOf(p).num, seed, seats.Select(s => s.side).ToArray());
+		public Bout bout;
+
+		public JsonObject Setup(Player p)
+		{
+			JsonObject setup = Codes.Setup(SeatOf(p).num, seed, seats.Select(s => s.side).ToArray());
+			setup["time"] = Bout.Time;
+			return setup;
+		}
+
+		// mbt1210: the set-up; the first one asked for starts the battle
+		public JsonObject Begin(Player p)
+		{
+			bout ??= new Bout(this);
+			return Setup(p);
+		}
 
 		// mch1110: the match is on; the player goes to battle (battle_scene 30)
 		public object Started(Player p)
@@ -83,12 +97,12 @@ namespace GameServer
 			foreach (Seat s in seats.Where(s => s.player != null)) Socket.Send(s.player, "mbt3110", report.DeepClone());
 		}
 
-		// ends the battle once: b_end {win: group, time_up: 0} goes to the players
-		public void Finish(int someWinner)
+		// ends the battle once: b_end {win: group, time_up} goes to the players
+		public void Finish(int someWinner, int someTimeUp = 0)
 		{
 			if (winner >= 0) return;
 			winner = someWinner;
-			Push(new[] { new JsonObject { ["b_end"] = new JsonObject { ["win"] = someWinner, ["time_up"] = 0 } } });
+			Push(new[] { new JsonObject { ["b_end"] = new JsonObject { ["win"] = someWinner, ["time_up"] = someTimeUp } } });
 		}
 	}
 
@@ -314,7 +328,7 @@ namespace GameServer
 			return new { result = 1, input_num = m.inputs.Count };
 		}
 
-		// mbt1240: the player's result, once; a battle left unfinished counts as lost. Gold [win, else] and points [win, loss] by battle_type (arena.json)
+		// mbt1240: the player's result, once; a battle left unfinished counts as lost. Gold [win, else] and points [win, loss] by battle_type (arena.json); the gold is the win/loss reward
 		static object BattleResult(Player p, JsonElement q)
 		{
 			Match m = p.match;
@@ -339,7 +353,7 @@ namespace GameServer
 			{
 				result = 1, win, p.lv, p_exp = p.exp, p.gold, grade = Grade(p.point), grade_promote = Grade(p.point) > before ? 1 : Grade(p.point) < before ? 2 : 0,
 				p.point, point_l = PointL(p.point), ranking = Ranking(p), p.streak, p.user_job_data,
-				reward = new { gold, point, p_exp = 0, j_exp = new object[0], j_reward = new object[0], w_reward = new object[0], s_reward = new object[0], p_reward = new object[0], g_reward = new object[0], dw_reward = new object[0] },
+				reward = new { gold, point, p_exp = 0, j_exp = new object[0], j_reward = new object[0], w_reward = gold > 0 ? new[] { Reward("GOLD", 0, gold) } : new JsonObject[0], s_reward = new object[0], p_reward = new object[0], g_reward = new object[0], dw_reward = new object[0] },
 			};
 		}
 	}

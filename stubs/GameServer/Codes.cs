@@ -57,7 +57,7 @@ namespace GameServer
 			{ "cft1210", Craft },
 			{ "prf1110", Profile },
 			// battle, replays, arena, private rooms, socket
-			{ "mbt1210", (p, q) => p.match?.Setup(p) ?? (object)new Refusal(1, "no match") },
+			{ "mbt1210", (p, q) => p.match?.Begin(p) ?? (object)new Refusal(1, "no match") },
 			{ "mbt1220", BattleInput },
 			{ "mbt1240", BattleResult },
 			{ "mbt1260", (p, q) => p.match == null ? new { result = 12 } : new { result = 1, init_data = p.match.Setup(p), actarray = p.match.Acts(null), quest_id = 0, challenge_id = 0 } },
