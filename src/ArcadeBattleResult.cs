@@ -16,6 +16,7 @@ public class ArcadeBattleResult : BattleResult {
 	public Image LostImage;
 
 	public void InitializeAcadeBattleResult(NodeDataMBT1240 nodedata1240){
+		_NodeDataMBT1240 = nodedata1240;
 	}
 
 	// Use this for initialization
