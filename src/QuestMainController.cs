@@ -516,6 +516,12 @@ public partial class QuestMainController : SceneRoot
         [SerializeField]
         private QuestDecklist header;
 
+        // 今の行動力 (LP回復の後も最新の値)
+        public int nowLp
+        {
+            get { return SingletonMonoBehaviour<UserData>.Instance.Nodehead.action_point; }
+        }
+
         /// <summary>
         /// Initalize
         /// </summary>

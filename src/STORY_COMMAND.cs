@@ -3,6 +3,16 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
+/// ストーリーの命令 (StoryData.command)
+/// </summary>
+public enum STORY_COMMAND
+{
+	BGM,
+	IMAGE,
+	VOICE_TEXT
+}
+
+/// <summary>
 /// ストーリー処理用
 /// </summary>
 public class Story

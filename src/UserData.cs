@@ -55,7 +55,7 @@ public class UserData : SingletonMonoBehaviour<UserData>
 	public int LastMapPageID;
 	public int SelectedSymbolID;
 	public bool IsHard;
-	public int IsClear;
+	public int IsClear = -1;
 	public bool FromQuestMode;
 	public bool AppearChallengeMode;
 	public string StageName;
