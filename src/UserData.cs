@@ -20,7 +20,7 @@ public class UserData : SingletonMonoBehaviour<UserData>
 	// 端末に保存するセッションIDのキー
 	public string PlayerPrefsKey = "sid";
 
-	public NodeHead Nodehead = new NodeHead();
+	public NodeHead Nodehead;
 	public int QID_OR;
 	public string UserID;
 	public int LoginID;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -14,5 +15,77 @@ public class StartTests
 		Game.Click("TapToStart");
 		Game.Click("LoginButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("Header/txtName") == "Alice", 4000));
+	}
+
+	[Fact]
+	public void AnEmptyNameAndAWrongTakeOverCodeAreRefused()
+	{
+		Game.Boot();
+		Game.Click("TapToStart");
+		Game.Click("LoginButton");
+		Game.Click("btnTakeOver");
+		Game.Type("idInputField", "WRONG");
+		Game.Type("passInputField", "pass");
+		Game.Click("TakeOverInputModal(Clone)/btnOk");
+		Assert.True(Engine.RunUntil(() => Game.Text("Base/Title") == "引き継ぎ失敗"));
+		Game.Click("Right");
+
+		Game.Click("TakeOverInputModal(Clone)/btnCancel");
+		Game.Click("btnNewUser");
+		Game.Click("AgreementConfirmModal(Clone)/btnOk");
+		Game.Click("PlayerNameInputModal(Clone)/btnOk");
+		Assert.Equal("プレイヤー名未入力", Game.Text("Base/Title"));
+	}
+
+	[Fact]
+	public void TakeOverMovesTheAccountToThisDevice()
+	{
+		Game.NewPlayerToMainPage("Carol");
+		var code = (Dictionary<string, object>)Game.Call(ConnectionCode.usr1230, new Dictionary<string, object> { { "password", "pw" } })["node_data"];
+
+		Game.Boot();
+		Game.Click("TapToStart");
+		Game.Click("LoginButton");
+		Game.Click("btnTakeOver");
+		Game.Type("idInputField", (string)code["continue_code"]);
+		Game.Type("passInputField", "pw");
+		Game.Click("TakeOverInputModal(Clone)/btnOk");
+		Assert.True(Engine.RunUntil(() => Game.Text("Base/Title") == "引き継ぎ成功"));
+		Game.Click("Right");
+		Game.Click("TapToStart");
+		Game.Click("LoginButton");
+		Game.Click("DownloadManager(Clone)/btnOk");
+		Assert.True(Engine.RunUntil(() => Game.Text("Header/txtName") == "Carol", 4000));
+	}
+
+	[Fact]
+	public void TitleMenuClearsTheCacheAndOpensTheNewsAndTheInquiry()
+	{
+		Game.Boot();
+		Game.Click("MenuButton");
+		Game.Click("NewsButton");
+		Assert.Equal(Config.INFO, Game.Text("txtUrl"));
+		Game.Click("InquiryButton");
+		Game.Click("Right");
+		Assert.True(Engine.RunUntil(() => Application.lastOpenedURL != null));
+		Assert.StartsWith("https://support.gameservice.example/contact/", Application.lastOpenedURL);
+		Game.Click("CacheClearButton");
+		Game.Click("Right");
+		Assert.True(Engine.RunUntil(() => Game.Text("Base/Title") == "キャッシュクリア完了"));
+	}
+
+	[Fact]
+	public void LpFullNoticeIsScheduledWhenThePlayerPausesTheGame()
+	{
+		Game.NewPlayerToMainPage();
+		var player = GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
+		player.action_point = 7;
+		player.action_point_gain_time = 120;
+		Game.Call(ConnectionCode.hom1210, new Dictionary<string, object>());
+		var logged = new List<string>();
+		Debug.logged += logged.Add;
+		Engine.Broadcast("OnApplicationPause", true);
+		Debug.logged -= logged.Add;
+		Assert.Contains(logged, line => line.StartsWith("[notification] in ") && line.Contains("ＬＰ最大まで回復！"));
 	}
 }
