@@ -5,15 +5,18 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void NewPlayerIsCreatedAndReachesTheMainPageThenLogsStraightInAgain()
+	public void NewPlayerIsCreatedAndReachesTheMainPageThenLogsStraightInAgainPastTheLoginBonus()
 	{
 		Game.NewPlayerToMainPage("Alice");
 		Assert.Equal("Alice", SingletonMonoBehaviour<UserData>.Instance.UserName);
 		Assert.Equal("10/10", Game.Text("txtLp"));
 
+		// the first login of the day shows the login bonus on the way
+		GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).login = 0;
 		Game.Boot(keepPlayer: true);
 		Game.Click("TapToStart");
 		Game.Click("LoginButton");
+		Assert.True(Game.WaitFor("LoginBonus"));
 		Assert.True(Engine.RunUntil(() => Game.Text("Header/txtName") == "Alice", 4000));
 	}
 
