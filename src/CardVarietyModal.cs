@@ -199,6 +199,7 @@ public class CardVarietyModal : MonoBehaviour
 		// Cards in Data
 		cardStatus = someCardStatus;
 		flagReinforceOrCraft = someReinforceOrCraft;
+		effectController = EffectController.Instance;
 
 		// Argument Set
 		if (someCloseEvent != null)
@@ -234,7 +235,7 @@ public class CardVarietyModal : MonoBehaviour
 			index: 0,
 			premium: cardStatus.premium,
 			num: 0,
-			craft: 0);
+			favorite: 0);
 
 		// 暗幕
 		imgGrayout.gameObject.SetActive(cardStatus.num != 0 ? false : !flagReinforceOrCraft);
@@ -412,7 +413,7 @@ public class CardVarietyModal : MonoBehaviour
 			index: 0,
 			premium: cardStatus.premium,
 			num: 0,
-			craft: 0);
+			favorite: 0);
 			// The reveal card shows the post-level-up status for a level-up, and the card as it is
 			// for a craft.
 			effectCardObject.GetComponent<CardImageUI>().SetStatus(_ , CARD_IMAGE_TYPE.DEFAULT);

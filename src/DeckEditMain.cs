@@ -185,7 +185,7 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
             var userData = (GameObject)Instantiate(Resources.Load("UserData"));
             userData.name = "UserData";
             SingletonMonoBehaviour<UserData>.Instance.SelectedJobType = JOB_TYPE.FIGHTER;
-            SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = SingletonMonoBehaviour<UserData>.Instance.GetUnusedDeckID();
+            SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = new DeckUnitController2().GetUnusedDeckID();
             this.isUnitTest = true;
         }
     }
@@ -1007,9 +1007,9 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
         // slots as they are at this point. isEditDeck compares against this snapshot.
         this.StartDeckCardIndexList = this.GetDeckCardIndexList();
 
-        // If no deck matches the selected ID, the first deck of the same job with an ID below 200
-        // is used instead, and SelectedDeckID is replaced with its ID.
-        if (UserDeckData == null)
+        // If no deck matches the selected ID, an automatic or starter deck (DeckEditType 1, 2)
+        // starts from the first deck of the same job with an ID below 200; a new deck starts empty.
+        if (UserDeckData == null && SingletonMonoBehaviour<UserData>.Instance.DeckEditType != 0)
         {
             var UserJobDeckList = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((data) =>
             {
@@ -1021,8 +1021,7 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
 
         if (UserDeckData != null)
         {
-            this.SelectedDeckID = UserDeckData.deck_id;
-            this.DeckName = UserDeckData.name;
+            this.DeckName = UserDeckData.deck_name;
             var index = 0;
             foreach (var cardMapNo in UserDeckData.card_map)
             {

@@ -91,7 +91,7 @@ public class DeckMenuModal : MonoBehaviour
         // deck. The new-deck types get a fresh unused id.
         SingletonMonoBehaviour<UserData>.Instance.DeckEditType = 0;
         SingletonMonoBehaviour<UserData>.Instance.SelectedJobType = Jobtype;
-        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = SingletonMonoBehaviour<UserData>.Instance.GetUnusedDeckID();
+        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = Deckunitcontroller2.GetUnusedDeckID();
         SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.DECKEDIT, true);
     }
 
@@ -100,7 +100,7 @@ public class DeckMenuModal : MonoBehaviour
     {
         SingletonMonoBehaviour<UserData>.Instance.DeckEditType = 1;
         SingletonMonoBehaviour<UserData>.Instance.SelectedJobType = Jobtype;
-        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = SingletonMonoBehaviour<UserData>.Instance.GetUnusedDeckID();
+        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = Deckunitcontroller2.GetUnusedDeckID();
         SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.DECKEDIT, true);
     }
 
@@ -169,7 +169,7 @@ public class DeckMenuModal : MonoBehaviour
     {
         SingletonMonoBehaviour<UserData>.Instance.DeckEditType = 2;
         SingletonMonoBehaviour<UserData>.Instance.SelectedJobType = Jobtype;
-        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = SingletonMonoBehaviour<UserData>.Instance.GetUnusedDeckID();
+        SingletonMonoBehaviour<UserData>.Instance.SelectedDeckID = Deckunitcontroller2.GetUnusedDeckID();
         SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.DECKEDIT, true);
     }
 

@@ -36,8 +36,8 @@ public static class BootScene
 			.Set("QuestScene", Scene("Quest"))
 			.Set("ArcadeScene", Scene("Arcade"))
 			.Set("BattleScene", BattleScene.Create())
-			.Set("DeckEditScene", Scene("DeckEdit"))
-			.Set("CardManagementScene", Scene("CardManagement"))
+			.Set("DeckEditScene", DeckScenes.DeckEdit())
+			.Set("CardManagementScene", DeckScenes.CardManagement())
 			.Set("StoryPlayBackScene", Scene("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
 			.Set("MenuScene", Scene("Menu"))
@@ -122,6 +122,7 @@ public static class BootScene
 	{
 		var scene = Scene("MainPage", typeof(MainPage));
 		Prefab.Child(scene, "Header", typeof(Header));
+		DeckScenes.DeckList(scene);
 		return scene;
 	}
 }

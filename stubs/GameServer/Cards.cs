@@ -24,7 +24,7 @@ namespace GameServer
 			int id = Num(q, "deck_id"), job = Num(q, "job_id");
 			JsonObject deck = p.Deck(id);
 			if (deck == null && !DeckRoom(p, id, job)) return Decks(p, 3);
-			if (deck == null) p.user_deck_data.Add(deck = new JsonObject { ["deck_id"] = id, ["deck_type"] = id >= 200 ? 2 : 0 });
+			if (deck == null) p.user_deck_data.Add(deck = new JsonObject { ["deck_id"] = id, ["deck_type"] = id >= 200 ? 2 : 0, ["deck_name"] = "新規デッキ" });
 			deck["deck_name"] = Program.Str(q, "name") ?? Data.Text(deck, "deck_name");
 			deck["job_id"] = job;
 			deck["card_map"] = new JsonArray(Ints(q, "card_map", null).Select(i => (JsonNode)(p.CardAt(i) != null ? i : 0)).ToArray());

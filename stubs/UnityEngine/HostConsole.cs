@@ -42,7 +42,7 @@ namespace UnityEngine
 			Engine.Broadcast("OnApplicationQuit");
 		}
 
-		/// <summary>One command: tree, click NAME, type NAME TEXT, call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
+		/// <summary>One command: tree, click NAME, drag NAME TONAME, type NAME TEXT, call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
 		public static string Execute(string command)
 		{
 			var words = command.Trim().Split(' ', 2);
@@ -54,13 +54,18 @@ namespace UnityEngine
 					case "": return "";
 					case "tree": return Tree();
 					case "click": EventSystem.Click(Find(rest)); return "clicked " + rest;
+					case "drag":
+						var ends = rest.Split(' ', 2);
+						GameObject from = Find(ends[0]), to = Find(ends[1]);
+						EventSystem.Drag(from, to.transform.position - from.transform.position);
+						return "dragged " + ends[0] + " to " + ends[1];
 					case "type":
 						var parts = rest.Split(' ', 2);
 						Find(parts[0]).GetComponent<InputField>().text = parts.Length > 1 ? parts[1] : "";
 						return "typed into " + parts[0];
 					case "call": return Call(rest);
 					case "wait": Engine.RunFrames(int.TryParse(rest, out var n) ? n : 1); return "waited " + rest;
-					default: return "unknown command: " + words[0] + " (tree, click NAME, type NAME TEXT, call TYPE.METHOD, wait N, quit)";
+					default: return "unknown command: " + words[0] + " (tree, click NAME, drag NAME TONAME, type NAME TEXT, call TYPE.METHOD, wait N, quit)";
 				}
 			}
 			catch (Exception e) { return "error: " + (e is TargetInvocationException t ? t.InnerException : e).Message; }
