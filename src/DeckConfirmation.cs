@@ -51,7 +51,7 @@ public class DeckConfirmation : MonoBehaviour
     public void CreateDeckList(int userdeckid)
     {
         var deckData = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.Find(x => x.deck_id == userdeckid);
-        // job_id picks both the job and its row in NowJobStatus: 11→0, 21→3, 31→6, 41→9. Any other
+        // job_id picks both the job and its row in NowJobStatus: 11→0, 21→4, 31→7, 41→10. Any other
         // id leaves m_jobType as it was.
         if (deckData.job_id == 11)
         {
@@ -60,17 +60,17 @@ public class DeckConfirmation : MonoBehaviour
         }
         else if (deckData.job_id == 21)
         {
-            RankDraw(3);
+            RankDraw(4);
             m_jobType = JOB_TYPE.NINJA;
         }
         else if (deckData.job_id == 31)
         {
-            RankDraw(6);
+            RankDraw(7);
             m_jobType = JOB_TYPE.ELF;
         }
         else if (deckData.job_id == 41)
         {
-            RankDraw(9);
+            RankDraw(10);
             m_jobType = JOB_TYPE.PRIEST;
         }
 

@@ -70,7 +70,7 @@ public static class DeckScenes
 			.Set("popupObjectList", popups)
 			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
 			.Set("btnViewTypeChange", new[] { "ViewAll", "ViewFighter", "ViewNinja", "ViewElf", "ViewPriest", "ViewCommon" }.Select(n => Prefab.Child(scene, n, typeof(Image), typeof(Button)).GetComponent<Button>()).ToList())
-			.Set("prefabCard", Prefab.Create("CollectionCard", typeof(CardCollectionCard)))
+			.Set("prefabCard", Prefab.Create("CollectionCard", typeof(CardCollectionCard)).GetComponent<CardCollectionCard>().Set("cardImageUI", null).gameObject)
 			.Set("prefabCardView", Prefab.Create("CollectionPage", typeof(CardCollectionCardParent)))
 			.Set("cardImageUi", CardImage())
 			.Set("levelSprite", Sprites("lv", 3)).Set("gaugeSprite", Sprites("gauge", 3));
@@ -100,7 +100,7 @@ public static class DeckScenes
 	static GameObject CardVariety()
 	{
 		var modal = Modal("CardVarietyModal", typeof(CardVarietyModal));
-		modal.GetComponent<CardVarietyModal>().Set("cardImageUi", CardImage()).Set("gaugeSpriteList", Sprites("gauge", 3));
+		modal.GetComponent<CardVarietyModal>().Set("cardImageUi", CardImage()).Set("gaugeSpriteList", Sprites("gauge", 3)).Set("effectController", null);
 		return modal;
 	}
 

@@ -100,14 +100,14 @@ namespace GameServer
 			return new { result = able ? 1 : 3, gold = p.gold, user_card_data = p.user_card_data };
 		}
 
-		// crd1230 {sell_list: [{index, num}]}: sell_g / sell_s a copy; selling a whole stack also pays for the copies its levels used; locked stacks stay
+		// crd1230 {sell_list: [{index, num}]}: sell_g / sell_s a copy; selling a whole stack also pays for the copies its levels used (locked ones too: CardSellModal asks first)
 		static object Sell(Player p, JsonElement q)
 		{
 			foreach (JsonObject item in Data.Objects(Data.Node(q, "sell_list")))
 			{
 				JsonObject card = p.CardAt(Data.Int(item, "index")), row = Data.Card(Data.Int(card, "card_id"));
 				int num = Math.Min(Data.Int(item, "num"), Data.Int(card, "num"));
-				if (card == null || num <= 0 || Data.Int(card, "favorite") == 1) continue;
+				if (card == null || num <= 0) continue;
 				card["num"] = Data.Int(card, "num") - num;
 				if (Data.Int(card, "num") == 0)
 				{
