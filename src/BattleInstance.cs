@@ -66,6 +66,7 @@ public partial class BattleInstance
 	static partial void LoadJobSP(int jobId, ref int spId);
 	static partial void LoadEnemySP(int enemyId, ref int spId);
 	static partial void LoadSP(int spId, ref int cost, ref int recast);
+	static partial void LoadSPSkills(int spId, List<BtSkill> skills);
 
 	/// <summary>
 	/// 新しいバトルを組む。前のバトルの状態・ログは捨てる。アクトはまだ出さない (BattleMain は
@@ -101,6 +102,7 @@ public partial class BattleInstance
 		foreach(BtPlayer player in players) {
 			if(0 < player.spId) {
 				LoadSP(player.spId, ref player.spCost, ref player.spRecast);
+				LoadSPSkills(player.spId, player.spSkills);
 			}
 		}
 
@@ -112,11 +114,10 @@ public partial class BattleInstance
 		if(enemy != null) {
 			AddCards(enemy, enemy.handCards, nodeData, "enemy_hand_cards");
 		}
-		// 山札 (QST1210.cs の deck_cards: index 無し)。無ければ引かない
-		if(nodeData.ContainsKey("deck_cards")) {
-			thisPlayer.hasDeck = true;
-			AddCards(thisPlayer, thisPlayer.deckCards, nodeData, "deck_cards");
-			Shuffle(thisPlayer.deckCards);
+		// 山札 (QST1210.cs の deck_cards: index 無し、敵は enemy_deck_cards)。無ければ引かない
+		SetDeck(thisPlayer, nodeData, "deck_cards");
+		if(enemy != null) {
+			SetDeck(enemy, nodeData, "enemy_deck_cards");
 		}
 		usedIndexes = new HashSet<int>();
 		foreach(BtPlayer player in players) {
@@ -367,7 +368,7 @@ public partial class BattleInstance
 				return false;
 			}
 			if(!isCheck) {
-				UseSP(player);
+				UseSP(player, spDic.ContainsKey("index") ? ToInt(spDic["index"]) : 0);
 			}
 			return true;
 		}
@@ -470,9 +471,10 @@ public partial class BattleInstance
 	}
 
 	/// <summary>
-	/// SP を使う。SP の技 (SPData.skill1〜5) は Skill が入るまで効果を持たない。
+	/// SP を使う: sp の後に技 (SPData.skill1〜5) ごとに skill を出す。技の value を対象の HP から引き (素朴な規則:
+	/// 効果の種類は持たない)、0 になったユニットは捨てる。targetIndex は選んだ対象 (SELECT_ENEMY)。
 	/// </summary>
-	private void UseSP(BtPlayer player)
+	private void UseSP(BtPlayer player, int targetIndex)
 	{
 		player.sp -= player.spCost;
 		player.recastTime = player.spRecast;
@@ -480,6 +482,59 @@ public partial class BattleInstance
 		spDic["sp_id"] = (long)player.spId;
 		spDic["cardarray"] = new List<object>();
 		AddAct(player, "sp", spDic);
+
+		foreach(BtSkill skill in player.spSkills) {
+			List<BtCard> targets = SkillTargets(player, skill.target, targetIndex);
+			List<object> cardArray = new List<object>();
+			foreach(BtCard target in targets) {
+				target.hp = Math.Max(0, target.hp - skill.damage);
+				cardArray.Add(CardObj(target, "def", target.hp, "value", -skill.damage));
+			}
+			Dictionary<string, object> skillDic = new Dictionary<string, object>();
+			skillDic["skill_id"] = (long)skill.skillId;
+			skillDic["use_card"] = (long)player.jobCard.index;
+			skillDic["cardarray"] = cardArray;
+			AddAct(player, "skill", skillDic);
+			foreach(BtCard target in targets) {
+				if(target != target.owner.jobCard && target.hp <= 0) {
+					Trash(target, "trash");
+				}
+			}
+			CheckEnd();
+			if(isEnd) {
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// 技の対象: SELECT_ENEMY は選んだ敵ユニット (無ければ最初の敵ユニット)、ENEMY_ALL は敵ユニット全部、ENEMY_PLAYER は
+	/// 敵プレイヤー、ENEMY_PLAYER_ENEMY_ALL はその両方、PLAYER は自分。他は対象無し。
+	/// </summary>
+	private List<BtCard> SkillTargets(BtPlayer player, SKILL_TARGET target, int targetIndex)
+	{
+		List<BtCard> units = new List<BtCard>();
+		List<BtCard> jobs = new List<BtCard>();
+		foreach(BtPlayer other in players.FindAll(p => p.group != player.group)) {
+			units.AddRange(other.fieldCards);
+			jobs.Add(other.jobCard);
+		}
+		switch(target) {
+		case SKILL_TARGET.SELECT_ENEMY:
+			BtCard select = units.Find(c => c.index == targetIndex);
+			return (select != null) ? new List<BtCard> { select } : units.GetRange(0, Math.Min(1, units.Count));
+		case SKILL_TARGET.ENEMY_ALL:
+			return units;
+		case SKILL_TARGET.ENEMY_PLAYER:
+			return jobs;
+		case SKILL_TARGET.ENEMY_PLAYER_ENEMY_ALL:
+			units.AddRange(jobs);
+			return units;
+		case SKILL_TARGET.PLAYER:
+			return new List<BtCard> { player.jobCard };
+		default:
+			return new List<BtCard>();
+		}
 	}
 
 	private void Retire(BtPlayer player)
@@ -542,7 +597,7 @@ public partial class BattleInstance
 			}
 		}
 		if(0 < player.spId && player.spCost <= player.sp && player.recastTime == 0) {
-			UseSP(player);
+			UseSP(player, 0);
 		}
 	}
 
@@ -702,6 +757,15 @@ public partial class BattleInstance
 		}
 	}
 
+	private void SetDeck(BtPlayer player, Dictionary<string, object> nodeData, string key)
+	{
+		if(nodeData.ContainsKey(key)) {
+			player.hasDeck = true;
+			AddCards(player, player.deckCards, nodeData, key);
+			Shuffle(player.deckCards);
+		}
+	}
+
 	private void Shuffle(List<BtCard> cards)
 	{
 		for(int i = cards.Count - 1; 0 < i; i--) {
@@ -807,6 +871,15 @@ public partial class BattleInstance
 		public List<BtCard>		handCards	= new List<BtCard>();
 		public List<BtCard>		fieldCards	= new List<BtCard>();
 		public List<BtCard>		deckCards	= new List<BtCard>();
+		public List<BtSkill>	spSkills	= new List<BtSkill>();
+	}
+
+	// SP の技: 対象と、対象の HP から引く値
+	private class BtSkill
+	{
+		public int				skillId;
+		public SKILL_TARGET		target;
+		public int				damage;
 	}
 
 	private class BtInput

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// BattleInstance の接続部: アクトと入力結果を BattleMain へ渡し、カード・SP・ジョブ・敵のマスタを
-/// csv (CardStatus, SPAttack, JOBSTATUS, BattleEnemy) から読む。BattleMain と一緒にビルドに入る。
+/// csv (CardStatus, SPAttack と Skill, JOBSTATUS, BattleEnemy) から読む。BattleMain と一緒にビルドに入る。
 /// </summary>
 public partial class BattleInstance
 {
@@ -51,6 +51,19 @@ public partial class BattleInstance
 		if(SPAttack.SpDic.ContainsKey(spId)) {
 			cost = SPAttack.SpDic[spId].cost;
 			recast = SPAttack.SpDic[spId].recast;
+		}
+	}
+
+	static partial void LoadSPSkills(int spId, List<BtSkill> skills)
+	{
+		if(SPAttack.SpDic.ContainsKey(spId)) {
+			foreach(Skill skill in new SPAttack(spId).skillList) {
+				BtSkill btSkill = new BtSkill();
+				btSkill.skillId = skill.skillId;
+				btSkill.target = skill.target;
+				btSkill.damage = skill.value;
+				skills.Add(btSkill);
+			}
 		}
 	}
 }
