@@ -94,4 +94,57 @@ public class BattleTests
 		Assert.InRange(userData.IsClear, 0, 2);
 		Assert.Equal((long)(userData.IsClear == 2 ? 2 : userData.IsClear), ((Dictionary<string, object>)userData.BattleLog)["win"]);
 	}
+
+	/// <summary>
+	/// One frame of a player's hand in a tutorial: taps the script's text away, does what the script waits for (the
+	/// card put where it says, the SP attack), and otherwise puts the cheapest affordable card into a free lane.
+	/// </summary>
+	static void PlayTutorialFrame()
+	{
+		var main = BattleMain.Instance;
+		if (main == null || !Started() || BattleHandCardUI.PutReserveCardIndex != 0) return;
+		var text = GameHost.Get<GameObject>(main.BattleUICanvas, "uiTextObject");
+		if (text != null) {
+			if (text.GetComponent<UIPointerClickObject>().clickTime <= 0) EventSystem.Click(text);
+			return;
+		}
+		var script = GameHost.Get<BattleObserver>(main, "battleScript");
+		int eventPut = GameHost.Get<int>(script, "putIndex"), eventSP = GameHost.Get<int>(script, "spId");
+		var job = Me().jobCard;
+		if (eventSP > 0) {
+			BattleCard target = Enemy().fieldCards.FirstOrDefault(c => c.battleCardObject != null);
+			if (target != null && job.sp >= job.spAttack1.spCost)
+				DragTo(GameHost.Get<BattleSPUI>(job.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI").gameObject, false, target.battlePosition);
+			return;
+		}
+		BattleCard card = eventPut > 0 ? Me().handCards.FirstOrDefault(c => c.index == eventPut)
+			: Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
+		int lane = eventPut > 0 ? script.getEventPutPosition() : Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
+		if (card != null && card.Cost <= Me().energy_f + 0.4f && lane > 0 && GameHost.Get<List<Dictionary<string, object>>>(main, "oActList").Count < 8)
+			DragTo(card.battleCardObject, true, lane);
+	}
+
+	[Fact]
+	public void NewPlayerPlaysTheFourTutorialBattlesThenGoesToTheMainPage()
+	{
+		var controller = BootBattle();
+		Assert.Equal(0, UserData.Instance.TutorialCount);
+		// as LoginSystem.NextScene sends a player whose tutorial count is under 4
+		controller.GotoNextScene(SceneName.TUTORIAL, true);
+		var scripts = new List<string>();
+		var counts = new List<int>();
+		GameHost.RunUntil(() => {
+			if (BattleMain.Instance != null && GameHost.Get<BattleObserver>(BattleMain.Instance, "battleScript")?.isObserve == true && !scripts.Contains("n" + UserData.Instance.TutorialCount))
+				scripts.Add("n" + UserData.Instance.TutorialCount);
+			if (counts.LastOrDefault() != UserData.Instance.TutorialCount) counts.Add(UserData.Instance.TutorialCount);
+			PlayTutorialFrame();
+			return GameObject.Find("MainPage") != null;
+		}, 60 * 60 * 20, "main page");
+
+		// each tutorial counted once won, on the server too; the first two led by their scripts
+		Assert.Equal(new List<int> { 0, 1, 2, 3, 4 }, counts.Prepend(0).Distinct().ToList());
+		Assert.Equal(new List<string> { "n0", "n1" }, scripts);
+		var login = (Dictionary<string, object>)GameHost.Call("usr1110", ConnectionCode.usr1110, new Dictionary<string, object>())["node_data"];
+		Assert.Equal(4L, login["tutorial_count"]);
+	}
 }
