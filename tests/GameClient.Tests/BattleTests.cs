@@ -147,4 +147,61 @@ public class BattleTests
 		var login = (Dictionary<string, object>)GameHost.Call("usr1110", ConnectionCode.usr1110, new Dictionary<string, object>())["node_data"];
 		Assert.Equal(4L, login["tutorial_count"]);
 	}
+
+	[Fact]
+	public void ReplayPlaysTheStoredActsWithItsSpeedAndStopControls()
+	{
+		var controller = BootBattle();
+		var userData = UserData.Instance;
+		// a quest battle played to its end, and reported as QuestMainController.ConnectQst1220 does: the server keeps it
+		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		userData.DataFromQst1210 = Json.Serialize(reply);
+		userData.Battletype = BattleMode.VSCPU;
+		controller.GotoNextScene(SceneName.BATTLE, true);
+		GameHost.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "quest battle");
+		var played = ((List<object>)userData.BattleActarray).Cast<Dictionary<string, object>>().Select(a => (Dictionary<string, object>)a["act"]).ToList();
+		GameHost.Call("qst1220", ConnectionCode.qst1220, new Dictionary<string, object> {
+			{ "win", userData.IsClear }, { "battle_log", userData.BattleLog }, { "inputarray", userData.BattleInputarray }, { "actarray", userData.BattleActarray } });
+		var list = (List<object>)((Dictionary<string, object>)GameHost.Call("rep1110", ConnectionCode.rep1110, new Dictionary<string, object>())["node_data"])["replay_list"];
+
+		// as the arena's replay list leaves it
+		userData.replayId = System.Convert.ToInt32(((Dictionary<string, object>)list[0])["replay_id"]);
+		userData.replayType = ReplayType.Myself;
+		userData.Battletype = BattleMode.REPLAY;
+		controller.GotoNextScene(SceneName.BATTLE, true);
+		// rep1120's act list, as the replay is set up with it
+		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList") != null, 600, "replay set-up");
+		var replayed = GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").ToList();
+		Assert.Equal(played.Select(a => (long)a["num"]), replayed.Select(a => (long)a["num"]));
+		GameHost.RunUntil(Started, 1200, "replay start");
+		var canvas = BattleMain.Instance.BattleUICanvas;
+		var stop = GameHost.Get<GameObject>(canvas, "replayStopObject");
+		var speed = GameHost.Get<GameObject>(canvas, "replaySpeedObject");
+		Assert.True(stop.activeSelf && speed.activeSelf);
+
+		// no input is taken in a replay
+		Assert.False(BattleMain.Instance.IActionPutStartEnabled(Me().handCards[0]));
+
+		// stop: no act is played while stopped; play again
+		Engine.RunFrames(120);
+		EventSystem.Click(stop);
+		int left = GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count;
+		Engine.RunFrames(300);
+		Assert.Equal(left, GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count);
+		Assert.True(BattleWait.isPause);
+		EventSystem.Click(stop);
+		Assert.False(BattleWait.isPause);
+
+		// speed: 2x, then 3x
+		EventSystem.Click(speed);
+		Assert.Equal(2f, GameHost.Get<float>(BattleMain.Instance, "replaySpeed"));
+		EventSystem.Click(speed);
+		Engine.RunFrames(2);
+		Assert.Equal(3f, BattleWait.timeScale);
+
+		// the replay plays the stored acts to the same end, then goes to the arena
+		var main = BattleMain.Instance;
+		GameHost.RunUntil(() => GameObject.Find("Arcade") != null, 60 * 400, "replay end");
+		Assert.Equal(userData.IsClear, GameHost.Get<int>(main, "winNum"));
+	}
 }
