@@ -152,12 +152,12 @@ public partial class QuestMainController : SceneRoot
         // Assumes page keys run 1..N; the entry at key Count is taken as the newest area. With
         // three pages, key 3 gives the latest page ID.
         var latestPageID = this.GetPageMapDataDic[this.GetPageMapDataDic.Values.Count].GetPageID;
-        // A new area is only reported when a prior page was recorded, the return state is 3, and
-        // the newest page ID now exceeds it; this branch only logs and does not set
-        // isLatestMapOpen.
+        // A new area is reported when a prior page was recorded, the return state is 3, and the
+        // newest page ID now exceeds it; InitQuestReturn then plays the new-area effect.
         if (SingletonMonoBehaviour<UserData>.Instance.LastMapPageID != 0 && SingletonMonoBehaviour<UserData>.Instance.IsClear == 3 && latestPageID > SingletonMonoBehaviour<UserData>.Instance.LastMapPageID)
         {
             Debug.Log("新エリア開放！::" + latestPageID);
+            isLatestMapOpen = true;
         }
 
         // Zero means no page was saved yet, so the newest page is shown and stored for next time.
