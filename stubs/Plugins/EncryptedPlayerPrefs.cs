@@ -8,4 +8,5 @@ public static class EncryptedPlayerPrefs
 	public static float GetFloat(string key, float defaultValue = 0f) { return PlayerPrefs.GetFloat(key, defaultValue); }
 	public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
 	public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
+	public static void SetFloat(string key, float value) { PlayerPrefs.SetFloat(key, value); }
 }

@@ -42,7 +42,7 @@ namespace UnityEngine
 			Engine.Broadcast("OnApplicationQuit");
 		}
 
-		/// <summary>One command: tree, click NAME, type NAME TEXT, call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
+		/// <summary>One command: tree, click NAME, type NAME TEXT (a slider: its value), call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
 		public static string Execute(string command)
 		{
 			var words = command.Trim().Split(' ', 2);
@@ -56,6 +56,8 @@ namespace UnityEngine
 					case "click": EventSystem.Click(Find(rest)); return "clicked " + rest;
 					case "type":
 						var parts = rest.Split(' ', 2);
+						var slider = Find(parts[0]).components.OfType<Slider>().FirstOrDefault();
+						if (slider != null) { slider.value = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture); return "slid " + parts[0]; }
 						Find(parts[0]).GetComponent<InputField>().text = parts.Length > 1 ? parts[1] : "";
 						return "typed into " + parts[0];
 					case "call": return Call(rest);
