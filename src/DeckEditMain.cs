@@ -1036,6 +1036,7 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
                     if (card != null)
                     {
                         this.deckAccessorDic[deckObject].cardStatus = card;
+                        this.deckAccessorDic[deckObject].SetActiveForCardStatus();
                     }
                 }
                 index++;

@@ -48,7 +48,7 @@ public static class DeckScenes
 	{
 		var scene = BootScene.Scene("DeckEdit", typeof(DeckEditMain));
 		var main = scene.GetComponent<DeckEditMain>();
-		main.Set("deckBaseObject", Slots(scene, "DeckArea", "Deck", -300f))
+		main.Set("cardImageUIPrefab", CardImage()).Set("deckBaseObject", Slots(scene, "DeckArea", "Deck", -300f))
 			.Set("scrollBaseObject", Slots(scene, "CardList", "Card", 200f))
 			.Set("jobSwitchButton", Switch(scene, "JobSwitch", "JobAll", "JobOwn", "JobCommon"))
 			.Set("modeSwitchButton", Switch(scene, "ModeSwitch", "ModeDeck", "ModeCraft"));
@@ -75,6 +75,16 @@ public static class DeckScenes
 			.Set("cardImageUi", CardImage())
 			.Set("levelSprite", Sprites("lv", 3)).Set("gaugeSprite", Sprites("gauge", 3));
 		return scene;
+	}
+
+	/// <summary>The profile modal (the arena's replay list opens it): ten main deck slots with their buttons, and the grade emblems.</summary>
+	public static GameObject Profile()
+	{
+		var modal = Modal("ProfileModal", typeof(ProfileModal));
+		var slots = Enumerable.Range(0, 10).Select(i => Prefab.Child(modal, "MainDeckCard" + i, typeof(Image), typeof(Button))).ToList();
+		modal.GetComponent<ProfileModal>().Set("cardImageUi", CardImage()).Set("cardDetailModal", CardDetail()).Set("gradeImageList", Sprites("grade", 11))
+			.Set("btnMainDeckCardList", slots.Select(s => s.GetComponent<Button>()).ToList()).Set("objMainDeckCardParentList", slots);
+		return modal;
 	}
 
 	/// <summary>The card detail, sell and level-up/craft modals on a component that opens them.</summary>
