@@ -33,16 +33,16 @@ public static class BootScene
 			.Set("LoginScene", LoginScene())
 			.Set("MainPageScene", MainPageScene())
 			.Set("LoginBonus", Splash("LoginBonus", SceneName.MAINPAGE))
-			.Set("QuestScene", Scene("Quest"))
+			.Set("QuestScene", QuestScene.Create())
 			.Set("ArcadeScene", Scene("Arcade"))
 			.Set("BattleScene", BattleScene.Create())
 			.Set("DeckEditScene", Scene("DeckEdit"))
 			.Set("CardManagementScene", Scene("CardManagement"))
-			.Set("StoryPlayBackScene", Scene("StoryPlayBack"))
+			.Set("StoryPlayBackScene", QuestScene.Story("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
 			.Set("MenuScene", Scene("Menu"))
 			.Set("TutorialScene", Scene("Tutorial", typeof(TutorialMain)))
-			.Set("Storytest", Scene("StoryTest"));
+			.Set("Storytest", QuestScene.Story("StoryTest"));
 	}
 
 	/// <summary>A scene prefab carrying its root class.</summary>
@@ -122,6 +122,12 @@ public static class BootScene
 	{
 		var scene = Scene("MainPage", typeof(MainPage));
 		Prefab.Child(scene, "Header", typeof(Header));
+		var missions = Prefab.Child(scene, "MissionButton", typeof(Image), typeof(Button), typeof(MissionButton)).GetComponent<MissionButton>();
+		missions.GetComponent<Button>().onClick.AddPersistentListener(missions, "OnClickThisButton");
+		var window = Modal("MissionWindow", typeof(MissionWindow), "MissionWindow", "MissionListBG");
+		Prefab.Child(window, "CloseButton", typeof(Image), typeof(Button));
+		missions.Set("m_button", missions.GetComponent<Button>()).Set("MissonPopUp", window);
+		scene.GetComponent<MainPage>().Set("m_missionButton", missions);
 		return scene;
 	}
 }
