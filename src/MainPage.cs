@@ -24,7 +24,7 @@ public class MainPage : SceneRoot
 		{
 			DoneHOM1210(data);
 		});
-		while (m_isLoaded)
+		while (!m_isLoaded)
 		{
 			yield return null;
 		}
