@@ -36,8 +36,8 @@ public static class BootScene
 			.Set("QuestScene", QuestScene.Create())
 			.Set("ArcadeScene", Scene("Arcade"))
 			.Set("BattleScene", BattleScene.Create())
-			.Set("DeckEditScene", Scene("DeckEdit"))
-			.Set("CardManagementScene", Scene("CardManagement"))
+			.Set("DeckEditScene", DeckScenes.DeckEdit())
+			.Set("CardManagementScene", DeckScenes.CardManagement())
 			.Set("StoryPlayBackScene", QuestScene.Story("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
 			.Set("MenuScene", Scene("Menu"))
@@ -128,6 +128,7 @@ public static class BootScene
 		Prefab.Child(window, "CloseButton", typeof(Image), typeof(Button));
 		missions.Set("m_button", missions.GetComponent<Button>()).Set("MissonPopUp", window);
 		scene.GetComponent<MainPage>().Set("m_missionButton", missions);
+		DeckScenes.DeckList(scene);
 		return scene;
 	}
 }

@@ -24,7 +24,7 @@ namespace GameServer
 			int id = Num(q, "deck_id"), job = Num(q, "job_id");
 			JsonObject deck = p.Deck(id);
 			if (deck == null && !DeckRoom(p, id, job)) return Decks(p, 3);
-			if (deck == null) p.user_deck_data.Add(deck = new JsonObject { ["deck_id"] = id, ["deck_type"] = id >= 200 ? 2 : 0 });
+			if (deck == null) p.user_deck_data.Add(deck = new JsonObject { ["deck_id"] = id, ["deck_type"] = id >= 200 ? 2 : 0, ["deck_name"] = "新規デッキ" });
 			deck["deck_name"] = Program.Str(q, "name") ?? Data.Text(deck, "deck_name");
 			deck["job_id"] = job;
 			deck["card_map"] = new JsonArray(Ints(q, "card_map", null).Select(i => (JsonNode)(p.CardAt(i) != null ? i : 0)).ToArray());
@@ -100,14 +100,14 @@ namespace GameServer
 			return new { result = able ? 1 : 3, gold = p.gold, user_card_data = p.user_card_data };
 		}
 
-		// crd1230 {sell_list: [{index, num}]}: sell_g / sell_s a copy; selling a whole stack also pays for the copies its levels used; locked stacks stay
+		// crd1230 {sell_list: [{index, num}]}: sell_g / sell_s a copy; selling a whole stack also pays for the copies its levels used (locked ones too: CardSellModal asks first)
 		static object Sell(Player p, JsonElement q)
 		{
 			foreach (JsonObject item in Data.Objects(Data.Node(q, "sell_list")))
 			{
 				JsonObject card = p.CardAt(Data.Int(item, "index")), row = Data.Card(Data.Int(card, "card_id"));
 				int num = Math.Min(Data.Int(item, "num"), Data.Int(card, "num"));
-				if (card == null || num <= 0 || Data.Int(card, "favorite") == 1) continue;
+				if (card == null || num <= 0) continue;
 				card["num"] = Data.Int(card, "num") - num;
 				if (Data.Int(card, "num") == 0)
 				{

@@ -42,7 +42,7 @@ namespace UnityEngine
 			Engine.Broadcast("OnApplicationQuit");
 		}
 
-		/// <summary>One command: tree, click NAME, type NAME TEXT (a slider: its value), call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
+		/// <summary>One command: tree, click NAME, drag NAME TONAME, type NAME TEXT (a slider: its value), call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
 		public static string Execute(string command)
 		{
 			var words = command.Trim().Split(' ', 2);
@@ -54,6 +54,11 @@ namespace UnityEngine
 					case "": return "";
 					case "tree": return Tree();
 					case "click": EventSystem.Click(Find(rest)); return "clicked " + rest;
+					case "drag":
+						var ends = rest.Split(' ', 2);
+						GameObject from = Find(ends[0]), to = Find(ends[1]);
+						EventSystem.Drag(from, to.transform.position - from.transform.position);
+						return "dragged " + ends[0] + " to " + ends[1];
 					case "type":
 						var parts = rest.Split(' ', 2);
 						var slider = Find(parts[0]).components.OfType<Slider>().FirstOrDefault();
@@ -62,7 +67,7 @@ namespace UnityEngine
 						return "typed into " + parts[0];
 					case "call": return Call(rest);
 					case "wait": Engine.RunFrames(int.TryParse(rest, out var n) ? n : 1); return "waited " + rest;
-					default: return "unknown command: " + words[0] + " (tree, click NAME, type NAME TEXT, call TYPE.METHOD, wait N, quit)";
+					default: return "unknown command: " + words[0] + " (tree, click NAME, drag NAME TONAME, type NAME TEXT, call TYPE.METHOD, wait N, quit)";
 				}
 			}
 			catch (Exception e) { return "error: " + (e is TargetInvocationException t ? t.InnerException : e).Message; }
