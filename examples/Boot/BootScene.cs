@@ -40,7 +40,7 @@ public static class BootScene
 			.Set("CardManagementScene", Scene("CardManagement"))
 			.Set("StoryPlayBackScene", Scene("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
-			.Set("MenuScene", Scene("Menu"))
+			.Set("MenuScene", MenuScene())
 			.Set("TutorialScene", Scene("Tutorial"))
 			.Set("Storytest", Scene("StoryTest"));
 	}
@@ -122,6 +122,17 @@ public static class BootScene
 	{
 		var scene = Scene("MainPage", typeof(MainPage));
 		Prefab.Child(scene, "Header", typeof(Header));
+		return scene;
+	}
+
+	static GameObject MenuScene()
+	{
+		var scene = Scene("Menu", typeof(MenuSceneManager));
+		scene.GetComponent<MenuSceneManager>()
+			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
+			.Set("prefabWebview", Modal("WebviewModal", typeof(WebviewModal)));
+		// the special shop's rows sit deeper in the shelf than blank placeholders reach
+		scene.GetComponentInChildren<MenuShopSpecialDisplay>().Set("objPrefabScrollItem", Prefab.Create("MenuShopSpecialScrollItem", typeof(MenuShopSpecialScrollItemPrefab)));
 		return scene;
 	}
 }
