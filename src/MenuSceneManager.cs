@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
@@ -111,9 +110,10 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 	/// </summary>
 	public override IEnumerator SceneStart()
 	{
-		foreach (var popup in new PopupBase[] { presentReceivePopup, shopBuyPopup, shopRecoveryPopup, plNameChangePopup, inheritingConfirmPopup, inheritingCompletePopup, oneBtnPopup, twoBtnPopup })
+		// 画面もポップアップも、開くまでは隠しておく
+		foreach (var view in Displays.Concat(new PopupBase[] { presentReceivePopup, shopBuyPopup, shopRecoveryPopup, plNameChangePopup, inheritingConfirmPopup, inheritingCompletePopup, oneBtnPopup, twoBtnPopup }))
 		{
-			popup.gameObject.SetActive(false);
+			view.gameObject.SetActive(false);
 		}
 		UpdateHeader();
 		btnBack.onClick.AddListener(() => SettingDisplay(backDisplayList[(int)nowDisplayType]));
@@ -663,7 +663,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 	}
 
 	/// <summary>
-	/// 空の名前と NGWordList に当たる名前は送らない
+	/// 空の名前は送らない。名前の中身はサーバーが確かめる
 	/// </summary>
 	private void PLNameChangeOk()
 	{
@@ -673,17 +673,12 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 			OpenOneBtnPopup("プレイヤー名未入力", "プレイヤー名を入力してください");
 			return;
 		}
-		if (NGWordList.NGWord.Any(word => Regex.IsMatch(name, word)))
-		{
-			OpenOneBtnPopup("プレイヤー名変更", "入力されたプレイヤー名に\n不適切な文字列が含まれています");
-			return;
-		}
 
 		Connect<NodeData>(ConnectionCode.usr1250, new Dictionary<string, object> { { "name", name } }, (Success) =>
 		{
 			if (Success.result != 1)
 			{
-				OpenOneBtnPopup("プレイヤー名変更", "プレイヤー名を変更できませんでした");
+				OpenOneBtnPopup("プレイヤー名変更", "プレイヤー名を変更できませんでした\n入力されたプレイヤー名に\n不適切な文字列が含まれている可能性があります");
 				return;
 			}
 			plNameChangePopup.gameObject.SetActive(false);

@@ -22,6 +22,7 @@ public static class Game
 	{
 		StartServer();
 		if (!keepPlayer) Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", Path.Combine(Path.GetTempPath(), "gameclient-test-" + Guid.NewGuid().ToString("N")));
+		if (!keepPlayer) Caching.CleanCache();	// a new device holds no downloaded bundles
 		Mcrypt.ReqestCryptKey = Mcrypt.ResponseCryptKey = Mcrypt.MasterDataCryptKey = Key;
 		Engine.Reset();
 		BootScene.Build();
