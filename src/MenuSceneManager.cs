@@ -116,6 +116,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 			view.gameObject.SetActive(false);
 		}
 		UpdateHeader();
+		headerObject.GetComponent<Header>().SettingTitleView("メニュー");
 		btnBack.onClick.AddListener(() => SettingDisplay(backDisplayList[(int)nowDisplayType]));
 		SettingDisplay(DisplayType.Entrance);
 
