@@ -40,7 +40,7 @@ public static class BootScene
 			.Set("CardManagementScene", DeckScenes.CardManagement())
 			.Set("StoryPlayBackScene", QuestScene.Story("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
-			.Set("MenuScene", Scene("Menu"))
+			.Set("MenuScene", MenuScene())
 			.Set("TutorialScene", Scene("Tutorial", typeof(TutorialMain)))
 			.Set("Storytest", QuestScene.Story("StoryTest"));
 	}
@@ -129,6 +129,17 @@ public static class BootScene
 		missions.Set("m_button", missions.GetComponent<Button>()).Set("MissonPopUp", window);
 		scene.GetComponent<MainPage>().Set("m_missionButton", missions);
 		DeckScenes.DeckList(scene);
+		return scene;
+	}
+
+	static GameObject MenuScene()
+	{
+		var scene = Scene("Menu", typeof(MenuSceneManager));
+		scene.GetComponent<MenuSceneManager>()
+			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
+			.Set("prefabWebview", Modal("WebviewModal", typeof(WebviewModal)));
+		// the special shop's rows sit deeper in the shelf than blank placeholders reach
+		scene.GetComponentInChildren<MenuShopSpecialDisplay>().Set("objPrefabScrollItem", Prefab.Create("MenuShopSpecialScrollItem", typeof(MenuShopSpecialScrollItemPrefab)));
 		return scene;
 	}
 }
