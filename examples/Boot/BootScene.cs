@@ -33,16 +33,16 @@ public static class BootScene
 			.Set("LoginScene", LoginScene())
 			.Set("MainPageScene", MainPageScene())
 			.Set("LoginBonus", Splash("LoginBonus", SceneName.MAINPAGE))
-			.Set("QuestScene", Scene("Quest"))
+			.Set("QuestScene", QuestScene.Create())
 			.Set("ArcadeScene", Scene("Arcade"))
 			.Set("BattleScene", BattleScene.Create())
 			.Set("DeckEditScene", DeckScenes.DeckEdit())
 			.Set("CardManagementScene", DeckScenes.CardManagement())
-			.Set("StoryPlayBackScene", Scene("StoryPlayBack"))
+			.Set("StoryPlayBackScene", QuestScene.Story("StoryPlayBack"))
 			.Set("GachaScene", Scene("Gacha"))
-			.Set("MenuScene", Scene("Menu"))
+			.Set("MenuScene", MenuScene())
 			.Set("TutorialScene", Scene("Tutorial", typeof(TutorialMain)))
-			.Set("Storytest", Scene("StoryTest"));
+			.Set("Storytest", QuestScene.Story("StoryTest"));
 	}
 
 	/// <summary>A scene prefab carrying its root class.</summary>
@@ -122,7 +122,24 @@ public static class BootScene
 	{
 		var scene = Scene("MainPage", typeof(MainPage));
 		Prefab.Child(scene, "Header", typeof(Header));
+		var missions = Prefab.Child(scene, "MissionButton", typeof(Image), typeof(Button), typeof(MissionButton)).GetComponent<MissionButton>();
+		missions.GetComponent<Button>().onClick.AddPersistentListener(missions, "OnClickThisButton");
+		var window = Modal("MissionWindow", typeof(MissionWindow), "MissionWindow", "MissionListBG");
+		Prefab.Child(window, "CloseButton", typeof(Image), typeof(Button));
+		missions.Set("m_button", missions.GetComponent<Button>()).Set("MissonPopUp", window);
+		scene.GetComponent<MainPage>().Set("m_missionButton", missions);
 		DeckScenes.DeckList(scene);
+		return scene;
+	}
+
+	static GameObject MenuScene()
+	{
+		var scene = Scene("Menu", typeof(MenuSceneManager));
+		scene.GetComponent<MenuSceneManager>()
+			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
+			.Set("prefabWebview", Modal("WebviewModal", typeof(WebviewModal)));
+		// the special shop's rows sit deeper in the shelf than blank placeholders reach
+		scene.GetComponentInChildren<MenuShopSpecialDisplay>().Set("objPrefabScrollItem", Prefab.Create("MenuShopSpecialScrollItem", typeof(MenuShopSpecialScrollItemPrefab)));
 		return scene;
 	}
 }
