@@ -158,6 +158,24 @@ public class DeckTests
 	}
 
 	[Fact]
+	public void TheActiveDeckIsChosenInTheQuestsDeckChoice()
+	{
+		NewPlayer();
+		StarterDeck();
+		Assert.True(Engine.RunUntil(() => !SceneController.Instance.Footer.GetComponent<FooterVer2>().flagFooterButtonStop));
+		UserData.Instance.ClearQuestID = Server().clear_quest_id = 3;
+		Tap("btnQuest");
+		Tap("leftBtn");
+		Tap("MapIcon2/iconBtn");
+		Tap("Episode2");
+		// the open list puts the newest fighter deck first
+		Tap("btnModeChange");
+		Tap("DeckRow0/btnSelect");
+		Assert.True(Engine.RunUntil(() => UserData.Instance.NowSelectDeckID == 201));
+		Assert.Equal(201, Server().deck_display);
+	}
+
+	[Fact]
 	public void DeckIsViewedRenamedAndDeleted()
 	{
 		NewPlayer();
