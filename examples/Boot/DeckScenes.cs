@@ -73,7 +73,8 @@ public static class DeckScenes
 			.Set("prefabCard", Prefab.Create("CollectionCard", typeof(CardCollectionCard)).GetComponent<CardCollectionCard>().Set("cardImageUI", null).gameObject)
 			.Set("prefabCardView", Prefab.Create("CollectionPage", typeof(CardCollectionCardParent)))
 			.Set("cardImageUi", CardImage())
-			.Set("levelSprite", Sprites("lv", 3)).Set("gaugeSprite", Sprites("gauge", 3));
+			.Set("levelSprite", Sprites("lv", 3)).Set("gaugeSprite", Sprites("gauge", 3))
+			.Set("paramFlickMargin", 100).Set("paramDragSensitivity", 1f).Set("paramFlickAnimationTime", 0.2f);
 		return scene;
 	}
 

@@ -117,13 +117,15 @@ namespace UnityEngine.EventSystems
 			Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
 		}
 
-		/// <summary>A drag from the object by the given distance: begin, drag and end.</summary>
+		/// <summary>A drag from the object by the given distance: begin, drag and end; the mouse position follows the finger.</summary>
 		public static void Drag(GameObject target, Vector2 delta)
 		{
 			var data = new PointerEventData(current) { position = target.transform.position, pointerDrag = target };
+			Input.mousePosition = data.position;
 			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
 			data.position += delta; data.delta = delta;
+			Input.mousePosition = data.position;
 			Send<IDragHandler>(target, h => h.OnDrag(data));
 			Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
 			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));

@@ -241,6 +241,12 @@ public class CardCollectionTests
 		Tap("btnSort");
 		Tap("btnReset");
 		Tap("btnDecision");
+		// all seventeen cards: a swipe to the left turns to the second page
+		Tap("ViewAll");
+		HostConsole.Execute("drag CollectionCard(Clone)#1 CollectionPage(Clone)#1");
+		Assert.True(Engine.RunUntil(() => Game.Text("txtPageCount") == "2 / 2"));
+		Engine.RunFrames(30);
+		Tap("ViewFighter");
 
 		OpenCard(1);
 		Tap("btnLockTypeChange");
