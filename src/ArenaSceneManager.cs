@@ -94,7 +94,7 @@ public class ArenaSceneManager : SceneRoot
     private NodeDataPRM1280 nodeDataPRM1280 = new NodeDataPRM1280();
     private NodeDataREP1110Or1130 nodedataREP1110Or1130 = new NodeDataREP1110Or1130();
 
-    private DisplayType nowDisplayType = DisplayType.None; // 現在表示しているディスプレイ種別
+    private DisplayType nowDisplayType = DisplayType.Top; // 現在表示しているディスプレイ種別
     private ReplayType replayType = ReplayType.None; // リプレイ種別
     private int rankingViewRequestType; // ランキングでアクセスするview内容
     private int rankingViewRequestPage; // ランキングでアクセスするページ

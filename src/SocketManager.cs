@@ -37,6 +37,8 @@ public class SocketManager : SingletonMonoBehaviour<SocketManager>
     {
         // Any callback left from an earlier connect that never finished is dropped here.
         wsc1220EndAction = null;
+        _ConnectStart = false;
+        _wsc1220Send = false;
         if (someWsc1220EndAction != null)
         {
             wsc1220EndAction = someWsc1220EndAction;
@@ -147,8 +149,8 @@ public class SocketManager : SingletonMonoBehaviour<SocketManager>
         // socket does not ping again.
         SingletonMonoBehaviour<SocketManager>.Instance.socket.Off("connect", PreOnConnect);
 
-        // Only the first png3110 sends wsc2110. ReConnectDone clears this flag so the login can
-        // run again.
+        // Only the first png3110 sends wsc2110. ConnectDone and ReConnectDone clear this flag so the
+        // login can run again.
         if (!_ConnectStart)
         {
             _ConnectStart = true;

@@ -9,7 +9,9 @@ public static class BootScene
 	public static void Build()
 	{
 		Resources.Register("UserData", Prefab.Create("UserData", typeof(UserData)));
-		Resources.Register("SocketController", Prefab.Create("SocketController", typeof(SocketManager), typeof(SocketIO.SocketIOComponent)));
+		var socketController = Prefab.Create("SocketController", typeof(SocketManager), typeof(SocketIO.SocketIOComponent));
+		socketController.GetComponent<SocketManager>().Set("socket", socketController.GetComponent<SocketIO.SocketIOComponent>());
+		Resources.Register("SocketController", socketController);
 
 		new GameObject("EventSystem", typeof(EventSystem));
 		new GameObject("GameManager", typeof(GameManager));
@@ -34,7 +36,7 @@ public static class BootScene
 			.Set("MainPageScene", MainPageScene())
 			.Set("LoginBonus", Splash("LoginBonus", SceneName.MAINPAGE))
 			.Set("QuestScene", QuestScene.Create())
-			.Set("ArcadeScene", Scene("Arcade"))
+			.Set("ArcadeScene", ArenaScene.Create())
 			.Set("BattleScene", BattleScene.Create())
 			.Set("DeckEditScene", DeckScenes.DeckEdit())
 			.Set("CardManagementScene", DeckScenes.CardManagement())

@@ -1,0 +1,271 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using BattleCard = BattleMain.BattleCard;
+using BattlePlayer = BattleMain.BattlePlayer;
+using Server = GameServer;
+
+public class ArenaTests
+{
+	/// <summary>A new player on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
+	static Server.Player OpenArena()
+	{
+		Game.NewPlayerToMainPage();
+		Assert.True(Engine.RunUntil(() => !UnityEngine.Object.FindObjectOfType<FooterVer2>().flagFooterButtonStop));
+		Game.Click("btnArcade");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"), HostConsole.Tree());
+		((JsonObject)Server.Data.Get("arena", "battle"))["turn_ms"] = 100;
+		return Server.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
+	}
+
+	static BattlePlayer Me() { return GameHost.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[0]; }
+
+	/// <summary>Plays the online battle to its end; a finger puts the cheapest card it can pay for into a free lane, when it puts at all.</summary>
+	static void PlayBattle(bool somePuts)
+	{
+		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isBattleStart"), 60 * 120, "battle start");
+		GameHost.RunUntil(() => {
+			var main = BattleMain.Instance;
+			if (main == null) return true;
+			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
+			int lane = Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
+			if (somePuts && card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0) {
+				var slot = main.BattleFieldCanvas.GetBattlePositionTransform(true, lane);
+				var panel = card.battleCardObject.transform.parent;
+				Vector3 delta = slot.localPosition - panel.localPosition + panel.position - card.battleCardObject.transform.position;
+				EventSystem.Drag(card.battleCardObject, new Vector2(delta.x, delta.y));
+			}
+			return false;
+		}, 60 * 60 * 10, "battle end");
+		Assert.True(Game.WaitFor("ArcadeVer2Result"), HostConsole.Tree());
+	}
+
+	[Fact]
+	public void FreeAndClassMatchesAreFoundPlayedAndEndWithTheResultAndRewardPages()
+	{
+		var player = OpenArena();
+		Assert.Equal("ファイターデッキ", Game.Text("ArcadeVer2Top/DeckSelectModule/txtDeckName"));
+
+		// free match: cards put through mbt1220 (answered in the socket's input_array), gold for the result
+		Game.Click("btnFreeMatch");
+		GameHost.RunUntil(() => BattleMain.Instance != null, 60 * 120, "battle");
+		Assert.Equal(player.match.mid, UserData.Instance.MatchingID);
+		PlayBattle(true);
+		bool won = Game.Find("objWinImage") != null;
+		Assert.Equal("フリーマッチ", Game.Text("ArcadeVer2Result/txtTitle"));
+		Assert.Equal(won ? "+100" : "+30", Game.Text("ArcadeVer2Result/txtGold"));
+		Game.Click("btnDisplay");
+		Assert.True(Game.WaitFor("ArcadeVer2ResultReward"));
+		Assert.Equal("勝敗報酬", Game.Text("ArcadeVer2ResultReward/scrollContent/ArcadeVer2ResultRewardScrollItem(Clone)/txtRewardType"));
+		Assert.Equal(won ? "100" : "30", Game.Text("ArcadeVer2ResultRewardScrollItemChild(Clone)/txtCount"));
+		Game.Click("btnDisplay");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+
+		// class match, lost (no card put) from 100 points: the trophies go down 20 and the grade with them
+		player.point = 100;
+		Game.Click("btnClassMatch");
+		PlayBattle(false);
+		Assert.Equal("ランクマッチ", Game.Text("ArcadeVer2Result/txtTitle"));
+		Assert.NotNull(Game.Find("objLoseImage"));
+		Assert.Equal(new[] { "-20", "100", "80" }, new[] { "txtTrophy", "txtTrophyResultBefore", "txtTrophyResultAfter" }.Select(t => Game.Text("ArcadeVer2Result/" + t)));
+		Assert.Equal("グレード 9 → 10 に降格しました！", Game.Text("ArcadeVer2Result/txtAnnounce"));
+		Game.Click("btnDisplay");
+		Game.Click("btnDisplay");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.Equal("80pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+	}
+
+	/// <summary>A player made on the server alone (no client), hosting a private room; its number.</summary>
+	static int HostRoom(string someName)
+	{
+		lock (Server.Program.StateLock)
+		{
+			var host = Server.Player.Create(Guid.NewGuid().ToString("N"), someName);
+			Server.Room.Create(host);
+			return host.room.num;
+		}
+	}
+
+	static void PressNumber(string someDigits)
+	{
+		foreach (char digit in someDigits) Game.Click("btnInput" + digit);
+	}
+
+	[Fact]
+	public void PrivateRoomIsCreatedWithItsNumberEnteredByNumberAndLeft()
+	{
+		var player = OpenArena();
+		// created: the room shows its number; the host leaving dissolves it
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomCreate");
+		Assert.True(Game.WaitFor("ArcadeVer2Room"));
+		var room = player.room;
+		Assert.True(Engine.RunUntil(() => Game.Text("txtRoomNumber") == "ルームID : " + room.num));
+		Game.Click("btnBack");
+		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.Equal("ルームが解散されました", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.True(room.dissolved);
+
+		// another player's room entered by its number on the pad: five digits are not taken
+		string number = HostRoom("ホスト").ToString();
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomEntry");
+		PressNumber(number.Substring(0, 5));
+		Assert.Equal(number.Substring(0, 5), Game.Text("txtRoomID"));
+		Game.Click("btnDecision");
+		Engine.RunFrames(60);
+		Assert.NotNull(Game.Find("ArcadeVer2RoomIDInput"));
+		PressNumber(number.Substring(5));
+		Game.Click("btnDecision");
+		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ホスト"));
+		Assert.Equal(2, player.room.members.Count);
+
+		// the guest leaves; the room stays with its host
+		room = player.room;
+		Game.Click("btnBack");
+		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.Null(player.room);
+		Assert.Single(room.members);
+	}
+
+	[Fact]
+	public void RankingPagesTurnAndFindThePlayer()
+	{
+		var player = OpenArena();
+		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 2000 + i;
+		player.point = 1500;
+		int pages = (Server.Player.All.Count() + 3 - 1) / 30 + 1;
+		Game.Click("btnRanking");
+		Assert.True(Game.WaitFor("ArcadeVer2Ranking"));
+		var ranking = UnityEngine.Object.FindObjectOfType<ArcadeVer2Ranking>();
+		Assert.Equal("1 / " + pages, ranking.txtPage.text);
+		Assert.False(ranking.btnBeforePage.interactable);
+		Func<string> first = () => ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().FirstOrDefault()?.txtRanking.text;
+		Assert.True(Engine.RunUntil(() => first() == "1位"));
+
+		Game.Click("btnAfterPage");
+		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "2 / " + pages));
+		Assert.True(Engine.RunUntil(() => first() == "31位"));
+
+		// the player's own page marks the player's row and shows the player's ranking
+		Game.Click("btnMyRanking");
+		Assert.True(Engine.RunUntil(() => ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().Any(r => r.txtAnnounce.text == "あなた")));
+		Assert.Equal("ランキング : 41位", ranking.txtRanking.text);
+		Assert.Equal("Ｌトロフィー : 500pt", ranking.txtTrophy.text);
+	}
+
+	[Fact]
+	public void RewardListsShowEachKind()
+	{
+		OpenArena();
+		Game.Click("btnReward");
+		Assert.True(Game.WaitFor("ArcadeVer2Reward"));
+		var reward = UnityEngine.Object.FindObjectOfType<ArcadeVer2Reward>();
+		Func<string[]> rows = () => reward.scrollContent.GetComponentsInChildren<ArcadeVer2RewardScrollItem>()
+			.Select(r => r.txtCondition.text + " " + string.Join(",", r.rewardCase.GetComponentsInChildren<ArcadeVer2RewardScrollItemChild>().Select(c => c.txtCount.text))).ToArray();
+		Assert.Equal(new[] { "GRADE ６ ×1000", "GRADE １ ×5" }, rows());
+		Assert.False(reward.btnGradeReachingReward.interactable);
+		Game.Click("btnRankingReward");
+		Assert.Equal(new[] { "1位 ~ 10位 ×10" }, rows());
+		Game.Click("btnGradeEvaluationReward");
+		Assert.Empty(rows());
+	}
+
+	[Fact]
+	public void ReplayIsChosenFromTheListAndPlayedBack()
+	{
+		var player = OpenArena();
+		// a free match the server kept: its set-up and acts (a turn, then the player's win)
+		lock (Server.Program.StateLock)
+		{
+			var acts = JsonNode.Parse("[{\"act\":{\"num\":1,\"player\":1,\"t_start\":{\"energy\":2,\"energy_up\":0.5,\"turn\":0}}},{\"act\":{\"num\":2,\"b_end\":{\"win\":1,\"time_up\":0}}}]");
+			Server.Replay.Store(player.guid, 31, 1, 1, Server.Codes.Setup(1, 1, Server.Seat.Of(player, 1).side, Server.Seat.Rival().side), acts,
+				Server.Replay.Group(1, player.name, 11, player.user_code, 1), Server.Replay.Group(2, "ライバル", 21, "RIVAL", 3));
+		}
+		Game.Click("btnReplay");
+		Assert.True(Game.WaitFor("btnGotoReplay"));
+		Assert.Equal(new[] { "フリー", "勝利" }, new[] { "txtBattleMode", "txtOther" }.Select(Game.Text));
+		Game.Click("btnGotoReplay");
+		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isReplay"), 600, "replay");
+		var main = BattleMain.Instance;
+		// played to the stored end, then back to the arena with the list open again
+		GameHost.RunUntil(() => Game.Find("btnGotoReplay") != null, 60 * 120, "back to the list");
+		Assert.Equal(1, GameHost.Get<int>(main, "winNum"));
+		Assert.NotNull(Game.Find("ArcadeVer2Top"));
+	}
+
+	[Fact]
+	public void RoomNumberPadKeepsSixDigitsAndAnUnknownRoomIsReported()
+	{
+		var player = OpenArena();
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomEntry");
+		// clear takes back the last digit; a seventh digit is dropped
+		PressNumber("12");
+		Game.Click("btnClear");
+		PressNumber("3456789");
+		Assert.Equal("134567", Game.Text("txtRoomID"));
+		Game.Click("btnDecision");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.Contains("ルームが見つかりませんでした", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.Null(player.room);
+	}
+
+	[Fact]
+	public void MatchingCancelledOrLeftUnansweredGoesBackToTheTop()
+	{
+		var player = OpenArena();
+		Game.Click("btnFreeMatch");
+		// cancel is taken once the lobby is entered (lby1210 answered)
+		var arena = GameHost.Root<ArenaSceneManager>();
+		Assert.True(Engine.RunUntil(() => GameHost.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start"));
+		Game.Click("btnCancel");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.Equal(0, player.battle_type);
+
+		// a lobby that no longer holds the player (result 11) is left by the client itself, with a notice
+		Game.Click("btnClassMatch");
+		Assert.True(Engine.RunUntil(() => player.battle_scene == 10));
+		lock (Server.Program.StateLock) Server.Lobby.Leave(player);
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+		Assert.True(Engine.RunUntil(() => Game.Text("Message") == "マッチング相手が\n見つかりませんでした"));
+	}
+
+	[Fact]
+	public void ExpelledGuestLeavesTheRoomAndBothSidesAreTold()
+	{
+		var player = OpenArena();
+		// the player's room, joined by a guest on the server; the player expels the guest
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomCreate");
+		Assert.True(Engine.RunUntil(() => player.room != null));
+		lock (Server.Program.StateLock) Server.Room.Join(Server.Player.Create(Guid.NewGuid().ToString("N"), "ゲスト"), player.room.num);
+		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ゲスト", 1000));
+		Game.Click("btnExpel");
+		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Assert.True(Engine.RunUntil(() => Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain") == "ゲストをルームから追い出しました"));
+		Assert.Single(player.room.members);
+		Game.Click("ArcadeVer2CommonUsePopupAtOneButton(Clone)/btn1");
+		Game.Click("btnBack");
+		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
+
+		// the player, a guest in another's room, is expelled by its host
+		int number = HostRoom("ホスト");
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomEntry");
+		PressNumber(number.ToString());
+		Game.Click("btnDecision");
+		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ホスト"));
+		var host = player.room.members.First(m => m.is_host == 1).player;
+		lock (Server.Program.StateLock) Server.Room.Expel(host, player.guid);
+		Assert.True(Engine.RunUntil(() => Game.Find("ArcadeVer2Top") != null, 1000));
+		Assert.Equal("ルームから追い出されました", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.Null(player.room);
+	}
+}
