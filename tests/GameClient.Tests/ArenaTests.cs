@@ -10,6 +10,8 @@ using Server = GameServer;
 
 public class ArenaTests
 {
+	const string One = "ArcadeVer2CommonUsePopupAtOneButton(Clone)/", Two = "ArcadeVer2CommonUsePopupAtTwoButton(Clone)/";
+
 	/// <summary>A new player on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
 	static Server.Player OpenArena()
 	{
@@ -101,13 +103,13 @@ public class ArenaTests
 		// created: the room shows its number; the host leaving dissolves it
 		Game.Click("btnPrivateMatch");
 		Game.Click("btnRoomCreate");
-		Assert.True(Game.WaitFor("ArcadeVer2Room"));
+		Assert.True(Engine.RunUntil(() => player.room != null));
 		var room = player.room;
 		Assert.True(Engine.RunUntil(() => Game.Text("txtRoomNumber") == "ルームID : " + room.num));
 		Game.Click("btnBack");
-		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Game.Click(Two + "btn2");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
-		Assert.Equal("ルームが解散されました", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.Equal("ルームが解散されました", Game.Text(One + "txtMain"));
 		Assert.True(room.dissolved);
 
 		// another player's room entered by its number on the pad: five digits are not taken
@@ -127,7 +129,7 @@ public class ArenaTests
 		// the guest leaves; the room stays with its host
 		room = player.room;
 		Game.Click("btnBack");
-		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
+		Game.Click(Two + "btn2");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.Null(player.room);
 		Assert.Single(room.members);
@@ -212,7 +214,7 @@ public class ArenaTests
 		Assert.Equal("134567", Game.Text("txtRoomID"));
 		Game.Click("btnDecision");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
-		Assert.Contains("ルームが見つかりませんでした", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.Contains("ルームが見つかりませんでした", Game.Text(One + "txtMain"));
 		Assert.Null(player.room);
 	}
 
@@ -240,21 +242,6 @@ public class ArenaTests
 	public void ExpelledGuestLeavesTheRoomAndBothSidesAreTold()
 	{
 		var player = OpenArena();
-		// the player's room, joined by a guest on the server; the player expels the guest
-		Game.Click("btnPrivateMatch");
-		Game.Click("btnRoomCreate");
-		Assert.True(Engine.RunUntil(() => player.room != null));
-		lock (Server.Program.StateLock) Server.Room.Join(Server.Player.Create(Guid.NewGuid().ToString("N"), "ゲスト"), player.room.num);
-		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ゲスト", 1000));
-		Game.Click("btnExpel");
-		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
-		Assert.True(Engine.RunUntil(() => Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain") == "ゲストをルームから追い出しました"));
-		Assert.Single(player.room.members);
-		Game.Click("ArcadeVer2CommonUsePopupAtOneButton(Clone)/btn1");
-		Game.Click("btnBack");
-		Game.Click("ArcadeVer2CommonUsePopupAtTwoButton(Clone)/btn2");
-		Assert.True(Game.WaitFor("ArcadeVer2Top"));
-
 		// the player, a guest in another's room, is expelled by its host
 		int number = HostRoom("ホスト");
 		Game.Click("btnPrivateMatch");
@@ -262,10 +249,21 @@ public class ArenaTests
 		PressNumber(number.ToString());
 		Game.Click("btnDecision");
 		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ホスト"));
-		var host = player.room.members.First(m => m.is_host == 1).player;
-		lock (Server.Program.StateLock) Server.Room.Expel(host, player.guid);
+		lock (Server.Program.StateLock) Server.Room.Expel(player.room.members.First(m => m.is_host == 1).player, player.guid);
 		Assert.True(Engine.RunUntil(() => Game.Find("ArcadeVer2Top") != null, 1000));
-		Assert.Equal("ルームから追い出されました", Game.Text("ArcadeVer2CommonUsePopupAtOneButton(Clone)/txtMain"));
+		Assert.Equal("ルームから追い出されました", Game.Text(One + "txtMain"));
 		Assert.Null(player.room);
+
+		// the player's own room, joined by a guest; the player expels the guest
+		Game.Click(One + "btn1");
+		Game.Click("btnPrivateMatch");
+		Game.Click("btnRoomCreate");
+		Assert.True(Engine.RunUntil(() => player.room != null));
+		lock (Server.Program.StateLock) Server.Room.Join(Server.Player.Create(Guid.NewGuid().ToString("N"), "ゲスト"), player.room.num);
+		Assert.True(Engine.RunUntil(() => Game.Text("txtOpponentName") == "ゲスト", 1000));
+		Game.Click("btnExpel");
+		Game.Click(Two + "btn2");
+		Assert.True(Engine.RunUntil(() => Game.Text(One + "txtMain") == "ゲストをルームから追い出しました"));
+		Assert.Single(player.room.members);
 	}
 }
