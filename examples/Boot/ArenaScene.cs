@@ -30,7 +30,7 @@ public static class ArenaScene
 		scene.GetComponent<ArenaSceneManager>()
 			.Set("displayObjectList", displays)
 			.Set("popupObjectList", popups)
-			.Set("profileModal", BootScene.Modal("ProfileModal", typeof(ProfileModal)))
+			.Set("profileModal", DeckScenes.Profile())
 			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
 			.Set("spriteItem", Sprites("item", 6))
 			.Set("spriteGrade", Sprites("grade", 11));
