@@ -12,10 +12,11 @@ public class Header : SingletonMonoBehaviour<Header>
 	[SerializeField] private Text txtCrystal;
 	[SerializeField] private Text txtTitle;
 
-	public void Initalize(NodeHead data, string name)
+	public void Initalize(NodeHead data, string titletext)
 	{
-		if (!string.IsNullOrEmpty(name)) {
-			txtName.SetText(name);
+		txtName.SetText(SingletonMonoBehaviour<UserData>.Instance.UserName);
+		if (!string.IsNullOrEmpty(titletext)) {
+			txtTitle.SetText(titletext);
 		}
 		txtLp.SetText("{0}/{1}", data.action_point, data.action_point_max);
 		txtGold.SetText(data.gold);
