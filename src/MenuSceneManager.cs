@@ -82,6 +82,8 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 
 	[SerializeField]
 	private GameObject prefabWebview;
+	[SerializeField]
+	private GameObject prefabProfile;
 
 	private bool flagLoaded = false;
 	private DisplayType nowDisplayType = DisplayType.None;
@@ -174,6 +176,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 			entranceDisplay.btnGotoShop.onClick.AddListener(() => SettingDisplay(DisplayType.Shop));
 			entranceDisplay.btnGotoConfig.onClick.AddListener(() => SettingDisplay(DisplayType.Config));
 			entranceDisplay.btnGotoPurchaselog.onClick.AddListener(() => SettingDisplay(DisplayType.Purchaselog));
+			entranceDisplay.btnOpenProfile.onClick.AddListener(() => ModalWindow.ModalObject(prefabProfile).GetComponent<ProfileModal>().Init());
 			entranceDisplay.btnOpenInfo.onClick.AddListener(() => OpenWebview("お知らせ", Config.INFO));
 			entranceDisplay.btnOpenHelp.onClick.AddListener(() => OpenWebview("ヘルプ", Config.HELP()));
 			entranceDisplay.btnOpenRule.onClick.AddListener(() => OpenWebview("利用規約", Config.RULE()));

@@ -134,9 +134,13 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void InfoHelpRuleAndEnquiryOpen()
+	public void ProfileInfoHelpRuleAndEnquiryOpen()
 	{
 		OpenMenu();
+		Game.Click("btnOpenProfile");
+		Until(() => Game.Text("ProfileModal(Clone)/txtUserName") == "Menu", "the profile did not come");
+		Game.Click("ProfileModal(Clone)/btnClose");
+		Engine.RunFrames(30);
 		foreach (var entry in new[] { "btnOpenInfo", "btnOpenHelp", "btnOpenRule" })
 		{
 			Game.Click(entry);
