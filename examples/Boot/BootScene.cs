@@ -141,21 +141,9 @@ public static class BootScene
 		scene.GetComponent<MenuSceneManager>()
 			.Set("headerObject", Prefab.Child(scene, "Header", typeof(Header)))
 			.Set("prefabWebview", Modal("WebviewModal", typeof(WebviewModal)))
-			.Set("prefabProfile", ProfileModal());
+			.Set("prefabProfile", DeckScenes.Profile());
 		// the special shop's rows sit deeper in the shelf than blank placeholders reach
 		scene.GetComponentInChildren<MenuShopSpecialDisplay>().Set("objPrefabScrollItem", Prefab.Create("MenuShopSpecialScrollItem", typeof(MenuShopSpecialScrollItemPrefab)));
 		return scene;
-	}
-
-	/// <summary>The profile modal: a card image prefab, the eleven grade sprites and the main deck's ten card slots with their buttons.</summary>
-	public static GameObject ProfileModal()
-	{
-		var modal = Modal("ProfileModal", typeof(ProfileModal));
-		modal.GetComponent<ProfileModal>()
-			.Set("cardImageUi", Prefab.Create("CardImageUI", typeof(CardImageUI)))
-			.Set("gradeImageList", Enumerable.Range(1, 11).Select(i => { var s = Sprite.Create(null, new Rect(), Vector2.zero); s.name = "grade" + i; return s; }).ToList())
-			.Set("btnMainDeckCardList", Enumerable.Range(0, 10).Select(i => Prefab.Child(modal, "btnMainDeckCard" + i, typeof(Image), typeof(Button)).GetComponent<Button>()).ToList())
-			.Set("objMainDeckCardParentList", Enumerable.Range(0, 10).Select(i => Prefab.Child(modal, "objMainDeckCardParent" + i)).ToList());
-		return modal;
 	}
 }
