@@ -1,6 +1,5 @@
 // The boot scene, laid out as the Unity scene and prefabs would hold it: the managers, SceneController with one prefab per scene, and the Resources prefabs.
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -53,7 +53,7 @@ namespace UnityEngine
 				{
 					case "": return "";
 					case "tree": return Tree();
-					case "click": EventSystem.Click(Find(rest)); return "clicked " + rest;
+					case "click": return EventSystem.Click(Find(rest)) ? "clicked " + rest : "input is off (a request is in flight): not clicked";
 					case "drag":
 						var ends = rest.Split(' ', 2);
 						GameObject from = Find(ends[0]), to = Find(ends[1]);

@@ -108,13 +108,15 @@ namespace UnityEngine.EventSystems
 		public bool IsPointerOverGameObject() { return false; }
 
 		/// <summary>A finger on the object: pointer down, up and click, each to the nearest object in its parents that handles it, as Unity sends them.</summary>
-		public static void Click(GameObject target)
+		/// <returns>false when input is off (the EventSystem is disabled, as while a request is in flight).</returns>
+		public static bool Click(GameObject target)
 		{
-			if (current != null && !current.enabled) { Debug.LogWarning("input is blocked (EventSystem disabled)"); return; }
+			if (current != null && !current.enabled) return false;
 			var data = new PointerEventData(current) { position = target.transform.position, pointerPress = target };
 			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
 			Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+			return true;
 		}
 
 		/// <summary>A drag from the object by the given distance: begin, drag and end; the mouse position follows the finger.</summary>

@@ -198,7 +198,7 @@ public class ArenaTests
 		// played to the stored end, then back to the arena with the list open again
 		GameHost.RunUntil(() => Game.Find("btnGotoReplay") != null, 60 * 120, "back to the list");
 		Assert.Equal(1, GameHost.Get<int>(main, "winNum"));
-		Assert.NotNull(Game.Find("ArcadeVer2Top"));
+		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 	}
 
 	[Fact]
@@ -222,10 +222,13 @@ public class ArenaTests
 	public void MatchingCancelledOrLeftUnansweredGoesBackToTheTop()
 	{
 		var player = OpenArena();
+		// no rival comes while this test waits, however slowly its frames run
+		var arenaData = Server.Data.Get("arena", "battle").Parent.AsObject();
+		arenaData["polls_before_rival"] = 1000000;
 		Game.Click("btnFreeMatch");
 		// cancel is taken once the lobby is entered (lby1210 answered)
 		var arena = GameHost.Root<ArenaSceneManager>();
-		Assert.True(Engine.RunUntil(() => GameHost.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start"));
+		Assert.True(Engine.RunUntil(() => GameHost.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start" && !GameHost.Get<bool>(arena, "flagBtnEventRun")));
 		Game.Click("btnCancel");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.Equal(0, player.battle_type);
@@ -236,6 +239,7 @@ public class ArenaTests
 		lock (Server.Program.StateLock) Server.Lobby.Leave(player);
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.True(Engine.RunUntil(() => Game.Text("Message") == "マッチング相手が\n見つかりませんでした"));
+		arenaData["polls_before_rival"] = 3;
 	}
 
 	[Fact]

@@ -64,7 +64,8 @@ public static class Game
 	public static void Click(string name)
 	{
 		Assert.True(WaitFor(name), "no " + name + " to click");
-		Assert.StartsWith("clicked", HostConsole.Execute("click " + name));
+		// a finger taps again while the screen takes no input (a request in flight)
+		Assert.True(Engine.RunUntil(() => HostConsole.Execute("click " + name).StartsWith("clicked")), "input stayed off");
 		Engine.RunFrames(2);
 	}
 
