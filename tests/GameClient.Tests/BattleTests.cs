@@ -35,6 +35,15 @@ public class BattleTests
 		EventSystem.Drag(dragged, new Vector2(delta.x, delta.y));
 	}
 
+	/// <summary>A quest battle started as QuestMainController.ConnectQst1210 leaves it.</summary>
+	static void StartQuestBattle(SceneController controller)
+	{
+		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		UserData.Instance.DataFromQst1210 = Json.Serialize(reply);
+		UserData.Instance.Battletype = BattleMode.VSCPU;
+		controller.GotoNextScene(SceneName.BATTLE, true);
+	}
+
 	static bool Started() { return BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isBattleStart"); }
 
 	[Fact]
@@ -42,11 +51,7 @@ public class BattleTests
 	{
 		var controller = BootBattle();
 		var userData = UserData.Instance;
-		// as QuestMainController.ConnectQst1210 leaves it
-		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
-		userData.DataFromQst1210 = Json.Serialize(reply);
-		userData.Battletype = BattleMode.VSCPU;
-		controller.GotoNextScene(SceneName.BATTLE, true);
+		StartQuestBattle(controller);
 		GameHost.RunUntil(Started, 1200, "battle start");
 
 		// a card that costs more than the energy is refused by BattleMain's own check: it goes back to the hand
@@ -154,10 +159,7 @@ public class BattleTests
 		var controller = BootBattle();
 		var userData = UserData.Instance;
 		// a quest battle played to its end, and reported as QuestMainController.ConnectQst1220 does: the server keeps it
-		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
-		userData.DataFromQst1210 = Json.Serialize(reply);
-		userData.Battletype = BattleMode.VSCPU;
-		controller.GotoNextScene(SceneName.BATTLE, true);
+		StartQuestBattle(controller);
 		GameHost.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "quest battle");
 		var played = ((List<object>)userData.BattleActarray).Cast<Dictionary<string, object>>().Select(a => (Dictionary<string, object>)a["act"]).ToList();
 		GameHost.Call("qst1220", ConnectionCode.qst1220, new Dictionary<string, object> {
