@@ -9,8 +9,6 @@ public class UserDeckData
 
 	public string deck_name { get; set; }
 
-	public string name { get; set; }
-
 	public int deck_type { get; set; }
 
 	public int job_id { get; set; }
