@@ -143,7 +143,7 @@ public class QuestTests
 			if (tap != null && tap.clickTime <= 0) EventSystem.Click(tap.gameObject);
 			Engine.RunFrames(10);
 		}
-		Assert.Equal(new[] { "真世界グノウシアは「審判の時代」を迎えた。", "旅を始めよう。" }, pages);
+		Assert.Equal(new[] { "世界は「審判の時代」を迎えた。", "旅を始めよう。" }, pages);
 		Assert.Equal(3, Player().clear_quest_id);
 		// page 2 is new: its effect asks to move there
 		Assert.True(Game.WaitFor("Right", 600));
