@@ -16,6 +16,9 @@ namespace GameServer
 		public const int Resource = 1;
 
 		public static readonly object StateLock = new object();
+
+		// a test's own hook on the reply's JSON (a broken reply for the client's error paths); null in a run
+		public static Func<string, string> ReplyHook;
 		static string apiPath, bundlePath, requestKey, responseKey;
 
 		public static int Main(string[] args)
@@ -188,6 +191,7 @@ namespace GameServer
 					reply = JsonSerializer.Serialize(Dispatch(code, sid, param), Bundles.JsonOptions);
 				}
 			}
+			if (ReplyHook != null) reply = ReplyHook(reply);
 			return Crypto.Encrypt(Crypto.Frame(reply), responseKey);
 		}
 

@@ -10,14 +10,19 @@ public class NetworkManagerTests
 		SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect(code, param, done);
 	}
 
-	[Fact]
-	public void ANodeErrorShowsTheErrorAndGoesBackToTheTitle()
+	[Theory]
+	[InlineData(null)]
+	[InlineData("node_head")]
+	[InlineData("node_data")]
+	public void ANodeErrorOrAReplyWithoutHeadOrDataShowsTheErrorAndGoesBackToTheTitle(string dropped)
 	{
 		Game.Boot();
 		Game.Click("TapToStart");
 		bool answered = false;
-		Send(ConnectionCode.hom1210, s => answered = true);
-		Assert.True(Game.WaitFor("Right"));
+		// a sid with no account gets node_error; otherwise a good reply loses one of its parts
+		if (dropped != null) GameServer.Program.ReplyHook = json => json.Replace("\"" + dropped + "\"", "\"dropped_" + dropped + "\"");
+		try { Send(dropped == null ? ConnectionCode.hom1210 : ConnectionCode.usr1110, s => answered = true); Assert.True(Game.WaitFor("Right")); }
+		finally { GameServer.Program.ReplyHook = null; }
 		Assert.Equal("通信エラー", Game.Text("Base/Title"));
 		Game.Click("Right");
 		Assert.True(Game.WaitFor("TapToStart"));
