@@ -13,7 +13,7 @@ public class BattleRulesTests
 	/// <summary>A quest battle from qst1210 (its time changed when asked), left to play itself to its end; its acts.</summary>
 	static List<Dictionary<string, object>> PlayQuest(int time, Action<BattleMain> atStart = null)
 	{
-		var controller = GameHost.Boot(new Dictionary<string, GameObject> { { "BattleScene", BattleScene.Create() }, { "QuestScene", GameHost.Scene("Quest", null) } });
+		var controller = GameHost.Boot();
 		GameHost.LogIn();
 		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
 		if (time > 0) ((Dictionary<string, object>)reply["node_data"])["time"] = (long)time;

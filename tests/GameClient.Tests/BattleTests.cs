@@ -11,13 +11,7 @@ public class BattleTests
 {
 	static SceneController BootBattle()
 	{
-		var controller = GameHost.Boot(new Dictionary<string, GameObject> {
-			{ "BattleScene", BattleScene.Create() },
-			{ "TutorialScene", GameHost.Scene("Tutorial", typeof(TutorialMain)) },
-			{ "QuestScene", GameHost.Scene("Quest", null) },
-			{ "MainPageScene", GameHost.Scene("MainPage", null) },
-			{ "ArcadeScene", GameHost.Scene("Arcade", null) },
-		});
+		var controller = GameHost.Boot();
 		GameHost.LogIn();
 		return controller;
 	}

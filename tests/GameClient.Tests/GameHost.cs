@@ -9,16 +9,11 @@ using UnityEngine;
 /// </summary>
 public static class GameHost
 {
-	/// <summary>The boot scene (its scene prefabs are the start's); the given ones are not needed.</summary>
-	public static SceneController Boot(Dictionary<string, GameObject> scenes)
+	/// <summary>The boot scene, with the start's scene prefabs.</summary>
+	public static SceneController Boot()
 	{
 		Game.Boot();
 		return SceneController.Instance;
-	}
-
-	public static GameObject Scene(string name, Type root)
-	{
-		return null;
 	}
 
 	/// <summary>Makes an account (usr1210) and logs in (usr1110) as LoginSystem does, then downloads and loads the bundles.</summary>
