@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// BattleInstance の接続部: アクトと入力結果を BattleMain へ渡し、カード・SP・ジョブ・敵のマスタを
+/// BattleInstance の接続部: アクトと入力結果を BattleMain へ渡し、カード・技・SP・ジョブ・敵のマスタを
 /// csv (CardStatus, SPAttack と Skill, JOBSTATUS, BattleEnemy) から読む。BattleMain と一緒にビルドに入る。
 /// </summary>
 public partial class BattleInstance
@@ -29,7 +29,9 @@ public partial class BattleInstance
 		card.cost = status.cost;
 		card.atk = status.atk;
 		card.hp = status.def;
+		card.hpMax = status.def;
 		card.charge = status.charge;
+		card.skills = status.skillList.ConvertAll(ToBtSkill);
 	}
 
 	static partial void LoadJobSP(int jobId, ref int spId)
@@ -57,13 +59,37 @@ public partial class BattleInstance
 	static partial void LoadSPSkills(int spId, List<BtSkill> skills)
 	{
 		if(SPAttack.SpDic.ContainsKey(spId)) {
-			foreach(Skill skill in new SPAttack(spId).skillList) {
-				BtSkill btSkill = new BtSkill();
-				btSkill.skillId = skill.skillId;
-				btSkill.target = skill.target;
-				btSkill.damage = skill.value;
-				skills.Add(btSkill);
-			}
+			skills.AddRange(new SPAttack(spId).skillList.ConvertAll(ToBtSkill));
 		}
+	}
+
+	static partial void LoadEnemyLines(int enemyId, ref int messageCount, ref int seCount)
+	{
+		if(BattleEnemy.EnemyDic.ContainsKey(enemyId)) {
+			messageCount = BattleEnemy.EnemyDic[enemyId].messageArray.Length;
+			seCount = BattleEnemy.EnemyDic[enemyId].seArray.Length;
+		}
+	}
+
+	static partial void LoadCardIds(List<int> cardIds)
+	{
+		cardIds.AddRange(CardStatus.CardStatusDic.Keys);
+	}
+
+	private static BtSkill ToBtSkill(Skill skill)
+	{
+		BtSkill btSkill = new BtSkill();
+		btSkill.skillId = skill.skillId;
+		btSkill.trigger = skill.trigger;
+		btSkill.con1 = skill.con1;
+		btSkill.con2 = skill.con2;
+		btSkill.conP = skill.conP;
+		btSkill.target = skill.target;
+		btSkill.effect = skill.effect;
+		btSkill.continuation = skill.continuation;
+		btSkill.p1 = skill.EffP1;
+		btSkill.p2 = skill.EffP2;
+		btSkill.value = skill.value;
+		return btSkill;
 	}
 }

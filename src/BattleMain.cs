@@ -356,7 +356,7 @@ public class BattleMain : SceneRoot, IBattleCardUI, IBattleHandCardUI, IBattleSP
 					isPutAct = true;
 					actParamDic = (Dictionary<string, object>)oActDic["put"];
 				}
-				if(oActDic.ContainsKey("dd")) {
+				else if(oActDic.ContainsKey("dd")) {
 					isDeckDamageAct = true;
 					actParamDic = (Dictionary<string, object>)oActDic["dd"];
 				}
