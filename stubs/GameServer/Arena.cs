@@ -36,7 +36,7 @@ namespace GameServer
 		static int lastMid;
 		public readonly int mid = ++lastMid, battle_type, room_num, seed = Random.Shared.Next(1, int.MaxValue);
 		public readonly List<Seat> seats;
-		public readonly List<JsonObject> acts = new List<JsonObject>(), inputs = new List<JsonObject>();
+		public readonly List<JsonObject> acts = new List<JsonObject>();
 		// the winning group (= seat number), 0 a draw, -1 still on
 		public int winner = -1;
 
@@ -322,10 +322,7 @@ namespace GameServer
 		{
 			Match m = p.match;
 			if (m == null || m.winner >= 0) return new { result = 12, input_num = 0 };
-			JsonNode input = Data.Node(q, "input");
-			m.inputs.Add(new JsonObject { ["player"] = m.SeatOf(p).num, ["input_num"] = m.inputs.Count + 1, ["input"] = input });
-			if (input is JsonObject o && o.ContainsKey("retire")) m.Finish(m.seats.First(s => s.player != p).num);
-			return new { result = 1, input_num = m.inputs.Count };
+			return new { result = 1, input_num = m.bout?.Input(m.SeatOf(p).num, Data.Node(q, "input")) ?? -1 };
 		}
 
 		// mbt1240: the player's result, once; a battle left unfinished counts as lost. Gold [win, else] and points [win, loss] by battle_type (arena.json); the gold is the win/loss reward

@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -6,7 +7,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using BattleCard = BattleMain.BattleCard;
 using BattlePlayer = BattleMain.BattlePlayer;
-using Server = GameServer;
+using Server = server::GameServer;
 
 public class ArenaTests
 {

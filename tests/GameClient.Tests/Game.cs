@@ -1,3 +1,5 @@
+extern alias server;
+global using GameServer = server::GameServer;
 using System;
 using System.Collections.Generic;
 using System.IO;
