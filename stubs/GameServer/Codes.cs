@@ -18,13 +18,12 @@ namespace GameServer
 
 	public static partial class Codes
 	{
-		// code → handler(player or null, node_param) → node_data (or a Refusal); a code not here answers {"result":1}
+		// code → handler(player or null, node_param) → node_data (or a Refusal); a code not here is refused
 		public static readonly Dictionary<string, Func<Player, JsonElement, object>> Table = new Dictionary<string, Func<Player, JsonElement, object>>
 		{
 			// login, home, account
 			{ "usr1110", Usr1110 },
 			{ "usr1210", Usr1210 },
-			{ "usr1220", (p, q) => new { result = 1 } },
 			{ "usr1230", Usr1230 },
 			{ "usr1240", Usr1240 },
 			{ "usr1250", (p, q) => Set(() => p.name = Program.Str(q, "name").Trim(), !string.IsNullOrWhiteSpace(Program.Str(q, "name")), 2) },
@@ -45,11 +44,9 @@ namespace GameServer
 			{ "dec1230", RenameDeck },
 			{ "dec1240", DeleteDeck },
 			{ "dec1250", (p, q) => Set(() => p.deck_display = Num(q, "deck_id"), p.Deck(Num(q, "deck_id")) != null, 3) },
-			{ "dec1260", (p, q) => new { result = 1 } },
 			{ "rcp1110", ImportRecipe },
 			{ "rcp1210", PublishRecipe },
 			{ "crd1210", LevelUp },
-			{ "crd1220", (p, q) => new { result = 1, gold = p.gold, user_card_data = p.user_card_data, user_item_data = p.user_item_data } },
 			{ "crd1230", Sell },
 			{ "crd1240", Lock },
 			{ "crd1250", Favourite },
@@ -95,11 +92,9 @@ namespace GameServer
 			{ "pnt1120", (p, q) => new { result = 0, list = p.purchases } },
 			{ "pnt1210", TutorialGems },
 			{ "pnt1211", TutorialGems },
-			{ "pnt1230", (p, q) => new { result = 0 } },
 			{ "shp1110", SpecialShop },
 			{ "shp1210", Exchange },
 			{ "itm1210", (p, q) => new { result = 1, user_item_data = p.user_item_data } },
-			{ "itm1220", (p, q) => Set(() => p.Pay("ITEM", Num(q, "item_id"), Num(q, "num", 1)), p.Held("ITEM", Num(q, "item_id")) >= Num(q, "num", 1) && Num(q, "num", 1) > 0, 3) },
 		};
 
 		// codes answered without an account for the sid; any other code without one is refused

@@ -206,7 +206,7 @@ namespace GameServer
 			else
 			{
 				Func<Player, JsonElement, object> handler;
-				data = Codes.Table.TryGetValue(someCode, out handler) ? handler(player, someParam) : new { result = 1 };
+				data = Codes.Table.TryGetValue(someCode, out handler) ? handler(player, someParam) : new Refusal(1, "no answer for this code");
 			}
 			if (data is Refusal refusal)
 			{
