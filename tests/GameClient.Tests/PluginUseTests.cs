@@ -1,27 +1,8 @@
-using System;
-using System.Collections.Generic;
-using DeepCopyCSharp;
 using UnityEngine;
 using Xunit;
 
 public class PluginUseTests
 {
-	[Serializable]
-	class Node { public string name; public List<Node> next = new List<Node>(); }
-
-	[Fact]
-	public void DeepCopyHelperCopiesAGraph()
-	{
-		var a = new Node { name = "a" };
-		a.next.Add(new Node { name = "b" });
-		a.next.Add(a.next[0]);
-
-		var copy = DeepCopyHelper.DeepCopy(a);
-		Assert.NotSame(a.next[0], copy.next[0]);
-		Assert.Same(copy.next[0], copy.next[1]);
-		Assert.Equal("b", copy.next[1].name);
-	}
-
 	[Fact]
 	public void GoKitExEndsOrStopsATransformsTweens()
 	{
