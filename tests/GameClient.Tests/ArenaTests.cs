@@ -23,13 +23,13 @@ public class ArenaTests
 		return Server.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
 	}
 
-	static BattlePlayer Me() { return GameHost.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[0]; }
+	static BattlePlayer Me() { return Game.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[0]; }
 
 	/// <summary>Plays the online battle to its end; a finger puts the cheapest card it can pay for into a free lane, when it puts at all.</summary>
 	static void PlayBattle(bool somePuts)
 	{
-		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isBattleStart"), 60 * 120, "battle start");
-		GameHost.RunUntil(() => {
+		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isBattleStart"), 60 * 120, "battle start");
+		Game.RunUntil(() => {
 			var main = BattleMain.Instance;
 			if (main == null) return true;
 			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
@@ -53,7 +53,7 @@ public class ArenaTests
 
 		// free match: cards put through mbt1220 (answered in the socket's input_array), gold for the result
 		Game.Click("btnFreeMatch");
-		GameHost.RunUntil(() => BattleMain.Instance != null, 60 * 120, "battle");
+		Game.RunUntil(() => BattleMain.Instance != null, 60 * 120, "battle");
 		Assert.Equal(player.match.mid, UserData.Instance.MatchingID);
 		PlayBattle(true);
 		bool won = Game.Find("objWinImage") != null;
@@ -193,11 +193,11 @@ public class ArenaTests
 		Assert.True(Game.WaitFor("btnGotoReplay"));
 		Assert.Equal(new[] { "フリー", "勝利" }, new[] { "txtBattleMode", "txtOther" }.Select(Game.Text));
 		Game.Click("btnGotoReplay");
-		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isReplay"), 600, "replay");
+		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isReplay"), 600, "replay");
 		var main = BattleMain.Instance;
 		// played to the stored end, then back to the arena with the list open again
-		GameHost.RunUntil(() => Game.Find("btnGotoReplay") != null, 60 * 120, "back to the list");
-		Assert.Equal(1, GameHost.Get<int>(main, "winNum"));
+		Game.RunUntil(() => Game.Find("btnGotoReplay") != null, 60 * 120, "back to the list");
+		Assert.Equal(1, Game.Get<int>(main, "winNum"));
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 	}
 
@@ -227,8 +227,8 @@ public class ArenaTests
 		arenaData["polls_before_rival"] = 1000000;
 		Game.Click("btnFreeMatch");
 		// cancel is taken once the lobby is entered (lby1210 answered)
-		var arena = GameHost.Root<ArenaSceneManager>();
-		Assert.True(Engine.RunUntil(() => GameHost.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start" && !GameHost.Get<bool>(arena, "flagBtnEventRun")));
+		var arena = Game.Root<ArenaSceneManager>();
+		Assert.True(Engine.RunUntil(() => Game.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start" && !Game.Get<bool>(arena, "flagBtnEventRun")));
 		Game.Click("btnCancel");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.Equal(0, player.battle_type);

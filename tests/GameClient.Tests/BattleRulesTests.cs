@@ -13,16 +13,16 @@ public class BattleRulesTests
 	/// <summary>A quest battle from qst1210 (its time changed when asked), left to play itself to its end; its acts.</summary>
 	static List<Dictionary<string, object>> PlayQuest(int time, Action<BattleMain> atStart = null)
 	{
-		var controller = GameHost.Boot();
-		GameHost.LogIn();
-		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		var controller = Game.Boot();
+		Game.LogIn();
+		var reply = Game.Call(ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
 		if (time > 0) ((Dictionary<string, object>)reply["node_data"])["time"] = (long)time;
 		UserData.Instance.DataFromQst1210 = Json.Serialize(reply);
 		UserData.Instance.Battletype = BattleMode.VSCPU;
 		controller.GotoNextScene(SceneName.BATTLE, true);
-		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isBattleStart"), 1200, "battle start");
+		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isBattleStart"), 1200, "battle start");
 		atStart?.Invoke(BattleMain.Instance);
-		GameHost.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "battle end");
+		Game.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "battle end");
 		return ((List<object>)UserData.Instance.BattleActarray).Cast<Dictionary<string, object>>().Select(a => (Dictionary<string, object>)a["act"]).ToList();
 	}
 
@@ -59,7 +59,7 @@ public class BattleRulesTests
 	{
 		var results = new List<int>();
 		PlayQuest(0, main => {
-			var me = GameHost.Get<BattleMain.BattlePlayer[]>(main, "battlePlayers")[0];
+			var me = Game.Get<BattleMain.BattlePlayer[]>(main, "battlePlayers")[0];
 			var hand = me.handCards.OrderBy(c => c.Cost).ToList();
 			Action<BattleMain.BattleCard, int> put = (card, lane) => BattleInstance.Instance.ActManagerInput(me.playerNum, BattleMain.IDictionaryPut(card.index, lane, 0), results.Add);
 			put(hand.Last(), 1);		// cost 5 against energy 2

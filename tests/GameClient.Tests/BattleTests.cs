@@ -11,14 +11,14 @@ public class BattleTests
 {
 	static SceneController BootBattle()
 	{
-		var controller = GameHost.Boot();
-		GameHost.LogIn();
+		var controller = Game.Boot();
+		Game.LogIn();
 		return controller;
 	}
 
-	static BattlePlayer Me() { return GameHost.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[0]; }
+	static BattlePlayer Me() { return Game.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[0]; }
 
-	static BattlePlayer Enemy() { return GameHost.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[1]; }
+	static BattlePlayer Enemy() { return Game.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[1]; }
 
 	/// <summary>A finger drags the object onto the slot (the field position of a side).</summary>
 	static void DragTo(GameObject dragged, bool isThisSide, int position)
@@ -32,13 +32,13 @@ public class BattleTests
 	/// <summary>A quest battle started as QuestMainController.ConnectQst1210 leaves it.</summary>
 	static void StartQuestBattle(SceneController controller)
 	{
-		var reply = GameHost.Call("qst1210", ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		var reply = Game.Call(ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
 		UserData.Instance.DataFromQst1210 = Json.Serialize(reply);
 		UserData.Instance.Battletype = BattleMode.VSCPU;
 		controller.GotoNextScene(SceneName.BATTLE, true);
 	}
 
-	static bool Started() { return BattleMain.Instance != null && GameHost.Get<bool>(BattleMain.Instance, "isBattleStart"); }
+	static bool Started() { return BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isBattleStart"); }
 
 	[Fact]
 	public void QuestBattleIsPlayedWithPutsAndAnSPAttackToItsEndAndGoesBackToTheQuestScene()
@@ -46,7 +46,7 @@ public class BattleTests
 		var controller = BootBattle();
 		var userData = UserData.Instance;
 		StartQuestBattle(controller);
-		GameHost.RunUntil(Started, 1200, "battle start");
+		Game.RunUntil(Started, 1200, "battle start");
 
 		// a card that costs more than the energy is refused by BattleMain's own check: it goes back to the hand
 		BattleCard dear = Me().handCards.OrderBy(c => c.Cost).Last();
@@ -63,25 +63,25 @@ public class BattleTests
 		int puts = 0, sps = 0;
 		BattleCard spTarget = null;
 		var myJob = Me().jobCard;
-		GameHost.RunUntil(() => {
+		Game.RunUntil(() => {
 			if (BattleMain.Instance == null) return true;
 			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
 			int lane = Enemy().fieldCards.Select(c => c.battlePosition).FirstOrDefault(p => !Me().fieldCards.Any(c => c.battlePosition == p));
-			if (card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0 && GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "oActList").Count < 8) {
+			if (card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0 && Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "oActList").Count < 8) {
 				DragTo(card.battleCardObject, true, lane);
 				puts++;
 			}
 			if (puts >= 2 && myJob.sp < myJob.spAttack1.spCost) BattleInstance.Instance.SetPlayerSP(myJob.spAttack1.spCost);
 			BattleCard target = Enemy().fieldCards.FirstOrDefault(c => c.battleCardObject != null);
 			if (sps == 0 && target != null && myJob.sp >= myJob.spAttack1.spCost) {
-				var spUI = GameHost.Get<BattleSPUI>(myJob.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI");
+				var spUI = Game.Get<BattleSPUI>(myJob.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI");
 				DragTo(spUI.gameObject, false, target.battlePosition);
 				spTarget = target;
 				sps++;
 			}
 			return false;
 		}, 60 * 400, "battle end");
-		GameHost.RunUntil(() => GameObject.Find("Quest") != null, 600, "back to quest");
+		Game.RunUntil(() => GameObject.Find("Quest") != null, 600, "back to quest");
 
 		var inputs = ((List<object>)userData.BattleInputarray).Cast<Dictionary<string, object>>().Select(i => (Dictionary<string, object>)i["input"]).ToList();
 		Assert.True(inputs.Count(i => i.ContainsKey("put")) >= 2, "puts: " + inputs.Count(i => i.ContainsKey("put")));
@@ -102,24 +102,24 @@ public class BattleTests
 	{
 		var main = BattleMain.Instance;
 		if (main == null || !Started() || BattleHandCardUI.PutReserveCardIndex != 0) return;
-		var text = GameHost.Get<GameObject>(main.BattleUICanvas, "uiTextObject");
+		var text = Game.Get<GameObject>(main.BattleUICanvas, "uiTextObject");
 		if (text != null) {
 			if (text.GetComponent<UIPointerClickObject>().clickTime <= 0) EventSystem.Click(text);
 			return;
 		}
-		var script = GameHost.Get<BattleObserver>(main, "battleScript");
-		int eventPut = GameHost.Get<int>(script, "putIndex"), eventSP = GameHost.Get<int>(script, "spId");
+		var script = Game.Get<BattleObserver>(main, "battleScript");
+		int eventPut = Game.Get<int>(script, "putIndex"), eventSP = Game.Get<int>(script, "spId");
 		var job = Me().jobCard;
 		if (eventSP > 0) {
 			BattleCard target = Enemy().fieldCards.FirstOrDefault(c => c.battleCardObject != null);
 			if (target != null && job.sp >= job.spAttack1.spCost)
-				DragTo(GameHost.Get<BattleSPUI>(job.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI").gameObject, false, target.battlePosition);
+				DragTo(Game.Get<BattleSPUI>(job.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI").gameObject, false, target.battlePosition);
 			return;
 		}
 		BattleCard card = eventPut > 0 ? Me().handCards.FirstOrDefault(c => c.index == eventPut)
 			: Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
 		int lane = eventPut > 0 ? script.getEventPutPosition() : Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
-		if (card != null && card.Cost <= Me().energy_f + 0.4f && lane > 0 && GameHost.Get<List<Dictionary<string, object>>>(main, "oActList").Count < 8)
+		if (card != null && card.Cost <= Me().energy_f + 0.4f && lane > 0 && Game.Get<List<Dictionary<string, object>>>(main, "oActList").Count < 8)
 			DragTo(card.battleCardObject, true, lane);
 	}
 
@@ -132,8 +132,8 @@ public class BattleTests
 		controller.GotoNextScene(SceneName.TUTORIAL, true);
 		var scripts = new List<string>();
 		var counts = new List<int>();
-		GameHost.RunUntil(() => {
-			if (BattleMain.Instance != null && GameHost.Get<BattleObserver>(BattleMain.Instance, "battleScript")?.isObserve == true && !scripts.Contains("n" + UserData.Instance.TutorialCount))
+		Game.RunUntil(() => {
+			if (BattleMain.Instance != null && Game.Get<BattleObserver>(BattleMain.Instance, "battleScript")?.isObserve == true && !scripts.Contains("n" + UserData.Instance.TutorialCount))
 				scripts.Add("n" + UserData.Instance.TutorialCount);
 			if (counts.LastOrDefault() != UserData.Instance.TutorialCount) counts.Add(UserData.Instance.TutorialCount);
 			PlayTutorialFrame();
@@ -143,7 +143,7 @@ public class BattleTests
 		// each tutorial counted once won, on the server too; the first two led by their scripts
 		Assert.Equal(new List<int> { 0, 1, 2, 3, 4 }, counts.Prepend(0).Distinct().ToList());
 		Assert.Equal(new List<string> { "n0", "n1" }, scripts);
-		var login = (Dictionary<string, object>)GameHost.Call("usr1110", ConnectionCode.usr1110, new Dictionary<string, object>())["node_data"];
+		var login = (Dictionary<string, object>)Game.Call(ConnectionCode.usr1110, new Dictionary<string, object>())["node_data"];
 		Assert.Equal(4L, login["tutorial_count"]);
 	}
 
@@ -154,11 +154,11 @@ public class BattleTests
 		var userData = UserData.Instance;
 		// a quest battle played to its end, and reported as QuestMainController.ConnectQst1220 does: the server keeps it
 		StartQuestBattle(controller);
-		GameHost.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "quest battle");
+		Game.RunUntil(() => GameObject.Find("Quest") != null, 60 * 400, "quest battle");
 		var played = ((List<object>)userData.BattleActarray).Cast<Dictionary<string, object>>().Select(a => (Dictionary<string, object>)a["act"]).ToList();
-		GameHost.Call("qst1220", ConnectionCode.qst1220, new Dictionary<string, object> {
+		Game.Call(ConnectionCode.qst1220, new Dictionary<string, object> {
 			{ "win", userData.IsClear }, { "battle_log", userData.BattleLog }, { "inputarray", userData.BattleInputarray }, { "actarray", userData.BattleActarray } });
-		var list = (List<object>)((Dictionary<string, object>)GameHost.Call("rep1110", ConnectionCode.rep1110, new Dictionary<string, object>())["node_data"])["replay_list"];
+		var list = (List<object>)((Dictionary<string, object>)Game.Call(ConnectionCode.rep1110, new Dictionary<string, object>())["node_data"])["replay_list"];
 
 		// as the arena's replay list leaves it
 		userData.replayId = System.Convert.ToInt32(((Dictionary<string, object>)list[0])["replay_id"]);
@@ -166,13 +166,13 @@ public class BattleTests
 		userData.Battletype = BattleMode.REPLAY;
 		controller.GotoNextScene(SceneName.BATTLE, true);
 		// rep1120's act list, as the replay is set up with it
-		GameHost.RunUntil(() => BattleMain.Instance != null && GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList") != null, 600, "replay set-up");
-		var replayed = GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").ToList();
+		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList") != null, 600, "replay set-up");
+		var replayed = Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").ToList();
 		Assert.Equal(played.Select(a => (long)a["num"]), replayed.Select(a => (long)a["num"]));
-		GameHost.RunUntil(Started, 1200, "replay start");
+		Game.RunUntil(Started, 1200, "replay start");
 		var canvas = BattleMain.Instance.BattleUICanvas;
-		var stop = GameHost.Get<GameObject>(canvas, "replayStopObject");
-		var speed = GameHost.Get<GameObject>(canvas, "replaySpeedObject");
+		var stop = Game.Get<GameObject>(canvas, "replayStopObject");
+		var speed = Game.Get<GameObject>(canvas, "replaySpeedObject");
 		Assert.True(stop.activeSelf && speed.activeSelf);
 
 		// no input is taken in a replay
@@ -181,23 +181,23 @@ public class BattleTests
 		// stop: no act is played while stopped; play again
 		Engine.RunFrames(120);
 		EventSystem.Click(stop);
-		int left = GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count;
+		int left = Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count;
 		Engine.RunFrames(300);
-		Assert.Equal(left, GameHost.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count);
+		Assert.Equal(left, Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "replayActList").Count);
 		Assert.True(BattleWait.isPause);
 		EventSystem.Click(stop);
 		Assert.False(BattleWait.isPause);
 
 		// speed: 2x, then 3x
 		EventSystem.Click(speed);
-		Assert.Equal(2f, GameHost.Get<float>(BattleMain.Instance, "replaySpeed"));
+		Assert.Equal(2f, Game.Get<float>(BattleMain.Instance, "replaySpeed"));
 		EventSystem.Click(speed);
 		Engine.RunFrames(2);
 		Assert.Equal(3f, BattleWait.timeScale);
 
 		// the replay plays the stored acts to the same end, then goes to the arena
 		var main = BattleMain.Instance;
-		GameHost.RunUntil(() => GameObject.Find("Arcade") != null, 60 * 400, "replay end");
-		Assert.Equal(userData.IsClear, GameHost.Get<int>(main, "winNum"));
+		Game.RunUntil(() => GameObject.Find("Arcade") != null, 60 * 400, "replay end");
+		Assert.Equal(userData.IsClear, Game.Get<int>(main, "winNum"));
 	}
 }

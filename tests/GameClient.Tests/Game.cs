@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class Game
 	static bool serverStarted;
 
 	/// <summary>Starts the program from the boot scene; a new player unless keepPlayer (then the saved sid logs in again).</summary>
-	public static void Boot(bool keepPlayer = false)
+	public static SceneController Boot(bool keepPlayer = false)
 	{
 		StartServer();
 		if (!keepPlayer)
@@ -32,6 +33,7 @@ public static class Game
 		Engine.Reset();
 		BootScene.Build();
 		Assert.True(WaitFor("TapToStart"), "the title screen did not come");
+		return SceneController.Instance;
 	}
 
 	static void StartServer()
@@ -106,5 +108,52 @@ public static class Game
 		Click("Right");
 		Click("DownloadManager(Clone)/btnOk");
 		Assert.True(Engine.RunUntil(() => Text("Header/txtName") == name, 4000), "the main page did not come");
+	}
+
+	/// <summary>Makes an account (usr1210) and logs in (usr1110) as LoginSystem does, then downloads and loads the bundles, without the title's modals.</summary>
+	public static Dictionary<string, object> LogIn()
+	{
+		EncryptedPlayerPrefs.SetString(UserData.Instance.PlayerPrefsKey, Guid.NewGuid().ToString("N"));
+		Call(ConnectionCode.usr1210, new Dictionary<string, object> { { "name", "テスト" }, { "platform_type", 2 } });
+		var login = (Dictionary<string, object>)Call(ConnectionCode.usr1110, new Dictionary<string, object> { { "platform_type", 2 } })["node_data"];
+		UserData.Instance.UserID = (string)login["guid"];
+		UserData.Instance.LoginID = Convert.ToInt32(login["lid"]);
+		UserData.Instance.TutorialCount = Convert.ToInt32(login["tutorial_count"]);
+		var bundles = SingletonMonoBehaviour<AssetBundleManager>.Instance;
+		bool loaded = false;
+		bundles.StartCoroutine(LoadBundles(bundles, () => loaded = true));
+		if (!Engine.RunUntil(() => loaded)) throw new TimeoutException("bundles");
+		return login;
+	}
+
+	static System.Collections.IEnumerator LoadBundles(AssetBundleManager bundles, Action done)
+	{
+		yield return bundles.StartCoroutine(bundles.DownloadAssetBundleCoroutine());
+		foreach (string name in new[] { "csv", "text", "card", "job", "enemy", "image", "bgm", "se", "voice" })
+			yield return bundles.StartCoroutine(bundles.LoadAssetBundleCoroutine(name));
+		SingletonMonoBehaviour<SoundManager>.Instance.AddSoundsFromAssetBundle();
+		done();
+	}
+
+	/// <summary>Runs frames until the condition holds, or fails with what the screen shows.</summary>
+	public static void RunUntil(Func<bool> condition, int maxFrames, string what)
+	{
+		if (!Engine.RunUntil(condition, maxFrames, 0)) throw new TimeoutException(what + "\n" + HostConsole.Tree());
+	}
+
+	/// <summary>The active scene root of this type under SceneController, once there.</summary>
+	public static T Root<T>() where T : Component
+	{
+		var controller = UnityEngine.Object.FindObjectOfType<SceneController>();
+		return controller == null ? null : controller.GetComponentInChildren<T>();
+	}
+
+	public static T Get<T>(object target, string field)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType) {
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		throw new ArgumentException(field);
 	}
 }
