@@ -83,12 +83,14 @@ public class StartTests
 		Game.NewPlayerToMainPage();
 		var player = GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
 		player.action_point = 7;
-		player.action_point_gain_time = 120;
+		player.action_point_time = GameServer.Data.Now() - 180;
 		Game.Call(ConnectionCode.hom1210, new Dictionary<string, object>());
 		var logged = new List<string>();
 		Debug.logged += logged.Add;
 		Engine.Broadcast("OnApplicationPause", true);
 		Debug.logged -= logged.Add;
-		Assert.Contains(logged, line => line.StartsWith("[notification] in ") && line.Contains("ＬＰ最大まで回復！"));
+		string notice = Assert.Single(logged, line => line.StartsWith("[notification] in ") && line.Contains("ＬＰ最大まで回復！"));
+		// 120 s to the next point, then two more of 300 s each; less a second or two that may tick meanwhile
+		Assert.InRange(int.Parse(notice.Split(' ')[2]), 718, 720);
 	}
 }
