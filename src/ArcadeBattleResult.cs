@@ -16,7 +16,6 @@ public class ArcadeBattleResult : BattleResult {
 	public Image LostImage;
 
 	public void InitializeAcadeBattleResult(NodeDataMBT1240 nodedata1240){
-		_NodeDataMBT1240 = nodedata1240;
 	}
 
 	// Use this for initialization
