@@ -18,9 +18,9 @@ public partial class BattleInstance
 	private const float		TURN_TIME		= 1f;		// 1ターンの秒数 (t_start の turn は経過秒)
 	private const float		ENERGY_START	= 2f;		// 初期エネルギー
 	private const float		ENERGY_UP		= 0.5f;		// 1ターンのエネルギー増加
-	private const float		ENERGY_MAX		= 10f;		// 上限。溢れた分は SP リザーブへ
+	private const float		ENERGY_MAX		= 10f;		// 上限
 	private const float		PUT_MARGIN		= 0.4f;		// BattleMain.IActionPutEnabled の先行入力分
-	private const int		SPR_PER_SP		= 10;		// SP リザーブ (エネルギー 0.1 単位) 10 で SP 1。使ったエネルギーと溢れた分が溜まる
+	private const int		SPR_PER_SP		= 10;		// SP リザーブ (エネルギー 0.1 単位) 10 で SP 1。毎ターンのエネルギー増加分が溜まる
 	private const int		SP_MAX			= 40;		// BattleCard.spMax と同じ
 	private const int		LANE_MAX		= 3;		// レーン 1〜3
 	private const int		JOB_POSITION	= 11;		// ジョブカードの位置 (BattleCard.SetPlayer と同じ)
@@ -244,16 +244,15 @@ public partial class BattleInstance
 	}
 
 	/// <summary>
-	/// エネルギー増加 (ENERGY_STOP の間は増えない。上限を超えた分は SP リザーブへ)、リキャスト減少、t_start。
+	/// エネルギー増加 (ENERGY_STOP の間は増えない。増えた分は上限で止まっても SP リザーブに溜まる)、リキャスト減少、t_start。
 	/// 敵 (npc) は最初のターンに1つ目のセリフと SE (msg, se) を出す。
 	/// </summary>
 	private void TurnStart(BtPlayer player)
 	{
 		float energyUp = IsEnergyStop(player) ? 0f : ENERGY_UP;
 		if(0 < turn) {
-			float energy = Math.Min(ENERGY_MAX, player.energy + energyUp);
-			AddSPReserve(player, player.energy + energyUp - energy);
-			player.energy = energy;
+			player.energy = Math.Min(ENERGY_MAX, player.energy + energyUp);
+			AddSPReserve(player, energyUp);
 		}
 		// BattleMain も自分の t_start ごとに 1 減らす
 		if(0 < player.recastTime) {
@@ -281,7 +280,7 @@ public partial class BattleInstance
 	}
 
 	/// <summary>
-	/// 使ったエネルギー・溢れたエネルギーを SP リザーブ (0.1 単位) に足し、SPR_PER_SP ごとに SP 1 にする。
+	/// 増えたエネルギーを SP リザーブ (0.1 単位) に足し、SPR_PER_SP ごとに SP 1 にする。
 	/// </summary>
 	private static void AddSPReserve(BtPlayer player, float energy)
 	{
@@ -803,14 +802,13 @@ public partial class BattleInstance
 	}
 
 	/// <summary>
-	/// 手札のカードを場に出し (使ったエネルギーは SP リザーブへ)、山札があれば1枚引く。山札が無くなっていればデッキダメージ。
+	/// 手札のカードを場に出し、山札があれば1枚引く。山札が無くなっていればデッキダメージ。
 	/// put は出したカードの card_id・lv を持ち、敵 (npc) の put は次のセリフと SE (msg, se) を持つ。
 	/// 出した後、出したカードの PUT_SELECT (対象は selectIndex)、場の全カードの PUT の技が誘発する (NEW_CARD は出したカード)。
 	/// </summary>
 	private void PutCard(BtPlayer player, BtCard card, int pos, int selectIndex)
 	{
 		player.energy -= card.cost;
-		AddSPReserve(player, card.cost);
 		player.handCards.Remove(card);
 		player.fieldCards.Add(card);
 		card.pos = pos;

@@ -57,9 +57,8 @@ public class BattleTests
 		Assert.Contains(dear, Me().handCards);
 		Assert.Empty(Me().fieldCards);
 
-		// blocks each enemy unit with a card in its lane; once two cards are down the SP is filled as the tutorial's
-		// script does (only energy over the top fills it in play, which a battle this short seldom gives), and the SP
-		// attack goes onto an enemy unit
+		// blocks each enemy unit with a card in its lane; once the SP is filled by the energy gained, the SP attack goes
+		// onto an enemy unit
 		int puts = 0, sps = 0;
 		BattleCard spTarget = null;
 		var myJob = Me().jobCard;
@@ -71,7 +70,6 @@ public class BattleTests
 				DragTo(card.battleCardObject, true, lane);
 				puts++;
 			}
-			if (puts >= 2 && myJob.sp < myJob.spAttack1.spCost) BattleInstance.Instance.SetPlayerSP(myJob.spAttack1.spCost);
 			BattleCard target = Enemy().fieldCards.FirstOrDefault(c => c.battleCardObject != null);
 			if (sps == 0 && target != null && myJob.sp >= myJob.spAttack1.spCost) {
 				var spUI = Game.Get<BattleSPUI>(myJob.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI");
