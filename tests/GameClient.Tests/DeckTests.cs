@@ -23,6 +23,8 @@ public class DeckTests
 		return Game.Text(name);
 	}
 
+	static int CardIn(string slot) { return Game.Find(slot + "/CardImageUI(Clone)").GetComponent<CardImageUI>().cardStatus.cardId; }
+
 	static void Drag(string from, string to)
 	{
 		Assert.StartsWith("dragged", HostConsole.Execute("drag " + from + " " + to));
@@ -73,7 +75,7 @@ public class DeckTests
 		Assert.False(Game.Find("okButton").GetComponent<Button>().interactable);
 		Tap("backButton");
 		ToMainPage();
-		Assert.Single(Server().user_deck_data);
+		Assert.Equal(4, Server().user_deck_data.Count);
 
 		Menu("0/DeckPanel0", 1);
 		EditOpen();
@@ -99,7 +101,7 @@ public class DeckTests
 		Tap("CopyPanel0");
 		Tap("Right");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel1/DeckName") == "ファイターデッキ", 300));
-		Assert.Equal(new[] { 1, 201, 202 }, Server().user_deck_data.Select(d => (int)d["deck_id"]).OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2, 3, 4, 201, 202 }, Server().user_deck_data.Select(d => (int)d["deck_id"]).OrderBy(i => i));
 
 		// an automatic deck opens with the starter's ten cards; leaving unsaved asks, and "no" saves nothing
 		Menu("0/DeckPanel2", 3);
@@ -109,7 +111,12 @@ public class DeckTests
 		Assert.Contains("変更されています", Game.Text("Message"));
 		Tap("Left");
 		ToMainPage();
-		Assert.Equal(3, Server().user_deck_data.Count);
+		Assert.Equal(6, Server().user_deck_data.Count);
+
+		// the ninja's starter deck holds ninja cards
+		Menu("1/DeckPanel0", 5);
+		Assert.True(Game.WaitFor("Deck6/CardImageUI(Clone)"), "the ninja's starter deck is empty");
+		Assert.Equal(11, CardIn("Deck0"));
 	}
 
 	[Fact]
@@ -138,7 +145,7 @@ public class DeckTests
 		Game.Type("RecipeIDInput", code);
 		Tap("RecipeInputPopup(Clone)/OkButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("Message") == "ファイターデッキは\nこれ以上作成できません", 300));
-		Assert.Equal(4, Server().user_deck_data.Count);
+		Assert.Equal(7, Server().user_deck_data.Count);
 	}
 
 	[Fact]
@@ -196,7 +203,7 @@ public class DeckTests
 		Assert.Equal("強いデッキ", Game.Text("DeckDeleteCheckPopup(Clone)/DeckName"));
 		Tap("DeckDeleteCheckPopup(Clone)/OkButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel0/DeckName") == "新規作成", 300));
-		Assert.Single(Server().user_deck_data);
+		Assert.Equal(4, Server().user_deck_data.Count);
 	}
 }
 
