@@ -51,7 +51,8 @@ public static class DeckScenes
 		main.Set("cardImageUIPrefab", CardImage()).Set("deckBaseObject", Slots(scene, "DeckArea", "Deck", -300f))
 			.Set("scrollBaseObject", Slots(scene, "CardList", "Card", 200f))
 			.Set("jobSwitchButton", Switch(scene, "JobSwitch", "JobAll", "JobOwn", "JobCommon"))
-			.Set("modeSwitchButton", Switch(scene, "ModeSwitch", "ModeDeck", "ModeCraft"));
+			.Set("modeSwitchButton", Switch(scene, "ModeSwitch", "ModeDeck", "ModeCraft"))
+			.Set("sortModalPrefab", Modal("SortModal", typeof(SortModal)));
 		CardModals(main, "cardDetilModalPrefab", "cardSellModalPrefab", "cardVarietyModalPrefab");
 		return scene;
 	}

@@ -92,7 +92,7 @@ public class DeckTests
 	}
 
 	[Fact]
-	public void StarterAndAutomaticDecksStartFromTheJobsStarterDeckAndAFullDeckIsCopied()
+	public void StarterAndAutomaticDecksStartFromTheJobsStarterDeckTheCardListIsSortedAndAFullDeckIsCopied()
 	{
 		NewPlayer();
 		StarterDeck();
@@ -107,6 +107,14 @@ public class DeckTests
 		Menu("0/DeckPanel2", 3);
 		EditOpen();
 		Assert.NotNull(Game.Find("Deck9/CardImageUI(Clone)"));
+		// the sort modal puts the list in ascending rarity; reset, as the settings stay for the session
+		Tap("sortButton");
+		Tap("btnOrderAscend");
+		Tap("btnDecision");
+		Assert.Equal(1, CardIn("Card0"));
+		Tap("sortButton");
+		Tap("btnReset");
+		Tap("btnDecision");
 		Tap("backButton");
 		Assert.Contains("変更されています", Game.Text("Message"));
 		Tap("Left");
