@@ -14,18 +14,18 @@ public static class DeckScenes
 		unit.Jobnode = new JobNode[4];
 		var menu = Modal("DeckMenuModal", typeof(DeckMenuModal));
 		menu.GetComponent<DeckMenuModal>().Set("buttonObjectList", Enumerable.Range(1, 5).Select(i => Labelled(menu, "MenuButton" + i)).ToList());
-		var copy = Modal("CopyOriginPopup", typeof(CopyOriginPopup));
+		var copy = Modal("CopyOriginPopup", typeof(CopyOriginPopup), null, "OnClickCloseButton");
 		copy.GetComponent<CopyOriginPopup>().Decknamepanel = Enumerable.Range(0, 2).Select(i => Panel<DeckNamePanelCopyOR>(copy, "CopyPanel" + i, "OnClickThisPanel").Set("Deckunitcontroller2", null).Set("Copyoriginpopup", null)).ToArray();
-		var delete = Modal("DeckDeleteCheckPopup", typeof(DeckDeleteCheckPopup), "OnClickYESButton");
+		var delete = Modal("DeckDeleteCheckPopup", typeof(DeckDeleteCheckPopup), "OnClickYESButton", "OnClickNoButton");
 		delete.GetComponent<DeckDeleteCheckPopup>().Set("Deckunitcontroller2", null);
-		var confirmation = Modal("DeckConfirmation", typeof(DeckConfirmation));
+		var confirmation = Modal("DeckConfirmation", typeof(DeckConfirmation), null, "OnClickCloseButton");
 		var setCards = Enumerable.Range(0, 10).Select(i => Panel<DeckSetCard>(confirmation, "DeckSetCard" + i, "OnClickButton")).ToArray();
 		foreach (var setCard in setCards) CardModals(setCard, "cardDetilModalPrefab", "cardSellModalPrefab", "cardVarietyModalPrefab");
 		confirmation.GetComponent<DeckConfirmation>().Set("Decksetcard", setCards).Set("cardImagePrefab", CardImage().GetComponent<CardImageUI>());
 		unit.Set("deckMenuModalPrefab", menu).Set("copyModalPrefab", copy).Set("deleteModalPrefab", delete).Set("confirmationModalPrefab", confirmation)
-			.Set("recipeModalPrefab", Modal("RecipeInputPopup", typeof(RecipeInputPopup), "OnClickOKButton"))
+			.Set("recipeModalPrefab", Modal("RecipeInputPopup", typeof(RecipeInputPopup), "OnClickOKButton", "OnClickCloseButton"))
 			.Set("createModalPrefab", Modal("RecipeCreatePopup", typeof(RecipeCreatePopup), "OnClickCloseButton"))
-			.Set("renameModalPrefab", Modal("RenamePopup", typeof(RenamePopup), "OnClickOKButton"));
+			.Set("renameModalPrefab", Modal("RenamePopup", typeof(RenamePopup), "OnClickOKButton", "OnClickNoButton"));
 
 		var node = Prefab.Create("JobNode", typeof(JobNode));
 		var job = node.GetComponent<JobNode>().Set("Deckunitcontroller2", null);
@@ -121,11 +121,12 @@ public static class DeckScenes
 		return Prefab.Create("CardImageUI", typeof(CardImageUI));
 	}
 
-	/// <summary>A modal prefab; with a method, an OK button wired to it.</summary>
-	static GameObject Modal(string name, Type script, string okMethod = null)
+	/// <summary>A modal prefab; with a method, an OK button wired to it; with a close method, a close button wired to that.</summary>
+	static GameObject Modal(string name, Type script, string okMethod = null, string closeMethod = null)
 	{
 		var modal = BootScene.Modal(name, script);
 		if (okMethod != null) BootScene.Button(modal, "OkButton", modal.GetComponent(script), okMethod);
+		if (closeMethod != null) BootScene.Button(modal, "CloseButton", modal.GetComponent(script), closeMethod);
 		return modal;
 	}
 

@@ -191,7 +191,7 @@ public class DeckTests
 	}
 
 	[Fact]
-	public void DeckIsViewedRenamedAndDeleted()
+	public void DeckIsViewedRenamedAndDeletedAndEachPopupIsCancelled()
 	{
 		NewPlayer();
 		StarterDeck();
@@ -201,6 +201,15 @@ public class DeckTests
 		Tap("DeckSetCard0");
 		Assert.Equal("見習い剣士", Game.Text("txtCardName"));
 		Tap("btnModalClose");
+		Cancel("DeckConfirmation");
+		// rename, delete, recipe input and copy close without sending anything
+		foreach (var (slot, button, popup) in new[] { ("0/DeckPanel0", 4, "RenamePopup"), ("0/DeckPanel0", 5, "DeckDeleteCheckPopup"), ("0/DeckPanel1", 4, "RecipeInputPopup"), ("0/DeckPanel1", 2, "CopyOriginPopup") })
+		{
+			Menu(slot, button);
+			Cancel(popup);
+		}
+		Assert.Equal("ファイターデッキ", Game.Text("0/DeckPanel0/DeckName"));
+		Assert.Equal(5, Server().user_deck_data.Count);
 
 		Menu("0/DeckPanel0", 4);
 		Game.Type("DeckNameInput", "強いデッキ");
@@ -212,6 +221,16 @@ public class DeckTests
 		Tap("DeckDeleteCheckPopup(Clone)/OkButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel0/DeckName") == "新規作成", 300));
 		Assert.Equal(4, Server().user_deck_data.Count);
+	}
+
+	/// <summary>Closes the popup, then the deck menu under it.</summary>
+	static void Cancel(string popup)
+	{
+		foreach (var button in new[] { popup + "(Clone)/CloseButton", "DeckMenuModal(Clone)/closeButton" })
+		{
+			Tap(button);
+			Assert.True(Engine.RunUntil(() => Game.Find(button) == null), button + " stayed open");
+		}
 	}
 }
 
