@@ -780,7 +780,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 
 	private void UpdateHeader()
 	{
-		headerObject.GetComponent<Header>().Initalize(SingletonMonoBehaviour<UserData>.Instance.Nodehead, SingletonMonoBehaviour<UserData>.Instance.UserName);
+		headerObject.GetComponent<Header>().Initalize(SingletonMonoBehaviour<UserData>.Instance.Nodehead, string.Empty);
 	}
 
 	private void DeleteChildObject(GameObject someParentObject)

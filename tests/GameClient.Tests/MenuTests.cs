@@ -30,6 +30,7 @@ public class MenuTests
 		Game.Click("btnReceive#1");
 		Game.Click("presentReceivePopup/btnOk");
 		Until(() => Game.Text("Header/txtGold") == "11000", "the gold present was not added");
+		Assert.Equal("メニュー", Game.Text("Header/txtTitle"));
 		Assert.Equal("3", Game.Text("txtUnopendCount"));
 
 		Game.Click("btnBulkReceive");
