@@ -583,6 +583,10 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 				return;
 			}
 			UpdateHeader();
+			if (selectSPShopData.reward_type == ItemType.mCard)
+			{
+				Connect<NodeDataCRD1220>(ConnectionCode.crd1220, null, (cards) => UpdateUserCardData(cards.user_card_data));
+			}
 			Connect<NodeDataITM1210>(ConnectionCode.itm1210, null, (items) =>
 			{
 				SingletonMonoBehaviour<UserData>.Instance.Useritemdata = items.user_item_data;

@@ -58,7 +58,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ShopListsGemsButBillingRefusesThemThenLpIsRecoveredAndTheSpecialShopExchanges()
+	public void ShopListsGemsButBillingRefusesThemThenLpIsRecoveredAndTheSpecialShopExchangesShardsAndGoldForACard()
 	{
 		OpenMenu();
 		Game.Click("btnGotoShop");
@@ -87,6 +87,10 @@ public class MenuTests
 		Game.Click("btnSelect#1");
 		Game.Click("twoBtnPopup/btnOk");
 		Until(() => Game.Text("Header/txtCrystal") == "30" && Game.Text("txtItemExchangeCountValue#1") == "1/5", "the shards were not exchanged");
+		Game.Click("oneBtnPopup/btnOk");
+		Game.Click("btnSelect#2");
+		Game.Click("twoBtnPopup/btnOk");
+		Until(() => SingletonMonoBehaviour<UserData>.Instance.Usercarddata.Exists(c => c.cardId == 6 && c.num == 2), "the card bought is not among the player's cards");
 	}
 
 	[Fact]
