@@ -36,6 +36,7 @@ public class MissionWindow : MonoBehaviour
 			button.interactable = false;
 			MainPage.ConnectMSN1210(mission.mission_id, data => {
 				missionButton.UpdateMission(data.user_mission_data, data.user_mission_clear_num);
+				SingletonMonoBehaviour<Header>.Instance.Initalize(SingletonMonoBehaviour<UserData>.Instance.Nodehead, string.Empty);
 				mission.reward_status = 1;
 				SetItem(item, mission);
 			});

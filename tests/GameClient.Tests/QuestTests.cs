@@ -189,6 +189,6 @@ public class QuestTests
 		Assert.False(Game.Find("Mission2").GetComponentInChildren<Button>().interactable);
 		int gold = Player().gold;
 		Tap("Mission1");
-		Assert.True(Engine.RunUntil(() => Player().gold == gold + 100));
+		Assert.True(Engine.RunUntil(() => Player().gold == gold + 100 && Game.Text("Header/txtGold") == (gold + 100).ToString()), "the header kept the old gold");
 	}
 }
