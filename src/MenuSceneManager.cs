@@ -583,6 +583,10 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 				return;
 			}
 			UpdateHeader();
+			if (selectSPShopData.reward_type == ItemType.mCard)
+			{
+				Connect<NodeDataCRD1220>(ConnectionCode.crd1220, null, (cards) => UpdateUserCardData(cards.user_card_data));
+			}
 			Connect<NodeDataITM1210>(ConnectionCode.itm1210, null, (items) =>
 			{
 				SingletonMonoBehaviour<UserData>.Instance.Useritemdata = items.user_item_data;
@@ -780,7 +784,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 
 	private void UpdateHeader()
 	{
-		headerObject.GetComponent<Header>().Initalize(SingletonMonoBehaviour<UserData>.Instance.Nodehead, SingletonMonoBehaviour<UserData>.Instance.UserName);
+		headerObject.GetComponent<Header>().Initalize(SingletonMonoBehaviour<UserData>.Instance.Nodehead, string.Empty);
 	}
 
 	private void DeleteChildObject(GameObject someParentObject)

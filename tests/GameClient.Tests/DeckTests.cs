@@ -23,6 +23,8 @@ public class DeckTests
 		return Game.Text(name);
 	}
 
+	static int CardIn(string slot) { return Game.Find(slot + "/CardImageUI(Clone)").GetComponent<CardImageUI>().cardStatus.cardId; }
+
 	static void Drag(string from, string to)
 	{
 		Assert.StartsWith("dragged", HostConsole.Execute("drag " + from + " " + to));
@@ -73,7 +75,7 @@ public class DeckTests
 		Assert.False(Game.Find("okButton").GetComponent<Button>().interactable);
 		Tap("backButton");
 		ToMainPage();
-		Assert.Single(Server().user_deck_data);
+		Assert.Equal(4, Server().user_deck_data.Count);
 
 		Menu("0/DeckPanel0", 1);
 		EditOpen();
@@ -90,7 +92,7 @@ public class DeckTests
 	}
 
 	[Fact]
-	public void StarterAndAutomaticDecksStartFromTheJobsStarterDeckAndAFullDeckIsCopied()
+	public void StarterAndAutomaticDecksStartFromTheJobsStarterDeckTheCardListIsSortedAndAFullDeckIsCopied()
 	{
 		NewPlayer();
 		StarterDeck();
@@ -99,17 +101,30 @@ public class DeckTests
 		Tap("CopyPanel0");
 		Tap("Right");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel1/DeckName") == "ファイターデッキ", 300));
-		Assert.Equal(new[] { 1, 201, 202 }, Server().user_deck_data.Select(d => (int)d["deck_id"]).OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2, 3, 4, 201, 202 }, Server().user_deck_data.Select(d => (int)d["deck_id"]).OrderBy(i => i));
 
 		// an automatic deck opens with the starter's ten cards; leaving unsaved asks, and "no" saves nothing
 		Menu("0/DeckPanel2", 3);
 		EditOpen();
 		Assert.NotNull(Game.Find("Deck9/CardImageUI(Clone)"));
+		// the sort modal puts the list in ascending rarity; reset, as the settings stay for the session
+		Tap("sortButton");
+		Tap("btnOrderAscend");
+		Tap("btnDecision");
+		Assert.Equal(1, CardIn("Card0"));
+		Tap("sortButton");
+		Tap("btnReset");
+		Tap("btnDecision");
 		Tap("backButton");
 		Assert.Contains("変更されています", Game.Text("Message"));
 		Tap("Left");
 		ToMainPage();
-		Assert.Equal(3, Server().user_deck_data.Count);
+		Assert.Equal(6, Server().user_deck_data.Count);
+
+		// the ninja's starter deck holds ninja cards
+		Menu("1/DeckPanel0", 5);
+		Assert.True(Game.WaitFor("Deck6/CardImageUI(Clone)"), "the ninja's starter deck is empty");
+		Assert.Equal(11, CardIn("Deck0"));
 	}
 
 	[Fact]
@@ -138,7 +153,7 @@ public class DeckTests
 		Game.Type("RecipeIDInput", code);
 		Tap("RecipeInputPopup(Clone)/OkButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("Message") == "ファイターデッキは\nこれ以上作成できません", 300));
-		Assert.Equal(4, Server().user_deck_data.Count);
+		Assert.Equal(7, Server().user_deck_data.Count);
 	}
 
 	[Fact]
@@ -176,7 +191,7 @@ public class DeckTests
 	}
 
 	[Fact]
-	public void DeckIsViewedRenamedAndDeleted()
+	public void DeckIsViewedRenamedAndDeletedAndEachPopupIsCancelled()
 	{
 		NewPlayer();
 		StarterDeck();
@@ -186,6 +201,15 @@ public class DeckTests
 		Tap("DeckSetCard0");
 		Assert.Equal("見習い剣士", Game.Text("txtCardName"));
 		Tap("btnModalClose");
+		Cancel("DeckConfirmation");
+		// rename, delete, recipe input and copy close without sending anything
+		foreach (var (slot, button, popup) in new[] { ("0/DeckPanel0", 4, "RenamePopup"), ("0/DeckPanel0", 5, "DeckDeleteCheckPopup"), ("0/DeckPanel1", 4, "RecipeInputPopup"), ("0/DeckPanel1", 2, "CopyOriginPopup") })
+		{
+			Menu(slot, button);
+			Cancel(popup);
+		}
+		Assert.Equal("ファイターデッキ", Game.Text("0/DeckPanel0/DeckName"));
+		Assert.Equal(5, Server().user_deck_data.Count);
 
 		Menu("0/DeckPanel0", 4);
 		Game.Type("DeckNameInput", "強いデッキ");
@@ -196,7 +220,17 @@ public class DeckTests
 		Assert.Equal("強いデッキ", Game.Text("DeckDeleteCheckPopup(Clone)/DeckName"));
 		Tap("DeckDeleteCheckPopup(Clone)/OkButton");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel0/DeckName") == "新規作成", 300));
-		Assert.Single(Server().user_deck_data);
+		Assert.Equal(4, Server().user_deck_data.Count);
+	}
+
+	/// <summary>Closes the popup, then the deck menu under it.</summary>
+	static void Cancel(string popup)
+	{
+		foreach (var button in new[] { popup + "(Clone)/CloseButton", "DeckMenuModal(Clone)/closeButton" })
+		{
+			Tap(button);
+			Assert.True(Engine.RunUntil(() => Game.Find(button) == null), button + " stayed open");
+		}
 	}
 }
 

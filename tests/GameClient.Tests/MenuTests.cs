@@ -30,6 +30,7 @@ public class MenuTests
 		Game.Click("btnReceive#1");
 		Game.Click("presentReceivePopup/btnOk");
 		Until(() => Game.Text("Header/txtGold") == "11000", "the gold present was not added");
+		Assert.Equal("メニュー", Game.Text("Header/txtTitle"));
 		Assert.Equal("3", Game.Text("txtUnopendCount"));
 
 		Game.Click("btnBulkReceive");
@@ -57,7 +58,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ShopListsGemsButBillingRefusesThemThenLpIsRecoveredAndTheSpecialShopExchanges()
+	public void ShopListsGemsButBillingRefusesThemThenLpIsRecoveredAndTheSpecialShopExchangesShardsAndGoldForACard()
 	{
 		OpenMenu();
 		Game.Click("btnGotoShop");
@@ -86,6 +87,10 @@ public class MenuTests
 		Game.Click("btnSelect#1");
 		Game.Click("twoBtnPopup/btnOk");
 		Until(() => Game.Text("Header/txtCrystal") == "30" && Game.Text("txtItemExchangeCountValue#1") == "1/5", "the shards were not exchanged");
+		Game.Click("oneBtnPopup/btnOk");
+		Game.Click("btnSelect#2");
+		Game.Click("twoBtnPopup/btnOk");
+		Until(() => SingletonMonoBehaviour<UserData>.Instance.Usercarddata.Exists(c => c.cardId == 6 && c.num == 2), "the card bought is not among the player's cards");
 	}
 
 	[Fact]
