@@ -585,7 +585,7 @@ public class MenuSceneManager : SceneRoot, IStoreListener
 			UpdateHeader();
 			if (selectSPShopData.reward_type == ItemType.mCard)
 			{
-				Connect<NodeDataCRD1220>(ConnectionCode.crd1220, null, (cards) => UpdateUserCardData(cards.user_card_data));
+				Connect<NodeDataCRD1210>(ConnectionCode.crd1210, null, (cards) => UpdateUserCardData(cards.user_card_data));
 			}
 			Connect<NodeDataITM1210>(ConnectionCode.itm1210, null, (items) =>
 			{

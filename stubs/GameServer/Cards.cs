@@ -84,8 +84,9 @@ namespace GameServer
 		// the card's rarity (1..4) from cardstatus
 		static int Rare(JsonObject someCard) => Math.Clamp(Data.Int(Data.Card(Data.Int(someCard, "card_id")), "rare", 1), 1, 4);
 
-		// crd1210: a level costs levelup_count[rare][lv] copies of the stack (all but one used up) and base*(lv+1)*rate gold
-		// (shop.json card_rules, the tables CardVarietyModal shows); 3 = not possible
+		// crd1210: the player's cards (ConnectionCode: 所有カード情報を要求), after a level up of the card at "index" when one is given: a level
+		// costs levelup_count[rare][lv] copies of the stack (all but one used up) and base*(lv+1)*rate gold (shop.json card_rules, the
+		// tables CardVarietyModal shows); 3 = not possible
 		static object LevelUp(Player p, JsonElement q)
 		{
 			JsonObject card = p.CardAt(Num(q, "index"));
