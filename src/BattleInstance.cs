@@ -608,7 +608,7 @@ public partial class BattleInstance
 	/// ENEMY_PLAYER_ENEMY_ALL 敵のユニットとプレイヤー, ENEMY_R1 敵ユニットからランダムに1体, ENEMY 正面の敵ユニット (居なければ
 	/// 敵プレイヤー: BattleCard.GetAttackCard と同じ), ENEMY_AD 正面の両隣のレーンの敵ユニット, NEW_CARD 出たカード
 	/// (出したカード・召喚したカード) とその R1/R2 (ランダムに1/2枚), ENEMY_PLAYER 敵プレイヤー, SELECT/SELECT_ENEMY 選んだ
-	/// 味方/敵ユニット (選んでいなければ最初の1体), PLAYER 自分。
+	/// 味方 (使い手の他)/敵ユニット (選んでいなければ最初の1体), PLAYER 自分。
 	/// </summary>
 	private List<BtCard> SkillTargets(BtCard user, SKILL_TARGET target, int selectIndex, List<BtCard> newCards)
 	{
@@ -659,7 +659,7 @@ public partial class BattleInstance
 		case SKILL_TARGET.ENEMY_PLAYER:
 			return jobs;
 		case SKILL_TARGET.SELECT:
-			units = friends;
+			units = friends.FindAll(c => c != user);
 			goto case SKILL_TARGET.SELECT_ENEMY;
 		case SKILL_TARGET.SELECT_ENEMY:
 			select = units.Find(c => c.index == selectIndex);

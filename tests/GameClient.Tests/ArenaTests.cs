@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -31,16 +32,11 @@ public class ArenaTests
 	{
 		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isBattleStart"), 60 * 120, "battle start");
 		Game.RunUntil(() => {
-			var main = BattleMain.Instance;
-			if (main == null) return true;
+			if (BattleMain.Instance == null) return true;
+			BattleTests.ChooseTarget();
 			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
 			int lane = Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
-			if (somePuts && card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0) {
-				var slot = main.BattleFieldCanvas.GetBattlePositionTransform(true, lane);
-				var panel = card.battleCardObject.transform.parent;
-				Vector3 delta = slot.localPosition - panel.localPosition + panel.position - card.battleCardObject.transform.position;
-				EventSystem.Drag(card.battleCardObject, new Vector2(delta.x, delta.y));
-			}
+			if (somePuts && card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0) BattleTests.DragTo(card.battleCardObject, true, lane);
 			return false;
 		}, 60 * 60 * 10, "battle end");
 		Assert.True(Game.WaitFor("ArcadeVer2Result"), HostConsole.Tree());
@@ -79,6 +75,49 @@ public class ArenaTests
 		Game.Click("btnDisplay");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.Equal("80pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+	}
+
+	[Fact]
+	public void OnlineBattleTakesEachInputAndAnswersWithTheEngineActs()
+	{
+		var player = OpenArena();
+		// both jobs with 60 life, so that the battle lasts until the SP is charged
+		var rules = (JsonObject)Server.Data.Get("quest", "battle");
+		rules["def"] = 60;
+		try {
+			Game.Click("btnFreeMatch");
+			Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isBattleStart"), 60 * 120, "battle start");
+		}
+		finally { rules["def"] = 20; }
+		var match = player.match;
+		var main = BattleMain.Instance;
+		// a stamp from the panel of the player's own job card
+		EventSystem.Click(Me().jobCard.battleCardObject);
+		var stamps = Game.Get<Dictionary<BattlePlayer, BattleStampUI>>(main.BattleUICanvas, "BattleStampUIDic")[Me()];
+		EventSystem.Click(Game.Get<List<GameObject>>(stamps, "battleStampList")[0]);
+		// cards put, and the SP dropped on a rival unit once it is charged (again a second later while the screen takes no input)
+		var job = Me().jobCard;
+		int tries = 0;
+		Game.RunUntil(() => {
+			if (BattleMain.Instance == null) return true;
+			BattleTests.ChooseTarget();
+			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
+			int lane = Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
+			if (card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0) BattleTests.DragTo(card.battleCardObject, true, lane);
+			BattleCard target = Game.Get<BattlePlayer[]>(main, "battlePlayers")[1].fieldCards.FirstOrDefault(c => c.battleCardObject != null);
+			if (target != null && job.sp >= job.spAttack1.spCost && tries++ % 60 == 0)
+				BattleTests.DragTo(Game.Get<BattleSPUI>(job.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI").gameObject, false, target.battlePosition);
+			return false;
+		}, 60 * 60 * 10, "battle end");
+		Func<int, string, List<JsonObject>> acts = (seat, key) => match.acts.Where(a => Server.Data.Int(a, "player") == seat && a.ContainsKey(key)).ToList();
+		// the player's stamp, draws from the deck with its puts, and the SP with its skill from the job card
+		Assert.Equal(1, Server.Data.Int(acts(1, "stamp").Single()["stamp"], "no"));
+		Assert.Contains(acts(1, "put"), a => Server.Data.Int(a["put"], "draw_card") > 0);
+		Assert.NotEmpty(acts(1, "sp"));
+		Assert.Contains(acts(1, "skill"), a => Server.Data.Int(a["skill"], "use_card") == job.index);
+		// the rival's side plays under the same rules: its puts and its SP charged by the energy gained
+		Assert.NotEmpty(acts(2, "put"));
+		Assert.Contains(acts(2, "t_end"), a => Server.Data.Int(a["t_end"], "sp") > 0);
 	}
 
 	/// <summary>A player made on the server alone (no client), hosting a private room; its number.</summary>

@@ -21,12 +21,19 @@ public class BattleTests
 	static BattlePlayer Enemy() { return Game.Get<BattlePlayer[]>(BattleMain.Instance, "battlePlayers")[1]; }
 
 	/// <summary>A finger drags the object onto the slot (the field position of a side).</summary>
-	static void DragTo(GameObject dragged, bool isThisSide, int position)
+	internal static void DragTo(GameObject dragged, bool isThisSide, int position)
 	{
 		var slot = BattleMain.Instance.BattleFieldCanvas.GetBattlePositionTransform(isThisSide, position);
 		var panel = dragged.transform.parent;
 		Vector3 delta = slot.localPosition - panel.localPosition + panel.position - dragged.transform.position;
 		EventSystem.Drag(dragged, new Vector2(delta.x, delta.y));
+	}
+
+	/// <summary>While a put waits for its skill's target, a finger taps the first one offered.</summary>
+	internal static void ChooseTarget()
+	{
+		if (Game.Get<BattleFieldCanvas.SELECT_MODE>(BattleMain.Instance, "selectMode") == BattleFieldCanvas.SELECT_MODE.PUT_SKILL)
+			EventSystem.Click(Game.Get<List<BattleCard>>(BattleMain.Instance.BattleFieldCanvas, "selectTargets")[0].battleCardObject);
 	}
 
 	/// <summary>A quest battle started as QuestMainController.ConnectQst1210 leaves it.</summary>
@@ -64,6 +71,7 @@ public class BattleTests
 		var myJob = Me().jobCard;
 		Game.RunUntil(() => {
 			if (BattleMain.Instance == null) return true;
+			ChooseTarget();
 			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
 			int lane = Enemy().fieldCards.Select(c => c.battlePosition).FirstOrDefault(p => !Me().fieldCards.Any(c => c.battlePosition == p));
 			if (card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0 && Game.Get<List<Dictionary<string, object>>>(BattleMain.Instance, "oActList").Count < 8) {
