@@ -240,18 +240,20 @@ namespace UnityEngine
 		public static void Save() { lock (gate) { var d = Data; Write(); } }
 	}
 
-	/// <summary>The bundle cache: url + hash records with the downloaded bytes, in memory.</summary>
+	/// <summary>The bundle cache: the downloaded bytes of each url + hash, kept on disk as persistentDataPath/UnityCache/{url}/{hash}.</summary>
 	public static class Caching
 	{
-		static readonly Dictionary<(string, Hash128), byte[]> cache = new Dictionary<(string, Hash128), byte[]>();
+		static readonly object gate = new object();
+		static string Root { get { return Path.Combine(Application.persistentDataPath, "UnityCache"); } }
+		static string FilePath(string url, Hash128 hash) { return Path.Combine(Root, Uri.EscapeDataString(url), hash.ToString()); }
 
 		public static bool ready { get { return true; } }
-		public static bool IsVersionCached(string url, Hash128 hash) { lock (cache) return cache.ContainsKey((url, hash)); }
+		public static bool IsVersionCached(string url, Hash128 hash) { lock (gate) return File.Exists(FilePath(url, hash)); }
 		public static bool IsVersionCached(string url, int version) { return IsVersionCached(url, Hash128.FromVersion(version)); }
-		public static bool CleanCache() { lock (cache) cache.Clear(); return true; }
+		public static bool CleanCache() { lock (gate) if (Directory.Exists(Root)) Directory.Delete(Root, true); return true; }
 
-		internal static void Record(string url, Hash128 hash, byte[] data) { lock (cache) cache[(url, hash)] = data; }
-		internal static byte[] Get(string url, Hash128 hash) { lock (cache) return cache.TryGetValue((url, hash), out var d) ? d : null; }
+		internal static void Record(string url, Hash128 hash, byte[] data) { lock (gate) { Directory.CreateDirectory(Path.GetDirectoryName(FilePath(url, hash))); File.WriteAllBytes(FilePath(url, hash), data); } }
+		internal static byte[] Get(string url, Hash128 hash) { lock (gate) return File.Exists(FilePath(url, hash)) ? File.ReadAllBytes(FilePath(url, hash)) : null; }
 	}
 
 	public static class ColorUtility

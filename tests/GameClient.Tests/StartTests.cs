@@ -11,13 +11,17 @@ public class StartTests
 		Assert.Equal("Alice", SingletonMonoBehaviour<UserData>.Instance.UserName);
 		Assert.Equal("10/10", Game.Text("txtLp"));
 
-		// the first login of the day shows the login bonus on the way
+		// the first login of the day shows the login bonus on the way; the bundles come from the cache
 		GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).login = 0;
+		var logged = new List<string>();
+		Debug.logged += logged.Add;
 		Game.Boot(keepPlayer: true);
 		Game.Click("TapToStart");
 		Game.Click("LoginButton");
 		Assert.True(Game.WaitFor("LoginBonus"));
 		Assert.True(Engine.RunUntil(() => Game.Text("Header/txtName") == "Alice", 4000));
+		Debug.logged -= logged.Add;
+		Assert.DoesNotContain(logged, line => line.StartsWith("DL:"));
 	}
 
 	[Fact]
