@@ -42,7 +42,7 @@ namespace UnityEngine
 			Engine.Broadcast("OnApplicationQuit");
 		}
 
-		/// <summary>One command: tree, click NAME, drag NAME TONAME, type NAME TEXT (a slider: its value), call TYPE.METHOD [ARGS], wait N (runs N frames).</summary>
+		/// <summary>One command: tree, click NAME, drag NAME TONAME, type NAME TEXT (a slider: its value), call TYPE.METHOD [ARGS], pause / resume (the app to the background and back), wait N (runs N frames).</summary>
 		public static string Execute(string command)
 		{
 			var words = command.Trim().Split(' ', 2);
@@ -66,8 +66,10 @@ namespace UnityEngine
 						Find(parts[0]).GetComponent<InputField>().text = parts.Length > 1 ? parts[1] : "";
 						return "typed into " + parts[0];
 					case "call": return Call(rest);
+					case "pause": Engine.Broadcast("OnApplicationPause", true); return "paused";
+					case "resume": Engine.Broadcast("OnApplicationPause", false); return "resumed";
 					case "wait": Engine.RunFrames(int.TryParse(rest, out var n) ? n : 1); return "waited " + rest;
-					default: return "unknown command: " + words[0] + " (tree, click NAME, drag NAME TONAME, type NAME TEXT, call TYPE.METHOD, wait N, quit)";
+					default: return "unknown command: " + words[0] + " (tree, click NAME, drag NAME TONAME, type NAME TEXT, call TYPE.METHOD, pause, resume, wait N, quit)";
 				}
 			}
 			catch (Exception e) { return "error: " + (e is TargetInvocationException t ? t.InnerException : e).Message; }

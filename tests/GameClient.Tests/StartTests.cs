@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -82,7 +83,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void LpFullNoticeIsScheduledWhenThePlayerPausesTheGame()
+	public void LpFullNoticeIsScheduledWhenThePlayerPausesTheGameAndCancelledOnResume()
 	{
 		Game.NewPlayerToMainPage();
 		var player = GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
@@ -91,10 +92,12 @@ public class StartTests
 		Game.Call(ConnectionCode.hom1210, new Dictionary<string, object>());
 		var logged = new List<string>();
 		Debug.logged += logged.Add;
-		Engine.Broadcast("OnApplicationPause", true);
-		Debug.logged -= logged.Add;
+		HostConsole.Execute("pause");
 		string notice = Assert.Single(logged, line => line.StartsWith("[notification] in ") && line.Contains("ＬＰ最大まで回復！"));
 		// 120 s to the next point, then two more of 300 s each; less a second or two that may tick meanwhile
 		Assert.InRange(int.Parse(notice.Split(' ')[2]), 718, 720);
+		HostConsole.Execute("resume");
+		Debug.logged -= logged.Add;
+		Assert.Equal("[notification] all cancelled", logged.Last());
 	}
 }
