@@ -18,6 +18,7 @@ public static class BootScene
 		new GameObject("SoundManager", typeof(SoundManager));
 		new GameObject("NetworkManager", typeof(PrideTor.NetworkManager));
 		new GameObject("AssetBundleManager", typeof(AssetBundleManager));
+		new GameObject("Receiver", typeof(Receiver));
 		new GameObject("ModalWindow", typeof(ModalWindow)).GetComponent<ModalWindow>()
 			.Set("modal1ButtonPrefab", DialogPrefab("Modal1Button", false))
 			.Set("modal2ButtonPrefab", DialogPrefab("Modal2Button", true));

@@ -67,9 +67,10 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TitleMenuClearsTheCacheAndOpensTheNewsAndTheInquiry()
+	public void TitleMenuClearsTheCacheAndOpensTheNewsAndTheInquiryAndADeepLinkReachesTheReceiver()
 	{
 		Game.Boot();
+		Assert.Equal("called Receiver.TriggerOpenURL", HostConsole.Execute("call Receiver.TriggerOpenURL x"));
 		Game.Click("MenuButton");
 		Game.Click("NewsButton");
 		Assert.Equal(Config.INFO, Game.Text("txtUrl"));
