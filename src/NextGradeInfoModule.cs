@@ -77,8 +77,8 @@ public class NextGradeInfoModule : MonoBehaviour, IPointerDownHandler, IPointerU
         nowTrophy = someNowTrophy;
         nowGrade = someGrade;
 
-        // Grade must be 1 or higher and no more than the list length, or indexing throws.
-        if(trophyCountList[nowGrade -1] == 0)
+        // Grade must be 1 or higher. A grade past the list (grade L) shows no hint, as the 0 entry.
+        if(nowGrade > trophyCountList.Count || trophyCountList[nowGrade -1] == 0)
         {
             flagMax = true;
             return;

@@ -288,12 +288,12 @@ namespace GameServer
 
 	public static partial class Codes
 	{
-		// grades 1..11 (11 = L) every grade_step points; L-points are those above grade L's start
-		static int Step => Math.Max(1, Data.Int(Data.Get("arena", "grade_step"), null, 100));
+		// grades 1..11 (11 = L) from the points at which grades 2..11 start (grade_points: the game's next-grade hints, then L's start); L-points are those above L's start
+		static int[] Starts => Data.Ints(Data.Get("arena", "grade_points")).ToArray();
 
-		public static int Grade(int somePoint) => Math.Min(11, 1 + somePoint / Step);
+		public static int Grade(int somePoint) => 1 + Starts.Count(s => somePoint >= s);
 
-		public static int PointL(int somePoint) => Grade(somePoint) == 11 ? somePoint - 10 * Step : 0;
+		public static int PointL(int somePoint) => Grade(somePoint) == 11 ? somePoint - Starts.Last() : 0;
 
 		// everyone with points, players and rivals, best first
 		static List<(string guid, string name, int lv, int job_id, int point)> Standings() => Player.All

@@ -12,10 +12,11 @@ public class ArenaTests
 {
 	const string One = "ArcadeVer2CommonUsePopupAtOneButton(Clone)/", Two = "ArcadeVer2CommonUsePopupAtTwoButton(Clone)/";
 
-	/// <summary>A new player on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
-	static Server.Player OpenArena()
+	/// <summary>A new player with somePoint trophies on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
+	static Server.Player OpenArena(int somePoint = 0)
 	{
 		Game.NewPlayerToMainPage();
+		Server.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).point = somePoint;
 		Assert.True(Engine.RunUntil(() => !UnityEngine.Object.FindObjectOfType<FooterVer2>().flagFooterButtonStop));
 		Game.Click("btnArcade");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"), HostConsole.Tree());
@@ -66,18 +67,20 @@ public class ArenaTests
 		Game.Click("btnDisplay");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 
-		// class match, lost (no card put) from 100 points: the trophies go down 20 and the grade with them
-		player.point = 100;
+		// class match, lost (no card put) from 50 points: the trophies go down 20 and the grade with them
+		player.point = 50;
 		Game.Click("btnClassMatch");
 		PlayBattle(false);
 		Assert.Equal("ランクマッチ", Game.Text("ArcadeVer2Result/txtTitle"));
 		Assert.NotNull(Game.Find("objLoseImage"));
-		Assert.Equal(new[] { "-20", "100", "80" }, new[] { "txtTrophy", "txtTrophyResultBefore", "txtTrophyResultAfter" }.Select(t => Game.Text("ArcadeVer2Result/" + t)));
+		Assert.Equal(new[] { "-20", "50", "30" }, new[] { "txtTrophy", "txtTrophyResultBefore", "txtTrophyResultAfter" }.Select(t => Game.Text("ArcadeVer2Result/" + t)));
 		Assert.Equal("グレード 9 → 10 に降格しました！", Game.Text("ArcadeVer2Result/txtAnnounce"));
 		Game.Click("btnDisplay");
 		Game.Click("btnDisplay");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
-		Assert.Equal("80pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		Assert.Equal("30pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		// the next-grade hint agrees with the grade the server gives
+		Assert.Equal(new[] { "次のGRADEまで\n20pt", "30 / 50" }, new[] { "txtNextTrophyCount", "txtBarCount" }.Select(t => Game.Text("nextGradeInfoModule/" + t)));
 	}
 
 	/// <summary>A player made on the server alone (no client), hosting a private room; its number.</summary>
@@ -136,11 +139,13 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void RankingPagesTurnAndFindThePlayer()
+	public void GradeLTopShowsAndRankingPagesTurnAndFindThePlayer()
 	{
-		var player = OpenArena();
-		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 2000 + i;
-		player.point = 1500;
+		// a grade L player's top page, with the L-points
+		OpenArena(3500);
+		Assert.Contains("GRADE Ｌ", Game.Text("ArcadeVer2Top/txtGrade"));
+		Assert.Equal("500pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 4000 + i;
 		int pages = (Server.Player.All.Count() + 3 - 1) / 30 + 1;
 		Game.Click("btnRanking");
 		Assert.True(Game.WaitFor("ArcadeVer2Ranking"));
