@@ -7,13 +7,13 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	// one side of a match: a player, or a rival of arena.json when no second player waits
+	// one side of a match: a player, or a rival of arena.json when no second player waits (its user_code "cpu-" and its name); hp is the side's life at the end, set by the battle
 	public class Seat
 	{
 		public Player player;
 		public JsonObject side;
 		public string guid, name, user_code = string.Empty;
-		public int num, lv, job_id;
+		public int num, lv, job_id, hp;
 
 		public static Seat Of(Player p, int someDeckId)
 		{
@@ -26,7 +26,7 @@ namespace GameServer
 		{
 			List<JsonObject> rivals = Data.Rows("arena", "rivals");
 			JsonObject r = rivals.Count > 0 ? rivals[Random.Shared.Next(rivals.Count)] : new JsonObject { ["name"] = "CPU", ["job_id"] = 11 };
-			return new Seat { guid = "rival-" + Data.Text(r, "name"), name = Data.Text(r, "name"), job_id = Data.Int(r, "job_id"), lv = Data.Int(r, "lv", 1), side = Codes.Side(r, false) };
+			return new Seat { guid = "rival-" + Data.Text(r, "name"), name = Data.Text(r, "name"), user_code = "cpu-" + Data.Text(r, "name"), job_id = Data.Int(r, "job_id"), lv = Data.Int(r, "lv", 1), side = Codes.Side(r, false) };
 		}
 	}
 
@@ -256,9 +256,9 @@ namespace GameServer
 		public JsonObject setup;
 		public JsonNode actarray;
 
-		public static JsonObject Group(int someGroup, string someName, int someJobId, string someUserCode, int someLv) => new JsonObject
+		public static JsonObject Group(int someGroup, string someName, int someJobId, string someUserCode, int someLv, int someLastHp) => new JsonObject
 		{
-			["group"] = someGroup, ["last_hp"] = 0, ["player_list"] = new JsonArray(new JsonObject { ["name"] = someName, ["job_id"] = someJobId, ["user_code"] = someUserCode, ["lv"] = someLv }),
+			["group"] = someGroup, ["last_hp"] = someLastHp, ["player_list"] = new JsonArray(new JsonObject { ["name"] = someName, ["job_id"] = someJobId, ["user_code"] = someUserCode, ["lv"] = someLv }),
 		};
 
 		public static void Store(string someOwner, int someType, int someHomeGroup, int someWinner, JsonObject someSetup, JsonNode someActs, params JsonObject[] someGroups) => all.Add(new Replay
@@ -345,7 +345,7 @@ namespace GameServer
 				p.win_num += win == 1 ? 1 : 0;
 				p.job_wins[Player.JobType(seat.job_id)] = (p.job_wins.TryGetValue(Player.JobType(seat.job_id), out int w) ? w : 0) + (win == 1 ? 1 : 0);
 				p.Count("arena_win", win == 1 ? 1 : 0);
-				Replay.Store(p.guid, m.battle_type, seat.num, m.winner, m.Setup(p), m.Acts(null), m.seats.Select(s => Replay.Group(s.num, s.name, s.job_id, s.user_code, s.lv)).ToArray());
+				Replay.Store(p.guid, m.battle_type, seat.num, m.winner, m.Setup(p), m.Acts(null), m.seats.Select(s => Replay.Group(s.num, s.name, s.job_id, s.user_code, s.lv, s.hp)).ToArray());
 				(p.match, p.battle_type, p.battle_scene) = (null, 0, 0);
 				p.room?.Reset(p);
 			}

@@ -151,6 +151,8 @@ namespace GameServer
 		{
 			string code = Program.Str(q, "user_code");
 			Player t = string.IsNullOrEmpty(code) ? p : Player.All.FirstOrDefault(x => x.user_code == code);
+			// a computer rival or quest enemy ("cpu-" and its name): its name only
+			if (t == null && code.StartsWith("cpu-")) return new { result = 1, name = code.Substring(4), user_code = code };
 			if (t == null) return new { result = 3 };
 			JsonObject favorite = t.CardAt(t.favorite_card), deck = t.Deck(t.deck_display);
 			List<JsonObject> cards = t.DeckCards(deck);

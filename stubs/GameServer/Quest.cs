@@ -69,7 +69,7 @@ namespace GameServer
 			if (b != null && !story && win >= 0)
 			{
 				Replay.Store(p.guid, (int)b["type"], 1, win == 1 ? 1 : win == 2 ? 2 : 0, (JsonObject)b["setup"], Data.Node(q, "actarray"),
-					Replay.Group(1, p.name, Data.Int(b, "job_id"), p.user_code, p.lv), Replay.Group(2, Data.Text(b["enemy"], "name"), Data.Int(b["enemy"], "job_id"), string.Empty, 1));
+					Replay.Group(1, p.name, Data.Int(b, "job_id"), p.user_code, p.lv, LastHp(q, 1)), Replay.Group(2, Data.Text(b["enemy"], "name"), Data.Int(b["enemy"], "job_id"), "cpu-" + Data.Text(b["enemy"], "name"), 1, LastHp(q, 2)));
 			}
 			object reward = new
 			{
@@ -82,6 +82,9 @@ namespace GameServer
 				user_job_data = p.user_job_data, user_challenge_data = p.user_challenge_data, p.tutorial_count, reward = story ? new object[0] : reward, member = new object[0], battle_record_list = Records(p, false),
 			};
 		}
+
+		// a group's life at the battle's end: its "def" in the battle log's status (BattleInstance.BattleEnd)
+		static int LastHp(JsonElement q, int someGroup) => Data.Int(Data.Objects(Data.Node(q, "battle_log")?["status"]).FirstOrDefault(s => Data.Int(s, "group") == someGroup), "def");
 
 		static string RecordKey(int someDifficultyOrChallenge, int someQuestId, bool someChallenge) => (someChallenge ? "c" : "q") + someDifficultyOrChallenge + "-" + someQuestId;
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using MiniJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -187,19 +189,20 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void ReplayIsChosenFromTheListAndPlayedBack()
+	public void ReplayIsChosenFromTheListWithEachSidesLifeAndTheRivalsProfileAndPlayedBack()
 	{
-		var player = OpenArena();
-		// a free match the server kept: its set-up and acts (a turn, then the player's win)
-		lock (Server.Program.StateLock)
-		{
-			var acts = JsonNode.Parse("[{\"act\":{\"num\":1,\"player\":1,\"t_start\":{\"energy\":2,\"energy_up\":0.5,\"turn\":0}}},{\"act\":{\"num\":2,\"b_end\":{\"win\":1,\"time_up\":0}}}]");
-			Server.Replay.Store(player.guid, 31, 1, 1, Server.Codes.Setup(1, 1, Server.Seat.Of(player, 1).side, Server.Seat.Rival().side), acts,
-				Server.Replay.Group(1, player.name, 11, player.user_code, 1), Server.Replay.Group(2, "ライバル", 21, "RIVAL", 3));
-		}
+		OpenArena();
+		// a quest battle reported as QuestMainController does, kept by the server: its acts (a turn, then the player's win) and its log's last life of each group
+		Game.Call(ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		Game.Call(ConnectionCode.qst1220, new Dictionary<string, object> { { "win", 1 },
+			{ "battle_log", Json.Deserialize("{\"status\":[{\"group\":1,\"def\":12},{\"group\":2,\"def\":0}]}") },
+			{ "actarray", Json.Deserialize("[{\"act\":{\"num\":1,\"player\":1,\"t_start\":{\"energy\":2,\"energy_up\":0.5,\"turn\":0}}},{\"act\":{\"num\":2,\"b_end\":{\"win\":1,\"time_up\":0}}}]") } });
 		Game.Click("btnReplay");
 		Assert.True(Game.WaitFor("btnGotoReplay"));
-		Assert.Equal(new[] { "フリー", "勝利" }, new[] { "txtBattleMode", "txtOther" }.Select(Game.Text));
+		Assert.Equal(new[] { "勝利", "12", "0" }, new[] { "txtOther", "txtPlayer1LastLife", "txtPlayer2LastLife" }.Select(Game.Text));
+		Game.Click("btnPlayer2Icon");
+		Assert.True(Engine.RunUntil(() => Game.Text("ProfileModal(Clone)/txtUserName") == "森の番人"));
+		Game.Click("ProfileModal(Clone)/btnClose");
 		Game.Click("btnGotoReplay");
 		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isReplay"), 600, "replay");
 		var main = BattleMain.Instance;
