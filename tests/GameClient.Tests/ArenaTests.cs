@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using MiniJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -14,10 +15,11 @@ public class ArenaTests
 {
 	const string One = "ArcadeVer2CommonUsePopupAtOneButton(Clone)/", Two = "ArcadeVer2CommonUsePopupAtTwoButton(Clone)/";
 
-	/// <summary>A new player on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
-	static Server.Player OpenArena()
+	/// <summary>A new player with somePoint trophies on the arena's top page, opened from the footer; the stand-in's battle clock sped up.</summary>
+	static Server.Player OpenArena(int somePoint = 0)
 	{
 		Game.NewPlayerToMainPage();
+		Server.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).point = somePoint;
 		Assert.True(Engine.RunUntil(() => !UnityEngine.Object.FindObjectOfType<FooterVer2>().flagFooterButtonStop));
 		Game.Click("btnArcade");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"), HostConsole.Tree());
@@ -63,18 +65,20 @@ public class ArenaTests
 		Game.Click("btnDisplay");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 
-		// class match, lost (no card put) from 100 points: the trophies go down 20 and the grade with them
-		player.point = 100;
+		// class match, lost (no card put) from 50 points: the trophies go down 20 and the grade with them
+		player.point = 50;
 		Game.Click("btnClassMatch");
 		PlayBattle(false);
 		Assert.Equal("ランクマッチ", Game.Text("ArcadeVer2Result/txtTitle"));
 		Assert.NotNull(Game.Find("objLoseImage"));
-		Assert.Equal(new[] { "-20", "100", "80" }, new[] { "txtTrophy", "txtTrophyResultBefore", "txtTrophyResultAfter" }.Select(t => Game.Text("ArcadeVer2Result/" + t)));
+		Assert.Equal(new[] { "-20", "50", "30" }, new[] { "txtTrophy", "txtTrophyResultBefore", "txtTrophyResultAfter" }.Select(t => Game.Text("ArcadeVer2Result/" + t)));
 		Assert.Equal("グレード 9 → 10 に降格しました！", Game.Text("ArcadeVer2Result/txtAnnounce"));
 		Game.Click("btnDisplay");
 		Game.Click("btnDisplay");
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
-		Assert.Equal("80pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		Assert.Equal("30pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		// the next-grade hint agrees with the grade the server gives
+		Assert.Equal(new[] { "次のGRADEまで\n20pt", "30 / 50" }, new[] { "txtNextTrophyCount", "txtBarCount" }.Select(t => Game.Text("nextGradeInfoModule/" + t)));
 	}
 
 	[Fact]
@@ -176,11 +180,13 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void RankingPagesTurnAndFindThePlayer()
+	public void GradeLTopShowsAndRankingPagesTurnAndFindThePlayer()
 	{
-		var player = OpenArena();
-		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 2000 + i;
-		player.point = 1500;
+		// a grade L player's top page, with the L-points
+		OpenArena(3500);
+		Assert.Contains("GRADE Ｌ", Game.Text("ArcadeVer2Top/txtGrade"));
+		Assert.Equal("500pt", Game.Text("ArcadeVer2Top/txtTrophy"));
+		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 4000 + i;
 		int pages = (Server.Player.All.Count() + 3 - 1) / 30 + 1;
 		Game.Click("btnRanking");
 		Assert.True(Game.WaitFor("ArcadeVer2Ranking"));
@@ -194,9 +200,12 @@ public class ArenaTests
 		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "2 / " + pages));
 		Assert.True(Engine.RunUntil(() => first() == "31位"));
 
-		// the player's own page marks the player's row and shows the player's ranking
+		// the player's ranking is paged from the top too; the player's page marks the player's row and shows the player's ranking
 		Game.Click("btnMyRanking");
+		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "1 / " + pages && first() == "1位"));
+		Game.Click("btnAfterPage");
 		Assert.True(Engine.RunUntil(() => ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().Any(r => r.txtAnnounce.text == "あなた")));
+		Assert.Equal("2 / " + pages, ranking.txtPage.text);
 		Assert.Equal("ランキング : 41位", ranking.txtRanking.text);
 		Assert.Equal("Ｌトロフィー : 500pt", ranking.txtTrophy.text);
 	}
@@ -219,19 +228,20 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void ReplayIsChosenFromTheListAndPlayedBack()
+	public void ReplayIsChosenFromTheListWithEachSidesLifeAndTheRivalsProfileAndPlayedBack()
 	{
-		var player = OpenArena();
-		// a free match the server kept: its set-up and acts (a turn, then the player's win)
-		lock (Server.Program.StateLock)
-		{
-			var acts = JsonNode.Parse("[{\"act\":{\"num\":1,\"player\":1,\"t_start\":{\"energy\":2,\"energy_up\":0.5,\"turn\":0}}},{\"act\":{\"num\":2,\"b_end\":{\"win\":1,\"time_up\":0}}}]");
-			Server.Replay.Store(player.guid, 31, 1, 1, Server.Codes.Setup(1, 1, Server.Seat.Of(player, 1).side, Server.Seat.Rival().side), acts,
-				Server.Replay.Group(1, player.name, 11, player.user_code, 1), Server.Replay.Group(2, "ライバル", 21, "RIVAL", 3));
-		}
+		OpenArena();
+		// a quest battle reported as QuestMainController does, kept by the server: its acts (a turn, then the player's win) and its log's last life of each group
+		Game.Call(ConnectionCode.qst1210, new Dictionary<string, object> { { "quest_id", 1 }, { "difficulty_id", 0 }, { "deck_id", 1 } });
+		Game.Call(ConnectionCode.qst1220, new Dictionary<string, object> { { "win", 1 },
+			{ "battle_log", Json.Deserialize("{\"status\":[{\"group\":1,\"def\":12},{\"group\":2,\"def\":0}]}") },
+			{ "actarray", Json.Deserialize("[{\"act\":{\"num\":1,\"player\":1,\"t_start\":{\"energy\":2,\"energy_up\":0.5,\"turn\":0}}},{\"act\":{\"num\":2,\"b_end\":{\"win\":1,\"time_up\":0}}}]") } });
 		Game.Click("btnReplay");
 		Assert.True(Game.WaitFor("btnGotoReplay"));
-		Assert.Equal(new[] { "フリー", "勝利" }, new[] { "txtBattleMode", "txtOther" }.Select(Game.Text));
+		Assert.Equal(new[] { "勝利", "12", "0" }, new[] { "txtOther", "txtPlayer1LastLife", "txtPlayer2LastLife" }.Select(Game.Text));
+		Game.Click("btnPlayer2Icon");
+		Assert.True(Engine.RunUntil(() => Game.Text("ProfileModal(Clone)/txtUserName") == "森の番人"));
+		Game.Click("ProfileModal(Clone)/btnClose");
 		Game.Click("btnGotoReplay");
 		Game.RunUntil(() => BattleMain.Instance != null && Game.Get<bool>(BattleMain.Instance, "isReplay"), 600, "replay");
 		var main = BattleMain.Instance;

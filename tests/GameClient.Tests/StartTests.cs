@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,13 +12,17 @@ public class StartTests
 		Assert.Equal("Alice", SingletonMonoBehaviour<UserData>.Instance.UserName);
 		Assert.Equal("10/10", Game.Text("txtLp"));
 
-		// the first login of the day shows the login bonus on the way
+		// the first login of the day shows the login bonus on the way; the bundles come from the cache
 		GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey)).login = 0;
+		var logged = new List<string>();
+		Debug.logged += logged.Add;
 		Game.Boot(keepPlayer: true);
 		Game.Click("TapToStart");
 		Game.Click("LoginButton");
 		Assert.True(Game.WaitFor("LoginBonus"));
 		Assert.True(Engine.RunUntil(() => Game.Text("Header/txtName") == "Alice", 4000));
+		Debug.logged -= logged.Add;
+		Assert.DoesNotContain(logged, line => line.StartsWith("DL:"));
 	}
 
 	[Fact]
@@ -62,9 +67,10 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TitleMenuClearsTheCacheAndOpensTheNewsAndTheInquiry()
+	public void TitleMenuClearsTheCacheAndOpensTheNewsAndTheInquiryAndADeepLinkReachesTheReceiver()
 	{
 		Game.Boot();
+		Assert.Equal("called Receiver.TriggerOpenURL", HostConsole.Execute("call Receiver.TriggerOpenURL x"));
 		Game.Click("MenuButton");
 		Game.Click("NewsButton");
 		Assert.Equal(Config.INFO, Game.Text("txtUrl"));
@@ -78,7 +84,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void LpFullNoticeIsScheduledWhenThePlayerPausesTheGame()
+	public void LpFullNoticeIsScheduledWhenThePlayerPausesTheGameAndCancelledOnResume()
 	{
 		Game.NewPlayerToMainPage();
 		var player = GameServer.Player.Find(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey));
@@ -87,10 +93,12 @@ public class StartTests
 		Game.Call(ConnectionCode.hom1210, new Dictionary<string, object>());
 		var logged = new List<string>();
 		Debug.logged += logged.Add;
-		Engine.Broadcast("OnApplicationPause", true);
-		Debug.logged -= logged.Add;
+		HostConsole.Execute("pause");
 		string notice = Assert.Single(logged, line => line.StartsWith("[notification] in ") && line.Contains("ＬＰ最大まで回復！"));
 		// 120 s to the next point, then two more of 300 s each; less a second or two that may tick meanwhile
 		Assert.InRange(int.Parse(notice.Split(' ')[2]), 718, 720);
+		HostConsole.Execute("resume");
+		Debug.logged -= logged.Add;
+		Assert.Equal("[notification] all cancelled", logged.Last());
 	}
 }
