@@ -1,7 +1,7 @@
 // Game server stand-in: an online match's battle, played by the game's own battle engine (src/BattleInstance.cs, with its server part in
 // BattleInstance.partial.cs) one turn every turn_ms (arena.json "battle"), under the rules of the local battles: the players' mbt1220
 // inputs go to it as BattleMain hands it a local battle's, a seat with no player is played by it as a quest's enemy is, and its acts
-// and input results go to the players as mbt3110. Its b_end ends the match.
+// and input results go to the players as mbt3110, each seat's life to its hp. Its b_end ends the match.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -39,9 +39,6 @@ namespace GameServer
 			return inputNum;
 		}
 
-		// a seat's life now
-		public int HP(int someSeat) => engine.HP(someSeat);
-
 		void Turn()
 		{
 			if (match.winner >= 0)
@@ -50,6 +47,7 @@ namespace GameServer
 				return;
 			}
 			engine.ActRun(1f);
+			foreach (Seat seat in match.seats) seat.hp = engine.HP(seat.num);
 			List<JsonObject> acts = engine.acts.Select(a => JsonSerializer.SerializeToNode(a).AsObject()).ToList();
 			JsonArray results = new JsonArray(engine.inputResults.Select(r => JsonSerializer.SerializeToNode(r)).ToArray());
 			engine.acts.Clear();

@@ -122,6 +122,9 @@ public class ArenaTests
 		// the rival's side plays under the same rules: its puts and its SP charged by the energy gained
 		Assert.NotEmpty(acts(2, "put"));
 		Assert.Contains(acts(2, "t_end"), a => Server.Data.Int(a["t_end"], "sp") > 0);
+		// each side's last life, for the replay list: the winner's left, the loser's none
+		int win = Server.Data.Int(match.acts.Last()["b_end"], "win");
+		Assert.Equal(new[] { true, false }, match.seats.OrderBy(s => s.num != win).Select(s => s.hp > 0));
 	}
 
 	/// <summary>A player made on the server alone (no client), hosting a private room; its number.</summary>
