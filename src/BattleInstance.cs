@@ -62,7 +62,8 @@ public partial class BattleInstance
 		}
 	}
 
-	// BattleInstance.partial.cs (BattleMain・csv マスタと一緒にビルドに入る) が実装する
+	// BattleInstance.partial.cs (BattleMain・csv マスタと一緒にビルドに入る) が実装する。オンライン対戦ではサーバーの代役
+	// (stubs/GameServer/BattleInstance.partial.cs) がこのクラスをビルドに入れて実装する
 	partial void SendAct(Dictionary<string, object> act);
 	partial void SendInputResult(int playerNum, int inputNum, int result);
 	static partial void LoadCard(BtCard card);
