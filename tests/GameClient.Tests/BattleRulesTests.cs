@@ -78,7 +78,14 @@ public class BattleRulesTests
 	[Fact]
 	public void TurnsGoRoundThePlayersInOrderEachFromTStartToTEnd()
 	{
-		var acts = PlayQuest(0);
+		var logged = new List<string>();
+		Debug.logged += logged.Add;
+		List<Dictionary<string, object>> acts;
+		try { acts = PlayQuest(0); }
+		finally { Debug.logged -= logged.Add; }
+		// BattleMain knows every act it is sent (none is logged as an error act)
+		Assert.Contains(acts, a => a.ContainsKey("put"));
+		Assert.DoesNotContain("err act", logged);
 		// every second a turn: player 1 then player 2, numbered from 0
 		var starts = acts.Where(a => a.ContainsKey("t_start")).Select(a => (Part(a, "t_start")["turn"], Player(a))).ToList();
 		Assert.Equal(Enumerable.Range(0, starts.Count).Select(i => ((object)(long)(i / 2), (long)(i % 2 + 1))), starts);
