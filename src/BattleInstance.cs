@@ -820,10 +820,7 @@ public partial class BattleInstance
 		cardArray.Add(CardObj(card, "card_id", card.cardId, "lv", card.lv, "pos", card.pos, "speed", card.speed, "speed_max", card.SpeedMax, "def", card.hp));
 		BtCard drawCard = null;
 		if(player.hasDeck && 0 < player.deckCards.Count) {
-			drawCard = player.deckCards[0];
-			player.deckCards.RemoveAt(0);
-			drawCard.index = NewIndex(player);
-			player.handCards.Add(drawCard);
+			drawCard = Draw(player);
 			// 手札に無いカードなので card_id と lv で作らせる
 			cardArray.Add(CardObj(drawCard, "card_id", drawCard.cardId, "lv", drawCard.lv));
 		}
@@ -907,6 +904,18 @@ public partial class BattleInstance
 	}
 
 	/// <summary>
+	/// 山札の一番上を新しい index で手札に加える。
+	/// </summary>
+	private BtCard Draw(BtPlayer player)
+	{
+		BtCard drawCard = player.deckCards[0];
+		player.deckCards.RemoveAt(0);
+		drawCard.index = NewIndex(player);
+		player.handCards.Add(drawCard);
+		return drawCard;
+	}
+
+	/// <summary>
 	/// デバッグのトラッシュ: 手札のカードなら持ち主は山札から1枚引き直す (dev_draw_card)。
 	/// </summary>
 	private void DebugTrash(BtCard card)
@@ -915,10 +924,7 @@ public partial class BattleInstance
 		bool isHand = player.handCards.Contains(card);
 		Trash(card, "dev_trash");
 		if(isHand && 0 < player.deckCards.Count) {
-			BtCard drawCard = player.deckCards[0];
-			player.deckCards.RemoveAt(0);
-			drawCard.index = NewIndex(player);
-			player.handCards.Add(drawCard);
+			BtCard drawCard = Draw(player);
 			Dictionary<string, object> drawDic = new Dictionary<string, object>();
 			drawDic["draw_card"] = (long)drawCard.index;
 			drawDic["cardarray"] = new List<object> { CardObj(drawCard, "card_id", drawCard.cardId, "lv", drawCard.lv) };
