@@ -95,21 +95,26 @@ public class ArenaTests
 		finally { rules["def"] = 20; }
 		var match = player.match;
 		var main = BattleMain.Instance;
-		// a stamp from the panel of the player's own job card
-		EventSystem.Click(Me().jobCard.battleCardObject);
+		// a stamp from the panel of the player's own job card (the panel opens once the screen takes input: not while it
+		// catches up with the server), cards put, and the SP dropped on a rival unit once it is charged (again a second
+		// later while the screen takes no input)
 		var stamps = Game.Get<Dictionary<BattlePlayer, BattleStampUI>>(main.BattleUICanvas, "BattleStampUIDic")[Me()];
-		EventSystem.Click(Game.Get<List<GameObject>>(stamps, "battleStampList")[0]);
-		// cards put, and the SP dropped on a rival unit once it is charged (again a second later while the screen takes no input)
+		bool stamped = false;
 		var job = Me().jobCard;
 		int tries = 0;
 		Game.RunUntil(() => {
 			if (BattleMain.Instance == null) return true;
+			if (!stamped && stamps.IsOpen) {
+				EventSystem.Click(Game.Get<List<GameObject>>(stamps, "battleStampList")[0]);
+				stamped = true;
+			}
+			else if (!stamped && tries % 60 == 0) EventSystem.Click(job.battleCardObject);
 			BattleTests.ChooseTarget();
 			BattleCard card = Me().handCards.Where(c => c.Cost <= Me().energy_f && c.battleCardObject != null).OrderBy(c => c.Cost).FirstOrDefault();
 			int lane = Enumerable.Range(1, 3).FirstOrDefault(l => !Me().fieldCards.Any(c => c.battlePosition == l));
 			if (card != null && lane > 0 && BattleHandCardUI.PutReserveCardIndex == 0) BattleTests.DragTo(card.battleCardObject, true, lane);
 			BattleCard target = Game.Get<BattlePlayer[]>(main, "battlePlayers")[1].fieldCards.FirstOrDefault(c => c.battleCardObject != null);
-			if (target != null && job.sp >= job.spAttack1.spCost && tries++ % 60 == 0)
+			if (tries++ % 60 == 0 && target != null && job.sp >= job.spAttack1.spCost)
 				BattleTests.DragTo(Game.Get<BattleSPUI>(job.battleCardObject.GetComponent<BattleJobCardUI>(), "battleSPUI").gameObject, false, target.battlePosition);
 			return false;
 		}, 60 * 60 * 10, "battle end");
