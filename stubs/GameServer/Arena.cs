@@ -309,12 +309,13 @@ namespace GameServer
 			open_date = Data.Int(Data.Get("arena", "open_date")), close_date = (long)Data.Int(Data.Get("arena", "close_date")), reward = Data.Get("arena", "reward"),
 		};
 
-		// acd1120 {type: 0 top / 1 mine, offset: the page from the top, as the game labels it}: 30 a page, with the L-points
+		// acd1120 {type: 0 top / 1 mine, offset: pages on}: 30 a page, with the L-points. Type 0 views from the top; type 1 from the first row of the page that holds the player,
+		// and its total_num counts from that row, as the game labels its pages
 		static object Ranking(Player p, JsonElement q)
 		{
 			var list = Standings();
-			int start = Math.Max(0, Num(q, "offset")) * 30;
-			return new { result = 1, total_num = list.Count, arcade_ranking = list.Skip(start).Take(30).Select((x, i) => new { ranking = start + i + 1, point = PointL(x.point), x.name, x.lv, x.job_id, own_type = x.guid == p.guid ? 1 : 0 }) };
+			int from = Num(q, "type") == 1 ? Math.Max(0, list.FindIndex(x => x.guid == p.guid)) / 30 * 30 : 0, start = from + Math.Max(0, Num(q, "offset")) * 30;
+			return new { result = 1, total_num = list.Count - from, arcade_ranking = list.Skip(start).Take(30).Select((x, i) => new { ranking = start + i + 1, point = PointL(x.point), x.name, x.lv, x.job_id, own_type = x.guid == p.guid ? 1 : 0 }) };
 		}
 
 		// mbt1220 {mid, input}: kept for the battle engine; {retire: 1} ends the battle for the other side. 12 = the match is over

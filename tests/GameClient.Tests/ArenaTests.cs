@@ -208,12 +208,11 @@ public class ArenaTests
 		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "2 / " + pages));
 		Assert.True(Engine.RunUntil(() => first() == "31位"));
 
-		// the player's ranking is paged from the top too; the player's page marks the player's row and shows the player's ranking
+		// the player's own view opens on the page that holds the player (rows 31 on), marks the player's row and labels its pages from there
+		int myPages = (Server.Player.All.Count() + 3 - 30 - 1) / 30 + 1;
 		Game.Click("btnMyRanking");
-		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "1 / " + pages && first() == "1位"));
-		Game.Click("btnAfterPage");
-		Assert.True(Engine.RunUntil(() => ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().Any(r => r.txtAnnounce.text == "あなた")));
-		Assert.Equal("2 / " + pages, ranking.txtPage.text);
+		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "1 / " + myPages && first() == "31位"
+			&& ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().Any(r => r.txtAnnounce.text == "あなた" && r.txtRanking.text == "41位")));
 		Assert.Equal("ランキング : 41位", ranking.txtRanking.text);
 		Assert.Equal("Ｌトロフィー : 500pt", ranking.txtTrophy.text);
 	}
