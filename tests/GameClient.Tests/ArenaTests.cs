@@ -195,7 +195,7 @@ public class ArenaTests
 		Assert.Contains("GRADE Ｌ", Game.Text("ArcadeVer2Top/txtGrade"));
 		Assert.Equal("500pt", Game.Text("ArcadeVer2Top/txtTrophy"));
 		lock (Server.Program.StateLock) for (int i = 0; i < 40; i++) Server.Player.Create(Guid.NewGuid().ToString("N"), "上位" + i).point = 4000 + i;
-		int pages = (Server.Player.All.Count() + 3 - 1) / 30 + 1;
+		int ranked = Server.Player.All.Count() + 3, pages = (ranked - 1) / 30 + 1;
 		Game.Click("btnRanking");
 		Assert.True(Game.WaitFor("ArcadeVer2Ranking"));
 		var ranking = UnityEngine.Object.FindObjectOfType<ArcadeVer2Ranking>();
@@ -209,7 +209,7 @@ public class ArenaTests
 		Assert.True(Engine.RunUntil(() => first() == "31位"));
 
 		// the player's own view opens on the page that holds the player (rows 31 on), marks the player's row and labels its pages from there
-		int myPages = (Server.Player.All.Count() + 3 - 30 - 1) / 30 + 1;
+		int myPages = (ranked - 30 - 1) / 30 + 1;
 		Game.Click("btnMyRanking");
 		Assert.True(Engine.RunUntil(() => ranking.txtPage.text == "1 / " + myPages && first() == "31位"
 			&& ranking.scrollContent.GetComponentsInChildren<ArcadeVer2RankingScrollItem>().Any(r => r.txtAnnounce.text == "あなた" && r.txtRanking.text == "41位")));
