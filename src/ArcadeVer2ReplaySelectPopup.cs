@@ -96,9 +96,8 @@ public class ArcadeVer2ReplaySelectPopup : PopupBase {
 			// Battle type 31 and 32 are shown as free and ranked; every other value is shown as
 			// private.
 			scrollItem.txtBattleMode.SetText(replayData.battle_type == 31 ? "フリー" : replayData.battle_type == 32 ? "ランク" : "プライベート");
-			// The home name uses home_player as its index, while icons and the opponent name use
-			// index 0.
-			scrollItem.txtPlayer1Name.SetText (group_1.player_list [replayData.home_player].name);
+			// The home name, icons and the opponent name all use index 0.
+			scrollItem.txtPlayer1Name.SetText (group_1.player_list [0].name);
 			scrollItem.txtPlayer2Name.SetText (group_2.player_list [0].name);
 			scrollItem.txtPlayer1LastLife.SetText (viewType ? string.Empty : "{0}",group_1.last_hp);
 			scrollItem.txtPlayer2LastLife.SetText (viewType ? string.Empty : "{0}",group_2.last_hp);
