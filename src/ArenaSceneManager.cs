@@ -94,7 +94,7 @@ public class ArenaSceneManager : SceneRoot
     private NodeDataPRM1280 nodeDataPRM1280 = new NodeDataPRM1280();
     private NodeDataREP1110Or1130 nodedataREP1110Or1130 = new NodeDataREP1110Or1130();
 
-    private DisplayType nowDisplayType = DisplayType.Top; // 現在表示しているディスプレイ種別
+    private DisplayType nowDisplayType = DisplayType.None; // 現在表示しているディスプレイ種別
     private ReplayType replayType = ReplayType.None; // リプレイ種別
     private int rankingViewRequestType; // ランキングでアクセスするview内容
     private int rankingViewRequestPage; // ランキングでアクセスするページ
@@ -1568,10 +1568,11 @@ public class ArenaSceneManager : SceneRoot
                 "3",
                 "2",
                 "1",
+                "L",
             });
 
-            // gradeString holds only 10 entries (grades 1–10). Grade L (11) gives centerIndex 10,
-            // out of range, unless the index guards before the announcement fail first.
+            // gradeString holds 11 entries (grades 1–10 and L), so grade L (11) gives centerIndex
+            // 10, the last entry.
             var centerIndex = nodeDataMBT1240.grade - 1;
             var upIndex = centerIndex - 1;
             var downIndex = centerIndex + 1;
@@ -2397,11 +2398,13 @@ public class ArenaSceneManager : SceneRoot
         ConnectAcceptance<NodeDataLBY1230>(ConnectionCode.lby1230, (NodeDataLBY1230 Success) =>
         {
             // 14 means the cancel could not be done now (for example, a match is already forming).
-            // Cancel goes back to Stop and Lby1220 stays paused, so nothing more is sent from
-            // here.
+            // Cancel goes back to Stop and the Lby1230 flag is cleared, so Lby1220 polling goes
+            // on and the button gate is released.
             if (Success.result == 14)
             {
                 FlagDirectSetting(ref flagMatchingCancelEvent, FlagState.Stop);
+                FlagDirectSetting(ref flagLby1230Event, FlagState.Stop);
+                flagBtnEventRun = false;
                 return;
             }
 
@@ -3346,7 +3349,10 @@ public class ArenaSceneManager : SceneRoot
         // Passing None hides the current display. Any other value shows that display.
         // DisplayControlTransition uses the hide step before the new screen is set up.
         bool flag = someDisplayType == DisplayType.None ? false : true;
-        displayObjectList[(int)(!flag ? nowDisplayType : someDisplayType)].SetActive(!flag ? false : true);
+        if (flag || nowDisplayType != DisplayType.None)
+        {
+            displayObjectList[(int)(!flag ? nowDisplayType : someDisplayType)].SetActive(!flag ? false : true);
+        }
 
         if (someAfterAction != null)
         {

@@ -79,6 +79,12 @@ public class ArenaTests
 		Assert.Equal("30pt", Game.Text("ArcadeVer2Top/txtTrophy"));
 		// the next-grade hint agrees with the grade the server gives
 		Assert.Equal(new[] { "次のGRADEまで\n20pt", "30 / 50" }, new[] { "txtNextTrophyCount", "txtBarCount" }.Select(t => Game.Text("nextGradeInfoModule/" + t)));
+
+		// class match, lost from grade L: the announcement names L
+		player.point = 3010;
+		Game.Click("btnClassMatch");
+		PlayBattle(false);
+		Assert.Equal("グレード L → 1 に降格しました！", Game.Text("ArcadeVer2Result/txtAnnounce"));
 	}
 
 	[Fact]
@@ -296,7 +302,15 @@ public class ArenaTests
 		lock (Server.Program.StateLock) Server.Lobby.Leave(player);
 		Assert.True(Game.WaitFor("ArcadeVer2Top"));
 		Assert.True(Engine.RunUntil(() => Game.Text("Message") == "マッチング相手が\n見つかりませんでした"));
+
+		// a cancel that comes after the match is made (result 14) goes on polling, and the battle starts
+		Game.Click("Right");
+		Game.Click("btnFreeMatch");
+		Assert.True(Engine.RunUntil(() => Game.Get<object>(arena, "flagLby1220Event").ToString() == "Run" && Game.Get<object>(arena, "flagMatchingCancelEvent").ToString() == "Start" && !Game.Get<bool>(arena, "flagBtnEventRun")));
 		arenaData["polls_before_rival"] = 3;
+		lock (Server.Program.StateLock) while (player.match == null) Server.Lobby.Poll(player);
+		Game.Click("btnCancel");
+		Game.RunUntil(() => BattleMain.Instance != null, 60 * 120, "battle");
 	}
 
 	[Fact]
