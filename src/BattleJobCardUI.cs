@@ -210,7 +210,7 @@ public class BattleJobCardUI : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		var befHp = hpNumber.Number;
 
 		// 10未満になった場合
-		if ( (nowHp < 10 && 10 <= befHp) || (isInit && nowHp < 10) ) {
+		if ( (0 < nowHp && nowHp < 10 && 10 <= befHp) || (isInit && nowHp < 10) ) {
 			var config = new GoTweenConfig()
 				.colorProp("color", new Color(1, 1, 1, 0.5f))
 				.setIterations( -1, GoLoopType.PingPong )
