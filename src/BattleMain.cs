@@ -529,14 +529,14 @@ public class BattleMain : SceneRoot, IBattleCardUI, IBattleHandCardUI, IBattleSP
 			}
 			else {
 			
+				if(btCard == null) {
+					Debug.Log("<color=red> null index:"+cardIndex+"</color>");
+					continue;
+				}
 				if(cardInfoObj.ContainsKey("card_id")) {
 					int cardId = (int)(long)cardInfoObj["card_id"];
 					int lv = (int)(long)cardInfoObj["lv"];
 					btCard.CardStatus = new CardStatus(cardId, lv, cardIndex, 0, 0, 0);
-				}
-				if(btCard == null) {
-					Debug.Log("<color=red> null index:"+cardIndex+"</color>");
-					continue;
 				}
 			}
 
@@ -693,7 +693,7 @@ public class BattleMain : SceneRoot, IBattleCardUI, IBattleHandCardUI, IBattleSP
 						SingletonMonoBehaviour<UserData>.Instance.Battledata.Win = winNum;
 						SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.ARCADE, true);
 					}
-					else if (SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.VSCPU)
+					else if (SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.VSCPU || SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.MULTI)
 					{
 					    if(_IsMulti)
 						{
