@@ -152,9 +152,9 @@ public class BattleObserver
             case BATTLE_ORDER.IMAGE_MOV:
                 // 画像移動
                 {
-                    // The duration is parsed from str with the current culture; text that is not a
+                    // The duration is parsed from str with the invariant culture; text that is not a
                     // number throws here.
-                    float time = float.Parse(data.str);
+                    float time = float.Parse(data.str, System.Globalization.CultureInfo.InvariantCulture);
                     Vector2 position = new Vector2(data.arrayInt[0], data.arrayInt[1]);
                     battleUI.UIImageMov(data.arg1, time, position);
                 }
