@@ -287,6 +287,8 @@ public class BattleUICanvas : MonoBehaviour , IPointerClick {
     public void IClickObject(GameObject obj) {
         if(uiTextObject == obj) {
             uiTextObject = null;
+            var close = uiTextClose;
+            uiTextClose = null;
             var textUI = obj.GetComponent<BattleMessageUI>();
             var imgObj = textUI.BaseImage;
             var imgRect = imgObj.rectTransform;
@@ -300,10 +302,9 @@ public class BattleUICanvas : MonoBehaviour , IPointerClick {
 
             flow.autoRemoveOnComplete = true;
             flow.setOnCompleteHandler((_tween) => {
-                // The callback is cleared after use so it runs at most once per text.
-                if (uiTextClose != null) {
-                    uiTextClose.Invoke();
-                    uiTextClose = null;
+                // The callback is taken at click time so it runs at most once per text.
+                if (close != null) {
+                    close.Invoke();
                 }
                 GameObject.Destroy(obj);
             });
