@@ -18,9 +18,9 @@ public class BattleWait : CustomYieldInstruction {
 
     public override bool keepWaiting {
         get {
-            // While paused startTime is not updated, so the whole paused span is subtracted on the
+            // While paused startTime keeps moving, so the paused span is not subtracted on the
             // first unpaused check.
-            if (_isPause) { return true; }
+            if (_isPause) { startTime = Time.time; return true; }
 
             // Elapsed time is scaled on every check, so a speed change takes effect mid-wait; at
             // timeScale 2 a 3s wait ends after about 1.5s.
