@@ -184,7 +184,7 @@ public class CSVFileReader
 			}
 
 			// 残った文字列を追加
-			if (start < strLength)
+			if (start < strLength || lnString[strLength - 1] == ',')
 			{
 				// 囲み記号が含まれていたら
 				if (strLength > 0 && lnString[strLength - 1] == '"')
