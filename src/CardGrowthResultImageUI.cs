@@ -95,8 +95,8 @@ public class CardGrowthResultImageUI : MonoBehaviour
         afterDefText.text = afterStatus.def.ToString();
 		afterChargeText.text = afterStatus.charge.ToString();
 
-        AfterSkillText.text = beforeStatus.skill.name;
-        AfterSumText.text = beforeStatus.skill.sum;
+        AfterSkillText.text = afterStatus.skill.name;
+        AfterSumText.text = afterStatus.skill.sum;
 
         // The card face uses afterStatus for the image and stats. A missing sprite leaves the
         // image null.
