@@ -250,6 +250,7 @@ public class DeckMenuModal : MonoBehaviour
                 if (Success.result == 3)
                 {
                     Debug.Log("Error");
+                    return;
                 }
 
                 var prefab = Deckunitcontroller2.CreateModalPrefab;
