@@ -120,6 +120,7 @@ public class DeckSelectModule : MonoBehaviour
     {
         // Builds four buckets from job_id ranges of ten: bucket i holds ids from i*10+10 up to
         // i*10+19. For example, i = 2 gives 30-39 (Elf). Ids outside 10-49 go into no bucket.
+        userDeckDataList.Clear();
         for (int i = 0; i < 4; i++)
         {
             List<UserDeckData> sortList = new List<UserDeckData>();
@@ -129,8 +130,8 @@ public class DeckSelectModule : MonoBehaviour
             // Sorting ascending by deck_id and then reversing lists the highest deck_id first.
             sortList.Sort((a, b) => a.deck_id - b.deck_id);
             sortList.Reverse();
-            // The list is only added to and never cleared, so a second Init appends four more
-            // buckets. Indexes 0-3 keep pointing at the first set.
+            // The list is cleared before the loop, so each Init rebuilds indexes 0-3 from the
+            // current decks.
             userDeckDataList.Add(sortList);
         }
     }
@@ -229,7 +230,7 @@ public class DeckSelectModule : MonoBehaviour
         deckDataObjectList[2].GetComponent<DeckSelectModuleItem>().btnSelect.gameObject.SetActive(false);
         deckDataObjectList[3].GetComponent<DeckSelectModuleItem>().btnSelect.gameObject.SetActive(false);
 
-        // A bucket with zero decks goes to the else branch, where index 0 of an empty list throws.
+        // A bucket with zero decks fills no rows, so all four stay hidden.
         int listCount = userDeckDataList[(int)nowViewType].Count;
 
         // With a single deck, row 0 is always selectable and never greyed out, whatever its card
@@ -245,7 +246,7 @@ public class DeckSelectModule : MonoBehaviour
             deckSelectModuleItem.imgGrayout.gameObject.SetActive(false);
             SettingSprite(ref deckSelectModuleItem.imgIcon, deckSelectModuleItem.userDeckData.job_id);
         }
-        else
+        else if (listCount > 0)
         {
             for (int i = 0; i < deckDataObjectList.Count; i++)
             {
