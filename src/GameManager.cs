@@ -41,6 +41,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
                 Screen.autorotateToLandscapeLeft = false;
                 Screen.autorotateToLandscapeRight = false;
+                Screen.orientation = ScreenOrientation.AutoRotation;
                 break;
             case ScreenOrientation.AutoRotation:
                 // Leaves the settings alone if the screen is already taller than wide.
@@ -53,6 +54,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
                     Screen.autorotateToLandscapeLeft = false;
                     Screen.autorotateToLandscapeRight = false;
+                    Screen.orientation = ScreenOrientation.AutoRotation;
                 }
                 break;
         }
