@@ -220,6 +220,10 @@ public class ModalWindow : MonoBehaviour {
         /// ModalObjectのBGコンポーネント
         /// </summary>
         private Image bgImaeg;
+        /// <summary>
+        /// 閉じるアニメーション中かどうか
+        /// </summary>
+        private bool isClosing;
 
         /// <summary>
         /// ModalObject複数のオブジェクトの名前を確認してコンポーネントを登録する
@@ -394,6 +398,8 @@ public class ModalWindow : MonoBehaviour {
         /// </summary>
         /// <param name="completeAction">Actionタイプのコンプリートアクション</param>
         public void SetOutAnimation(Action completeAction = null) {
+            if (isClosing) return;
+            isClosing = true;
             // SEの登録
             SoundManager.Instance.PlaySE(SE_MODAL_CLOSE,0,false);
             // 現在のColor情報を取得

@@ -79,8 +79,12 @@ public class StartTests
 		Assert.True(Engine.RunUntil(() => Application.lastOpenedURL != null));
 		Assert.StartsWith("https://support.gameservice.example/contact/", Application.lastOpenedURL);
 		Game.Click("CacheClearButton");
+		// a second tap while the confirmation closes clears once
+		Game.Click("Right");
 		Game.Click("Right");
 		Assert.True(Engine.RunUntil(() => Game.Text("Base/Title") == "キャッシュクリア完了"));
+		Engine.RunFrames(30);
+		Assert.Single(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "キャッシュクリア完了");
 	}
 
 	[Fact]
