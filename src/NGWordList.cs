@@ -121,7 +121,7 @@ public static class NGWordList
 		"ばーか",
 		"baka",
 		"fuck",
-		"f*ck",
+		"f\\*ck",
 		"ファック",
 		"不細工",
 		"ぶさいく",
