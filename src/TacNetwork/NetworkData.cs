@@ -481,15 +481,14 @@ namespace TacNetwork
 		
 		/// <summary>
 		/// Serializes the object to JSON, prefixes the header and optionally encrypts the whole
-		/// buffer, header included. The length field is set from json.Length, which is a count of
-		/// UTF-16 characters. The payload appended is the UTF-8 bytes, which are longer than that
-		/// count whenever the JSON has non-ASCII characters.
+		/// buffer, header included. The length field is set from the byte count of the UTF-8
+		/// payload that is appended.
 		/// </summary>
 		public static byte[] ConvertToBinaryData (object _postDataFormat, ConnectionCode _code, bool useMcrypt = false)
 		{
 			string json = JsonManager.ConvertToJson(_postDataFormat);
 			byte[] dataBytes = System.Text.Encoding.UTF8.GetBytes(json);
-			byte[] header = NetworkData.CreateDataHeader((int)NetworkData.GetDataType(_code), NetworkData.IsCompressionData(_code), json.Length);
+			byte[] header = NetworkData.CreateDataHeader((int)NetworkData.GetDataType(_code), NetworkData.IsCompressionData(_code), dataBytes.Length);
 			
 			// Layout is header first, then UTF-8 payload at offset header.Length (11).
 			byte[] responseByte = new byte[header.Length + dataBytes.Length];
