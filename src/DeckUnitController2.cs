@@ -117,19 +117,19 @@ public class DeckUnitController2 : MonoBehaviour
 		// Each job owns a range of ten job ids (10-19 fighter, 20-29 ninja, 30-39 elf, 40-49
 		// priest); only decks with deck_id 200 or more are listed, matching the ids
 		// GetUnusedDeckID hands out.
-		List<UserDeckData> deck2 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 10 && x.job_id < 20 && x.deck_id >= 200);
-		SetJobnode(Jobnode[0], deck2);
-		List<UserDeckData> deck3 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 20 && x.job_id < 30 && x.deck_id >= 200);
-		SetJobnode(Jobnode[1], deck3);
-		List<UserDeckData> deck4 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 30 && x.job_id < 40 && x.deck_id >= 200);
-		SetJobnode(Jobnode[2], deck4);
-		List<UserDeckData> deck5 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 40 && x.job_id < 50 && x.deck_id >= 200);
-		SetJobnode(Jobnode[3], deck5);
+		List<UserDeckData> fighterDecks = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 10 && x.job_id < 20 && x.deck_id >= 200);
+		SetJobnode(Jobnode[0], fighterDecks);
+		List<UserDeckData> ninjaDecks = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 20 && x.job_id < 30 && x.deck_id >= 200);
+		SetJobnode(Jobnode[1], ninjaDecks);
+		List<UserDeckData> elfDecks = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 30 && x.job_id < 40 && x.deck_id >= 200);
+		SetJobnode(Jobnode[2], elfDecks);
+		List<UserDeckData> priestDecks = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 40 && x.job_id < 50 && x.deck_id >= 200);
+		SetJobnode(Jobnode[3], priestDecks);
 	}
 
 	private void SetJobnode(JobNode node, List<UserDeckData> deckList)
 	{
-		bool flag = false;
+		bool newSlotShown = false;
 		// Three slots per job: existing decks first, then one "new" slot with DeckID 0, then
 		// hidden slots. With one deck, slot 0 is the deck, slot 1 is "new", slot 2 is hidden.
 		for (int i = 0; i < 3; i++)
@@ -138,34 +138,34 @@ public class DeckUnitController2 : MonoBehaviour
 			{
 				node.DeckName[i].text = deckList[i].deck_name;
 				node.DeckID[i] = deckList[i].deck_id;
-				((Component)node.LeaderGraphic[i]).gameObject.SetActive(true);
+				node.LeaderGraphic[i].gameObject.SetActive(true);
 				string learderCardImage = GetLearderCardImage(deckList[i]);
 				node.LeaderGraphic[i].sprite = SingletonMonoBehaviour<AssetBundleManager>.Instance.GetDataFromAssetBundle<Sprite>("card", learderCardImage);
-				((Component)node.Deckpanel[i]).gameObject.SetActive(true);
+				node.Deckpanel[i].gameObject.SetActive(true);
 				// Fewer than 10 cards marks the deck as unfinished in red and shades its leader
 				// image.
 				if (deckList[i].NowCardNumber() < 10)
 				{
 					node.DeckName[i].text += "\n<color=#ff0000ff>(未完成)</color>";
-					((Component)node.LeaderShadow[i]).gameObject.SetActive(true);
+					node.LeaderShadow[i].gameObject.SetActive(true);
 				}
 				else
 				{
-					((Component)node.LeaderShadow[i]).gameObject.SetActive(false);
+					node.LeaderShadow[i].gameObject.SetActive(false);
 				}
 			}
-			else if (!flag)
+			else if (!newSlotShown)
 			{
-				flag = true;
+				newSlotShown = true;
 				node.DeckName[i].text = "新規作成";
 				node.DeckID[i] = 0;
 				node.LeaderGraphic[i].sprite = NewCreateBG;
-				((Component)node.LeaderShadow[i]).gameObject.SetActive(false);
-				((Component)node.Deckpanel[i]).gameObject.SetActive(true);
+				node.LeaderShadow[i].gameObject.SetActive(false);
+				node.Deckpanel[i].gameObject.SetActive(true);
 			}
 			else
 			{
-				((Component)node.Deckpanel[i]).gameObject.SetActive(false);
+				node.Deckpanel[i].gameObject.SetActive(false);
 			}
 		}
 	}
@@ -190,16 +190,16 @@ public class DeckUnitController2 : MonoBehaviour
 		// Polls each frame until all four job nodes named "0" to "3" exist, then fills them once.
 		if (!DeckListLoad)
 		{
-			JobNode component = GameObject.Find("0").GetComponent<JobNode>();
-			JobNode component2 = GameObject.Find("1").GetComponent<JobNode>();
-			JobNode component3 = GameObject.Find("2").GetComponent<JobNode>();
-			JobNode component4 = GameObject.Find("3").GetComponent<JobNode>();
-			if (component != null && component2 != null && component3 != null && component4 != null)
+			JobNode jobNode0 = GameObject.Find("0").GetComponent<JobNode>();
+			JobNode jobNode1 = GameObject.Find("1").GetComponent<JobNode>();
+			JobNode jobNode2 = GameObject.Find("2").GetComponent<JobNode>();
+			JobNode jobNode3 = GameObject.Find("3").GetComponent<JobNode>();
+			if (jobNode0 != null && jobNode1 != null && jobNode2 != null && jobNode3 != null)
 			{
-				Jobnode[0] = component;
-				Jobnode[1] = component2;
-				Jobnode[2] = component3;
-				Jobnode[3] = component4;
+				Jobnode[0] = jobNode0;
+				Jobnode[1] = jobNode1;
+				Jobnode[2] = jobNode2;
+				Jobnode[3] = jobNode3;
 				ShowDeckList();
 				DeckListLoad = true;
 			}
@@ -213,7 +213,7 @@ public class DeckUnitController2 : MonoBehaviour
 
 	private void RCP1110Done(string recipeID)
 	{
-		Debug.Log((object)"Rcp1110 Done!!");
+		Debug.Log("Rcp1110 Done!!");
 		Dictionary<string, object> nodeParam = new Dictionary<string, object>
 		{
 			{ "code", ConnectionCode.rcp1110.ToString() },
@@ -232,10 +232,10 @@ public class DeckUnitController2 : MonoBehaviour
 			}
 			else
 			{
-				List<UserDeckData> list2 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.deck_type == 2);
+				List<UserDeckData> importedDecks = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.deck_type == 2);
 				// Imports stop once the user holds 12 decks of deck_type 2, on top of the
 				// three-per-job limit checked next.
-				if (list2.Count >= 12)
+				if (importedDecks.Count >= 12)
 				{
 					ModalWindow.ModalOk("レシピ読み込みエラー", "これ以上デッキを増やすことは出来ません", null);
 				}
@@ -243,8 +243,8 @@ public class DeckUnitController2 : MonoBehaviour
 				{
 					if (Success.job_id >= 10 && Success.job_id < 20)
 					{
-						int count = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 10 && x.job_id < 20 && x.deck_id >= 200).Count;
-						if (count >= 3)
+						int fighterDeckCount = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 10 && x.job_id < 20 && x.deck_id >= 200).Count;
+						if (fighterDeckCount >= 3)
 						{
 							ModalWindow.ModalOk("レシピ読み込みエラー", "ファイターデッキは\nこれ以上作成できません");
 							return;
@@ -252,8 +252,8 @@ public class DeckUnitController2 : MonoBehaviour
 					}
 					else if (Success.job_id >= 20 && Success.job_id < 30)
 					{
-						int count2 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 20 && x.job_id < 30 && x.deck_id >= 200).Count;
-						if (count2 >= 3)
+						int ninjaDeckCount = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 20 && x.job_id < 30 && x.deck_id >= 200).Count;
+						if (ninjaDeckCount >= 3)
 						{
 							ModalWindow.ModalOk("レシピ読み込みエラー", "ニンジャデッキは\nこれ以上作成できません");
 							return;
@@ -261,8 +261,8 @@ public class DeckUnitController2 : MonoBehaviour
 					}
 					else if (Success.job_id >= 30 && Success.job_id < 40)
 					{
-						int count3 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 30 && x.job_id < 40 && x.deck_id >= 200).Count;
-						if (count3 >= 3)
+						int elfDeckCount = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 30 && x.job_id < 40 && x.deck_id >= 200).Count;
+						if (elfDeckCount >= 3)
 						{
 							ModalWindow.ModalOk("レシピ読み込みエラー", "エルフデッキは\nこれ以上作成できません");
 							return;
@@ -270,8 +270,8 @@ public class DeckUnitController2 : MonoBehaviour
 					}
 					else if (Success.job_id >= 40 && Success.job_id < 50)
 					{
-						int count4 = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 40 && x.job_id < 50 && x.deck_id >= 200).Count;
-						if (count4 >= 3)
+						int priestDeckCount = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.FindAll((UserDeckData x) => x.job_id >= 40 && x.job_id < 50 && x.deck_id >= 200).Count;
+						if (priestDeckCount >= 3)
 						{
 							ModalWindow.ModalOk("レシピ読み込みエラー", "プリーストデッキは\nこれ以上作成できません");
 							return;
@@ -364,28 +364,28 @@ public class DeckUnitController2 : MonoBehaviour
 			return 201;
 		}
 		SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.Sort((UserDeckData deck1, UserDeckData deck2) => deck1.deck_id - deck2.deck_id);
-		int num = 0;
-		bool flag = false;
+		int nextDeckId = 0;
+		bool deck201Used = false;
 		for (int i = 0; i < SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.Count; i++)
 		{
 			if (SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i].deck_id == 201)
 			{
-				flag = true;
+				deck201Used = true;
 				break;
 			}
 			if (i < SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.Count - 1 && SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i].deck_id > 201 && SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i].deck_id != SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i + 1].deck_id)
 			{
-				num = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i].deck_id + 1;
+				nextDeckId = SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[i].deck_id + 1;
 				break;
 			}
 		}
-		if (!flag)
+		if (!deck201Used)
 		{
 			return 201;
 		}
-		if (num > 0)
+		if (nextDeckId > 0)
 		{
-			return num;
+			return nextDeckId;
 		}
 		return SingletonMonoBehaviour<UserData>.Instance.Userdeckdata[SingletonMonoBehaviour<UserData>.Instance.Userdeckdata.Count - 1].deck_id + 1;
 	}
