@@ -33,9 +33,9 @@ public class DeckSetCard : UnityEngine.MonoBehaviour
 		if(CardImagePrefab != null)
 		{
 			m_cardImageUI = (UnityEngine.Object.Instantiate(CardImagePrefab) as CardImageUI);
-			((UnityEngine.Component)m_cardImageUI).transform.SetParent(((UnityEngine.Component)this).transform, false);
-			((UnityEngine.Component)m_cardImageUI).transform.localPosition = new UnityEngine.Vector3(0f, -10f, 0f);
-			((UnityEngine.Component)m_cardImageUI).transform.localScale = new UnityEngine.Vector3(0.25f, 0.25f);
+			m_cardImageUI.transform.SetParent(transform, false);
+			m_cardImageUI.transform.localPosition = new UnityEngine.Vector3(0f, -10f, 0f);
+			m_cardImageUI.transform.localScale = new UnityEngine.Vector3(0.25f, 0.25f);
 		}
 		m_cardStatus = cardStatus;
 		m_cardImageUI.SetStatus(cardStatus);
@@ -45,10 +45,10 @@ public class DeckSetCard : UnityEngine.MonoBehaviour
 	public void OnClickButton()
 	{
 		UnityEngine.GameObject modal = ModalWindow.ModalObject(cardDetilModalPrefab, "Modal BG", "Modal Main", null, null);
-		CardDetailModal component = modal.GetComponent<CardDetailModal>();
+		CardDetailModal detailModal = modal.GetComponent<CardDetailModal>();
 		// Every button first closes the detail dialog, then the matching follow-up dialog is
 		// opened in its place.
-		component.Init(m_cardStatus, delegate(CardDetailModal.ButtonType buttontype, CardStatus cardStatus)
+		detailModal.Init(m_cardStatus, delegate(CardDetailModal.ButtonType buttontype, CardStatus cardStatus)
 		{
 			ModalWindow.SetClose(modal);
 			switch(buttontype)

@@ -126,7 +126,7 @@ public class JobNode : MonoBehaviour
 			type = JOB_TYPE.PRIEST;
 			break;
 		default:
-			Debug.LogError((object)("Unknown Job Index = " + itemIndex));
+			Debug.LogError("Unknown Job Index = " + itemIndex);
 			break;
 		}
 		Init(type);
