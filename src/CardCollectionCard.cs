@@ -70,7 +70,7 @@ public class CardCollectionCard : MonoBehaviour ,IPointerDownHandler ,IPointerUp
 
 		// Example: num 3 with next 5 gives fill 0.6 and the text "3 / 5". Num 7 gives 1.4, which
 		// is clamped to 1.
-		float tmp = (float)((float)cardStatus.num / (float)someNextCount);
+		float tmp = (float)cardStatus.num / (float)someNextCount;
 		if (tmp >= 1.0f)
 		{
 			tmp = 1.0f;

@@ -159,7 +159,7 @@ public class CardVarietyModal : MonoBehaviour
 		// Level-up gold cost scales with the next level and the rarity rate. For example, a
 		// level-2 card at rarity 3 costs 2000 * 3 * 4 = 24000 gold. The rarity must be between 1
 		// and 4, or the list index throws.
-		return reinforceBaseCost * (this.cardStatus.lv + 1) * rarityRateList[(int)cardStatus.rare - 1];
+		return reinforceBaseCost * (this.cardStatus.lv + 1) * rarityRateList[cardStatus.rare - 1];
 	}
 
 	/// <summary>
@@ -167,7 +167,7 @@ public class CardVarietyModal : MonoBehaviour
 	/// </summary>
 	int GetCraftPrice()
 	{
-		return craftCostList[(int)cardStatus.rare - 1];
+		return craftCostList[cardStatus.rare - 1];
 	}
 
 
@@ -178,7 +178,7 @@ public class CardVarietyModal : MonoBehaviour
 	{
 		// The columns of the row are indexed by lv - 1, so lv must be 1 to 3. At level 3 this
 		// reads the third column, which holds 1 for every rarity. A level of 0 throws.
-		return reinforceRequiredCountList[(int)cardStatus.rare - 1][this.cardStatus.lv - 1];
+		return reinforceRequiredCountList[cardStatus.rare - 1][this.cardStatus.lv - 1];
 	}
 
 
