@@ -78,11 +78,10 @@ public class BattleLogUI : MonoBehaviour, IPointerClickHandler{
 
     //クリック操作
     public void OnPointerClick(PointerEventData data) {
-        bool doFlag = true;
         if (TextList.Count > 0)
         {
             // XOR with true toggles the background on each tap.
-            bgObject.SetActive(bgObject.activeSelf ^ doFlag); 
+            bgObject.SetActive(bgObject.activeSelf ^ true); 
         }
     }
 }

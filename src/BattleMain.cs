@@ -1547,8 +1547,7 @@ yield return StartCoroutine(SingletonMonoBehaviour<AssetBundleManager>.Instance.
 				menuArray.Add(battleCard.isDebugSpeedStop ? "行動値再開" : "行動値停止");
 				// ^= true flips the stop flag. 1 is then sent when speed is now stopped.
 				actArray.Add(()=>{
-					bool _isDebugSpeedStop = true;
-					battleCard.isDebugSpeedStop ^= _isDebugSpeedStop;
+					battleCard.isDebugSpeedStop ^= true;
 					ActManagerInput(IDictionaryDebugSpeed(battleCard.index, battleCard.isDebugSpeedStop ? 1 : 0), DebugCancel);
 				});
 			}

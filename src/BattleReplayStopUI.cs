@@ -31,11 +31,10 @@ public class BattleReplayStopUI : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData data)
     {
-        bool toggle = true;
         if(data.clickCount == 1)
         {
             // XOR with true flips the state, so clicks alternate between pause and resume.
-            isStop = isStop ^ toggle;
+            isStop = isStop ^ true;
             onPlayOrStop();
         }
     }

@@ -383,7 +383,7 @@ public class CardSellModal : MonoBehaviour
 		};
 
 		// trueの数をカウントする
-		var flagTrueCount = flags.FindAll((flag) => { var result = true; return flag == result; }).Count;
+		var flagTrueCount = flags.FindAll((flag) => flag).Count;
 
 		//-----------------------------------------------------
 		// 条件が合っていない場合

@@ -108,7 +108,6 @@ public class DeckMenuModal : MonoBehaviour
     private void OnClickCopyButton()
     {
         // A source panel is clickable only when its leader shadow is hidden (true XOR active).
-        var color = true;
         var prefab = Deckunitcontroller2.CopyModalPrefab;
         var modalObject = ModalWindow.ModalObject(prefab, "Modal BG", "Modal Main", null, null);
         var copyPopup = modalObject.GetComponent<CopyOriginPopup>();
@@ -140,7 +139,7 @@ public class DeckMenuModal : MonoBehaviour
                 copyPopup.Decknamepanel[NodeIndex].DeckID = Deckunitcontroller2.Jobnode[jobIndex].DeckID[i];
                 copyPopup.Decknamepanel[NodeIndex].DeckName.text = Deckunitcontroller2.Jobnode[jobIndex].DeckName[i].text;
                 Button btn = copyPopup.Decknamepanel[NodeIndex].GetComponent<Button>();
-                btn.interactable = (color ^ Deckunitcontroller2.Jobnode[jobIndex].LeaderShadow[i].gameObject.activeSelf);
+                btn.interactable = (true ^ Deckunitcontroller2.Jobnode[jobIndex].LeaderShadow[i].gameObject.activeSelf);
                 copyPopup.Decknamepanel[NodeIndex].LeaderGraphic.sprite = Deckunitcontroller2.Jobnode[jobIndex].LeaderGraphic[i].sprite;
                 NodeIndex++;
             }
