@@ -1509,50 +1509,50 @@ public class ArenaSceneManager : SceneRoot
             // The server sends gold and points as totals after the battle, with reward holding the
             // delta. The "before" value is found by undoing the delta. Example: gold 1500 and
             // reward 200 display as 1300 > 1500.
-            int goldbefore = nodeDataMBT1240.gold;
-            int goldafter = nodeDataMBT1240.reward.gold;
+            int goldTotal = nodeDataMBT1240.gold;
+            int goldGained = nodeDataMBT1240.reward.gold;
 
-            int pointbefore = nodeDataMBT1240.grade == gradeL ? nodeDataMBT1240.point_l : nodeDataMBT1240.point;
-            int pointafter = nodeDataMBT1240.reward.point;
+            int pointTotal = nodeDataMBT1240.grade == gradeL ? nodeDataMBT1240.point_l : nodeDataMBT1240.point;
+            int pointGained = nodeDataMBT1240.reward.point;
 
-            if (goldafter == 0)
+            if (goldGained == 0)
             {
                 arcadeVer2Result.txtGold.SetText("0");
                 // Displayed gold is capped at 9999999, shown as "9999999+".
-                arcadeVer2Result.txtGoldResultBefore.SetText(goldbefore > 9999999 ? "9999999+" : goldbefore.ToString());
+                arcadeVer2Result.txtGoldResultBefore.SetText(goldTotal > 9999999 ? "9999999+" : goldTotal.ToString());
                 arcadeVer2Result.txtGoldArrow.SetText(string.Empty);
                 arcadeVer2Result.txtGoldResultAfter.SetText(string.Empty);
             }
             else
             {
-                arcadeVer2Result.txtGold.SetText("+" + goldafter);
-                arcadeVer2Result.txtGoldResultBefore.SetText((goldbefore - goldafter > 9999999) ? "9999999+" : (goldbefore - goldafter).ToString());
+                arcadeVer2Result.txtGold.SetText("+" + goldGained);
+                arcadeVer2Result.txtGoldResultBefore.SetText((goldTotal - goldGained > 9999999) ? "9999999+" : (goldTotal - goldGained).ToString());
                 arcadeVer2Result.txtGoldArrow.SetText(">");
-                arcadeVer2Result.txtGoldResultAfter.SetText(goldbefore > 9999999 ? "9999999+" : goldbefore.ToString());
+                arcadeVer2Result.txtGoldResultAfter.SetText(goldTotal > 9999999 ? "9999999+" : goldTotal.ToString());
             }
 
-            if (pointafter == 0)
+            if (pointGained == 0)
             {
                 arcadeVer2Result.txtTrophy.SetText("0");
-                arcadeVer2Result.txtTrophyResultBefore.SetText(pointbefore);
+                arcadeVer2Result.txtTrophyResultBefore.SetText(pointTotal);
                 arcadeVer2Result.txtTrophyArrow.SetText(string.Empty);
                 arcadeVer2Result.txtTrophyResultAfter.SetText(string.Empty);
             }
-            else if (pointafter > 0)
+            else if (pointGained > 0)
             {
-                arcadeVer2Result.txtTrophy.SetText("+" + pointafter);
-                arcadeVer2Result.txtTrophyResultBefore.SetText(pointbefore - pointafter);
+                arcadeVer2Result.txtTrophy.SetText("+" + pointGained);
+                arcadeVer2Result.txtTrophyResultBefore.SetText(pointTotal - pointGained);
                 arcadeVer2Result.txtTrophyArrow.SetText(">");
-                arcadeVer2Result.txtTrophyResultAfter.SetText(pointbefore);
+                arcadeVer2Result.txtTrophyResultAfter.SetText(pointTotal);
             }
             else
             {
                 // A negative delta is a trophy loss. For example, points 80 and reward -20 display
                 // as "-20" and 100 > 80.
-                arcadeVer2Result.txtTrophy.SetText("-" + (-pointafter));
-                arcadeVer2Result.txtTrophyResultBefore.SetText(pointbefore + (-pointafter));
+                arcadeVer2Result.txtTrophy.SetText("-" + (-pointGained));
+                arcadeVer2Result.txtTrophyResultBefore.SetText(pointTotal + (-pointGained));
                 arcadeVer2Result.txtTrophyArrow.SetText(">");
-                arcadeVer2Result.txtTrophyResultAfter.SetText(pointbefore);
+                arcadeVer2Result.txtTrophyResultAfter.SetText(pointTotal);
             }
 
             // 昇格、降格する場合はテキストを表示する

@@ -29,8 +29,8 @@ public class BattleTimeUI : MonoBehaviour {
 				_battleTime = 0;
 			}
 
-			int before = (int)value;
-			int after = (int)_battleTime;
+			int after = (int)value;
+			int before = (int)_battleTime;
 			_battleTime = value;
 
 			// The text is rebuilt only when the whole-second value changes, not every frame. For

@@ -204,10 +204,10 @@ public class NumberUI : MonoBehaviour
 				Sprites = whiteBNumberSprites;
 				break;
 		}
-		// bMinus shows the sign image. bPlus picks Sprites[10] for a negative Number; otherwise
-		// Sprites[11] marks a value clamped to maxNumber.
-		bool bMinus = false;
-		bool bPlus = false;
+		// showSign shows the sign image. isNegative picks Sprites[10] for a negative Number;
+		// otherwise Sprites[11] marks a value clamped to maxNumber.
+		bool showSign = false;
+		bool isNegative = false;
 		int index = 0;
 		// If there are fewer child objects than Digits, no digit is written and index stays 0.
 		if (NumberObjects.Count >= Digits)
@@ -220,15 +220,15 @@ public class NumberUI : MonoBehaviour
 				{
 					if (Number < 0)
 					{
-						bPlus = true;
-						bMinus = true;
+						isNegative = true;
+						showSign = true;
 					}
 					// The value is clamped to the largest value that fits. For example, with
 					// Digits 3, 1234 shows as 999 with the sign image.
 					if (maxNumber < number)
 					{
 						number = maxNumber;
-						bMinus = true;
+						showSign = true;
 					}
 				}
 				// Digits fill from the lowest place at index 0 upward. Without ZeroPad the loop
@@ -262,7 +262,7 @@ public class NumberUI : MonoBehaviour
 		{
 			case NUMBER_ALIGNMENT.LEFT:
 				pos.x = Gap * (index - 1) + (Size.x - v.x) / 2;
-				if (bMinus) pos.x += SignGap;
+				if (showSign) pos.x += SignGap;
 				break;
 			case NUMBER_ALIGNMENT.RIGHT:
 				pos.x = (v.x - Size.x) / 2;
@@ -270,7 +270,7 @@ public class NumberUI : MonoBehaviour
 			default:
 			case NUMBER_ALIGNMENT.CENTER:
 				pos.x = (Gap * (index - 1) / 2);
-				if (bMinus)
+				if (showSign)
 				{
 					pos.x += SignGap / 2.0f;
 				}
@@ -285,11 +285,11 @@ public class NumberUI : MonoBehaviour
 		// example above, the sign lands at -70.
 		pos.x += Gap - SignGap;
 		NumberImage.transform.localPosition = pos;
-		if (bMinus)
+		if (showSign)
 		{
 			Image img = NumberImage.GetComponent<Image>();
 			img.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-			if (bPlus)
+			if (isNegative)
 			{
 				img.sprite = Sprites[10];
 			}
