@@ -3061,7 +3061,7 @@ public class ArenaSceneManager : SceneRoot
 
                     // 12 from Rep1130 means there is no list to show. The icon loop, which would
                     // index replay_list, is skipped.
-                    if (nodedataREP1110Or1130.result == 12)
+                    if (nodedataREP1110Or1130.result == (int)NodeDefine.Result.NoData)
                     {
                         flagBtnEventRun = false;
                         return;

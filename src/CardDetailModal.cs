@@ -452,7 +452,7 @@ public class CardDetailModal : MonoBehaviour
         int requiredValue = GetReinforceRequiredCount();
 
         //ゲージ色
-        if (cardStatus.lv >= 3)
+        if (cardStatus.lv >= cardLevelMax)
         {
             // Sprite index 2 marks max level, index 1 marks enough copies to level up, and index 0
             // marks too few. gaugeSpriteList needs at least three entries.
@@ -483,7 +483,7 @@ public class CardDetailModal : MonoBehaviour
         imgGauge.fillAmount = setting;
 
         //Lv3の場合は必要枚数を表示しない
-        if (cardStatus.lv >= 3)
+        if (cardStatus.lv >= cardLevelMax)
         {
             // At max level no requirement is shown. The table value for lv 3 is 1, so the fill
             // above is full whenever at least one copy is owned.
@@ -593,7 +593,7 @@ public class CardDetailModal : MonoBehaviour
         btnOpenCraftPopup.interactable = false;
 
         //レベルが3の場合はLVボタンを消す
-        if (cardStatus.lv >= 3)
+        if (cardStatus.lv >= cardLevelMax)
         {
             //非アクティブ設定（レベルボタン)
             SettingButtonActive(ButtonType.OpenLevelup, false);

@@ -315,7 +315,7 @@ public class LoginSystem : MonoBehaviour {
                     break;
 
                 case "ELF":
-                    for (int j = 7; j < MATCHINGROOM; j++)
+                    for (int j = 7; j < 10; j++)
                     {
                         SingletonMonoBehaviour<UserData>.Instance.NowJobStatus[j].Joblevel = nodedata.user_job_data[i].lv;
                         List<int> totalexp = new List<int>();
@@ -330,7 +330,7 @@ public class LoginSystem : MonoBehaviour {
                     break;
 
                 case "PRIEST":
-                    for (int j = MATCHINGROOM; j < 13; j++)
+                    for (int j = 10; j < 13; j++)
                     {
                         SingletonMonoBehaviour<UserData>.Instance.NowJobStatus[j].Joblevel = nodedata.user_job_data[i].lv;
                         List<int> totalexp = new List<int>();
@@ -451,7 +451,7 @@ public class LoginSystem : MonoBehaviour {
             }
         }
         // チュートリアル
-        else if (SingletonMonoBehaviour<UserData>.Instance.TutorialCount < 4)
+        else if (SingletonMonoBehaviour<UserData>.Instance.TutorialCount < TutorialMain.TUTORIAL_MAX)
         {
             SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.TUTORIAL, true);
         }

@@ -93,14 +93,14 @@ public class Mcrypt
             return new byte[] {};
         }
 
-        byte[] iv = new byte[16];
+        byte[] iv = new byte[_ivSize];
         byte[] data = new byte[input.Length - iv.Length];
         // Sized to the ciphertext length, which is at least the plaintext length, so unused
         // trailing bytes stay zero.
         byte[] restoreBinary = new byte[data.Length];
 
         Array.Copy(input, iv, iv.Length);
-        System.Buffer.BlockCopy(input, 16, data, 0, input.Length - iv.Length);
+        System.Buffer.BlockCopy(input, _ivSize, data, 0, input.Length - iv.Length);
 
         ICryptoTransform decryptor = rijndaelManaged.CreateDecryptor(key, iv);
 

@@ -247,9 +247,8 @@ public class StoryMain : SceneRoot, IPointerClick
     			}
     			break;
     			
-    		// Zero matches the first STORY_COMMAND value, which plays BGM. It chains straight on,
-    		// so a music row does not take a tap.
-    		case 0:
+    		// A BGM row chains straight on, so a music row does not take a tap.
+    		case STORY_COMMAND.BGM:
     			{
     				string strKey = storyObject.data.P1;
     				SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM(strKey, 0, true);
