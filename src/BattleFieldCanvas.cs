@@ -743,7 +743,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
 
         // In SAME_ORDER every stage starts at time 0, and animTime keeps the longest stage.
         // Otherwise each stage starts when the one before it ends, and the times add up.
-        Func<float> ValueTest = delegate ()
+        Func<float> StageStartTime = delegate ()
         {
             if (geType == SKILL_GE_TYPE.SAME_ORDER) { return 0; }
             return animTime;
@@ -768,7 +768,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
         }
         if (useSkill.geTar1 != "0")
         {
-            float tar1Time = ValueTest();
+            float tar1Time = StageStartTime();
             float geTar1TimeVal = EffectController.Instance.EffectTime(useSkill.geTar1);
             ProcessEffect(useSkill.geTar1, tar1Time, usePos);
             ProcessSound(useSkill.seTar1, tar1Time);
@@ -778,7 +778,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
         }
         if (useSkill.geAll != "0")
         {
-            float effectVal = ValueTest();
+            float effectVal = StageStartTime();
             float geAllTimeVal = EffectController.Instance.EffectTime(useSkill.geAll);
             if (!isSkip) { StartCoroutine(geAllSkillEffectCoroutine(useCard, useSkill, effectVal, targetPosList)); }
             ProcessSound(useSkill.seAll, effectVal);
@@ -804,7 +804,7 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
         // ダメージ
         if (useSkill.geTar2 != "0")
         {
-            float tar2Time = ValueTest();
+            float tar2Time = StageStartTime();
             float geTar2TimeVal = EffectController.Instance.EffectTime(useSkill.geTar2);
             foreach (Vector3 targetPosData in targetPosList)
             {
@@ -1033,10 +1033,10 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
             }
             if (targetCard.battleCardObject != null)
             {
-                UIPointerClickObject[] clickObj = targetCard.battleCardObject.GetComponents<UIPointerClickObject>();
-                foreach (UIPointerClickObject clickObjs in clickObj)
+                UIPointerClickObject[] clickObjs = targetCard.battleCardObject.GetComponents<UIPointerClickObject>();
+                foreach (UIPointerClickObject clickObj in clickObjs)
                 {
-                    Destroy(clickObjs);
+                    Destroy(clickObj);
                 }
             }
         }

@@ -1432,15 +1432,15 @@ yield return StartCoroutine(SingletonMonoBehaviour<AssetBundleManager>.Instance.
 			}
 		}
 
-		List<System.Object> cardInfoObj = (List<System.Object>)((Dictionary<string, object>)nodeData["hand_cards"])["cardarray"];
-		List<CardStatus> cardStatusList = CardStatus.GetCardStatusList(cardInfoObj);			
+		List<System.Object> cardArrayObj = (List<System.Object>)((Dictionary<string, object>)nodeData["hand_cards"])["cardarray"];
+		List<CardStatus> cardStatusList = CardStatus.GetCardStatusList(cardArrayObj);			
 		battlePlayers[0].DrawCards(BattleCard.BattleCardList(battlePlayers[0], cardStatusList, true));
 
 		// Enemy hand cards always go to battlePlayers[1].
 		if (nodeData.ContainsKey("enemy_hand_cards"))
 		{
-			cardInfoObj = (List<System.Object>)((Dictionary<string, object>)nodeData["enemy_hand_cards"])["cardarray"];
-			cardStatusList = CardStatus.GetCardStatusList(cardInfoObj);			
+			cardArrayObj = (List<System.Object>)((Dictionary<string, object>)nodeData["enemy_hand_cards"])["cardarray"];
+			cardStatusList = CardStatus.GetCardStatusList(cardArrayObj);			
 			battlePlayers[1].DrawCards(BattleCard.BattleCardList(battlePlayers[1], cardStatusList, false));
 		}
 
@@ -1601,7 +1601,7 @@ yield return StartCoroutine(SingletonMonoBehaviour<AssetBundleManager>.Instance.
 		}
 
 		// Field cards with a queued trash act are left out, so their lanes already count as free.
-		List<BattleCard> trashedField = new List<BattleCard>();
+		List<BattleCard> remainingFieldCards = new List<BattleCard>();
 		foreach (BattleCard fieldCard in player.fieldCards) {
 			bool isTrash = false;
 			foreach(int trashIndex in trashCardIndexs) {
@@ -1611,14 +1611,14 @@ yield return StartCoroutine(SingletonMonoBehaviour<AssetBundleManager>.Instance.
 				}
 			}
 			if(!isTrash) {
-				trashedField.Add(fieldCard);
+				remainingFieldCards.Add(fieldCard);
 			}
 		}
 
 		// Free lanes are numbered 1 to 3.
 		for (int i = 1 ; i <= 3 ; i++) {
 			bool hit = true;
-			foreach (BattleCard fieldCard in trashedField) {
+			foreach (BattleCard fieldCard in remainingFieldCards) {
 				if(fieldCard.battlePosition == i) {
 					hit = false;
 					break;

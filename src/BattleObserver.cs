@@ -52,7 +52,7 @@ public class BattleObserver
     /// </summary>
     /// <param name="name"></param>
     /// <returns></returns>
-    static List<BattleObserverData> observerDataListName(string name)
+    static List<BattleObserverData> LoadObserverDataList(string name)
     {
         CSVBattleObserverData data = SingletonMonoBehaviour<AssetBundleManager>.Instance.GetDataFromAssetBundle<CSVBattleObserverData>("csv", name);
         return data.observerData;
@@ -65,7 +65,7 @@ public class BattleObserver
     public void Initialize(BattleMain script, string name)
     {
         battleUI = script.BattleUICanvas;
-        observerDataList = observerDataListName(name);
+        observerDataList = LoadObserverDataList(name);
         listStep = 0;
         isObserve = true;
     }

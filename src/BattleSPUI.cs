@@ -405,9 +405,9 @@ public class BattleSPUI : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             float distance = Vector2.Distance(screenPosition, childPosition);
             // The hit radius is half the slot's diagonal: a 120x160 slot has a 200 diagonal, so
             // the radius is 100.
-            float battleFieldPosition = Vector2.Distance(Vector2.zero, rectTransform.sizeDelta);
+            float slotDiagonal = Vector2.Distance(Vector2.zero, rectTransform.sizeDelta);
 
-            if (battleFieldPosition * 0.5f > distance)
+            if (slotDiagonal * 0.5f > distance)
             {
                 isSelect = true;
                 selectCard = battleCard;
