@@ -46,7 +46,7 @@ namespace GameServer
 			return Decks(p, 1);
 		}
 
-		// dec1230 {deck_id, name}: no caller in src (RenamePopup is missing); 3 = no such deck or no name
+		// dec1230 {deck_id, name} (RenamePopup): 3 = no such deck or no name
 		static object RenameDeck(Player p, JsonElement q)
 		{
 			string name = Program.Str(q, "name") ?? Program.Str(q, "deck_name");

@@ -73,7 +73,7 @@ namespace GameServer
 			bySid[sid = someSid] = this;
 		}
 
-		// node_head, as JOBS.md §3 "Minimal stand-in", from this player's state
+		// node_head, from this player's state
 		public Dictionary<string, object> Head()
 		{
 			Regen();

@@ -93,9 +93,9 @@ namespace GameServer
 		// one record per quest and difficulty (or challenge quest): status 1 once won; name and sum from quest.json "record"
 		static IEnumerable<JsonObject> Records(Player p, bool someChallenge) => Data.Rows(someChallenge ? "challenge_quest" : "quest_difficulty").Select(r =>
 		{
-			int first = Data.Int(r, someChallenge ? "CHALLENGE_ID" : "DIFFICULITY_ID"), questId = Data.Int(r, "QUEST_ID");
-			JsonObject record = Merge(new { quest_id = questId, status = p.records.Contains(RecordKey(first, questId, someChallenge)) ? 1 : 0, index = 1 }, Data.Get("quest", "record"));
-			record[someChallenge ? "challenge_id" : "difficulty_id"] = first;
+			int difficultyOrChallengeId = Data.Int(r, someChallenge ? "CHALLENGE_ID" : "DIFFICULITY_ID"), questId = Data.Int(r, "QUEST_ID");
+			JsonObject record = Merge(new { quest_id = questId, status = p.records.Contains(RecordKey(difficultyOrChallengeId, questId, someChallenge)) ? 1 : 0, index = 1 }, Data.Get("quest", "record"));
+			record[someChallenge ? "challenge_id" : "difficulty_id"] = difficultyOrChallengeId;
 			return record;
 		});
 

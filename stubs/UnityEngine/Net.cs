@@ -28,7 +28,7 @@ namespace UnityEngine
 		AssetBundle bundle;
 		bool bundleMade;
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
+		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{

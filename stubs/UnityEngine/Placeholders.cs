@@ -51,8 +51,7 @@ namespace UnityEngine
 			{
 				if (type.IsAbstract || depth >= MaxDepth) return null;
 				if (typeof(Transform).IsAssignableFrom(type)) return Child(name, owner).transform;
-				var child = Child(name, owner);
-				return child.GetComponent(type);
+				return Child(name, owner).GetComponent(type);
 			}
 			return Blank(type, name);
 		}

@@ -237,7 +237,7 @@ namespace UnityEngine
 		public static bool HasKey(string key) { lock (gate) { var d = Data; return d.strings.ContainsKey(key) || d.ints.ContainsKey(key) || d.floats.ContainsKey(key); } }
 		public static void DeleteKey(string key) { lock (gate) { var d = Data; d.strings.Remove(key); d.ints.Remove(key); d.floats.Remove(key); Write(); } }
 		public static void DeleteAll() { lock (gate) { var d = Data; d.strings.Clear(); d.ints.Clear(); d.floats.Clear(); Write(); } }
-		public static void Save() { lock (gate) { var d = Data; Write(); } }
+		public static void Save() { lock (gate) { _ = Data; Write(); } }
 	}
 
 	/// <summary>The bundle cache: the downloaded bytes of each url + hash, kept on disk as persistentDataPath/UnityCache/{url}/{hash}.</summary>

@@ -58,8 +58,7 @@ public class BattleTests
 		// a card that costs more than the energy is refused by BattleMain's own check: it goes back to the hand
 		BattleCard dear = Me().handCards.OrderBy(c => c.Cost).Last();
 		Assert.True(Me().energy_f + 0.4f < dear.Cost);
-		GameObject dearObject = dear.battleCardObject;
-		DragTo(dearObject, true, 1);
+		DragTo(dear.battleCardObject, true, 1);
 		Engine.RunFrames(30);
 		Assert.Contains(dear, Me().handCards);
 		Assert.Empty(Me().fieldCards);
