@@ -43,11 +43,11 @@ public class BattleLogUI : MonoBehaviour, IPointerClickHandler{
             // the template's position.
             offset = lastText.transform.localPosition.y - lastText.rectTransform.sizeDelta.y;
         }
-        GameObject textTemplate = GameObject.Instantiate(textObject);
-        textTemplate.SetActive(true);
-        textTemplate.transform.localPosition = new Vector2(0, offset);
-        textTemplate.transform.SetParent(rect, false);
-        Text  cloneText = textTemplate.GetComponent<Text>();
+        GameObject textClone = GameObject.Instantiate(textObject);
+        textClone.SetActive(true);
+        textClone.transform.localPosition = new Vector2(0, offset);
+        textClone.transform.SetParent(rect, false);
+        Text  cloneText = textClone.GetComponent<Text>();
         cloneText.text = text;
         TextList.Add(cloneText);
 

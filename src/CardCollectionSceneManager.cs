@@ -1371,8 +1371,8 @@ public class CardCollectionSceneManager : SceneRoot
     private void CreateCardObject(CardCollectionCardParent someParent, int someNum, int somePageNum)
     {
         // Index into the filtered list. Example: slot 3 on page 2 is card 27.
-        var instance = someNum + (somePageNum * cardViewMax);
-        var card = usedCardData[instance];
+        var dataIndex = someNum + (somePageNum * cardViewMax);
+        var card = usedCardData[dataIndex];
         var lockFlag = false;
 
         // Cards with zero copies, such as unowned cards added in craft mode, are shown locked.
@@ -1495,11 +1495,11 @@ public class CardCollectionSceneManager : SceneRoot
         // An unknown connection code leaves the code string empty and only logs a warning.
         Dictionary<string, object> param = new Dictionary<string, object> { { "code", codeString } };
         RequestDataSetting(someConnectionCode, ref param);
-        Dictionary<string, object> printParam = new Dictionary<string, object> { { "node_param", param } };
+        Dictionary<string, object> request = new Dictionary<string, object> { { "node_param", param } };
 
         // The request body is wrapped under node_param; its code and sell_list come from
         // RequestDataSetting.
-        SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect<T>(someConnectionCode, printParam, (Success) => { someSuccessAction(Success); }, true);
+        SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect<T>(someConnectionCode, request, (Success) => { someSuccessAction(Success); }, true);
     } 
 
     private void RequestDataSetting(ConnectionCode someConnectionCode, ref Dictionary<string, object> someParam)

@@ -1032,7 +1032,7 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
                 // against CardStatus.index, not cardId.
                 if (cardMapNo > 0)
                 {
-                    var card = UserCardList.Find((cardId) => { return cardId.index == cardMapNo; });
+                    var card = UserCardList.Find((userCard) => { return userCard.index == cardMapNo; });
                     if (card != null)
                     {
                         this.deckAccessorDic[deckObject].cardStatus = card;

@@ -680,8 +680,8 @@ public class LoginSystem : MonoBehaviour {
 
 					ModalWindow.ModalOk("新規登録成功", "ユーザー登録に成功しました", 
 					                    delegate(){
-											string PrefsKey = EncryptedPlayerPrefs.GetString(SingletonMonoBehaviour<UserData>.Instance.PlayerPrefsKey);
-											Usr1110Done(PrefsKey);
+											string sid = EncryptedPlayerPrefs.GetString(SingletonMonoBehaviour<UserData>.Instance.PlayerPrefsKey);
+											Usr1110Done(sid);
 					                    });
 				}
 				else

@@ -330,8 +330,8 @@ public class NumberUI : MonoBehaviour
 		{
 			_oldDigits = Digits;
 
-			int pos = NumberObjects.Count;
-			if (pos > this.Digits) // 数値の数が減った
+			int objectCount = NumberObjects.Count;
+			if (objectCount > this.Digits) // 数値の数が減った
 			{
 				// Removes extra children from the end, so the lower-place digits at the front are
 				// kept.
@@ -344,7 +344,7 @@ public class NumberUI : MonoBehaviour
 				}
 				NumberObjects.RemoveRange(this.Digits, NumberObjects.Count - this.Digits);
 			}
-			else if (pos < this.Digits) // 数値の数が増えた
+			else if (objectCount < this.Digits) // 数値の数が増えた
 			{
 				while (NumberObjects.Count < this.Digits)
 				{

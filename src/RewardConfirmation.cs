@@ -284,17 +284,16 @@ public class RewardConfirmation : MonoBehaviour {
         return Input.GetMouseButtonUp(0);
     }
 
-    private void DelayChangeState(kState kState, float delay){
-        StartCoroutine(ChangeState(kState, delay));
+    private void DelayChangeState(kState nextState, float delay){
+        StartCoroutine(ChangeState(nextState, delay));
     }
 
     /// <summary>
-    /// Holds the machine in Idle during the delay so WaitTap's update stops asking again. Here
-    /// kState.Idle resolves to the enum member, even though the parameter has the same name.
+    /// Holds the machine in Idle during the delay so WaitTap's update stops asking again.
     /// </summary>
-    IEnumerator ChangeState(kState kState, float delay){
+    IEnumerator ChangeState(kState nextState, float delay){
         m_stateMachine.ChangeState(kState.Idle);
         yield return new WaitForSeconds(delay);
-        m_stateMachine.ChangeState(kState);
+        m_stateMachine.ChangeState(nextState);
     }
 }

@@ -160,10 +160,10 @@ public class SubEpisode : MonoBehaviour {
             // A row is marked new when any of its content IDs is still unread. Those IDs go to the
             // button so their reading can be reported.
             if(Questmaincontroller.SubQuestUnReadList.Count > 0){
-                for(int content_id = 0 ; content_id < ContentIDLst.Count ; content_id ++){
-                    if(Questmaincontroller.SubQuestUnReadList.Contains(ContentIDLst[content_id])){
+                for(int i = 0 ; i < ContentIDLst.Count ; i ++){
+                    if(Questmaincontroller.SubQuestUnReadList.Contains(ContentIDLst[i])){
                         iSNew = true;
-                        tmpS.NewReadList.Add(ContentIDLst[content_id]);
+                        tmpS.NewReadList.Add(ContentIDLst[i]);
                     }
                 }
             }
