@@ -1146,8 +1146,8 @@ public class ArenaSceneManager : SceneRoot
         Debug.Log("ArenaSceneManager : PopupButtonEventReplaySelect : Replay Number = " + nodedataREP1110Or1130.replay_list[someSelectReplayNum].replay_id);
         // The index comes from the popup's row callback and must be within replay_list from the
         // last Rep1110/Rep1130 reply.
-        var replay_list = nodedataREP1110Or1130.replay_list[someSelectReplayNum];
-        SingletonMonoBehaviour<UserData>.Instance.replayId = replay_list.replay_id;
+        var replayData = nodedataREP1110Or1130.replay_list[someSelectReplayNum];
+        SingletonMonoBehaviour<UserData>.Instance.replayId = replayData.replay_id;
         // replayType is saved to UserData so that FirstBranchPoint can reopen the replay popup on
         // the same tab when the player returns from the battle scene.
         SingletonMonoBehaviour<UserData>.Instance.replayType = replayType;
@@ -3074,9 +3074,9 @@ public class ArenaSceneManager : SceneRoot
                         // Rows are assumed to line up one-to-one with replay_list. Each match also
                         // needs an entry for home_group and one for another group, each with a
                         // player.
-                        var replayList = nodedataREP1110Or1130.replay_list[listNumber];
-                        var group1 = replayList.group_list.Find(data => data.group == replayList.home_group);
-                        var group2 = replayList.group_list.Find(data => data.group != replayList.home_group);
+                        var replayData = nodedataREP1110Or1130.replay_list[listNumber];
+                        var group1 = replayData.group_list.Find(data => data.group == replayData.home_group);
+                        var group2 = replayData.group_list.Find(data => data.group != replayData.home_group);
 
                         SetCharaSprite(ref scriptItem.imgPlayer1Icon, 5, group1.player_list[0].job_id);
                         SetCharaSprite(ref scriptItem.imgPlayer2Icon, 5, group2.player_list[0].job_id);
@@ -3108,9 +3108,9 @@ public class ArenaSceneManager : SceneRoot
                     {
                         var scriptItem = item.GetComponent<ArcadeVer2ReplaySelectPopupScrollItem>();
 
-                        var replayList = nodedataREP1110Or1130.replay_list[listNumber];
-                        var group1 = replayList.group_list.Find(data => data.group == replayList.home_group);
-                        var group2 = replayList.group_list.Find(data => data.group != replayList.home_group);
+                        var replayData = nodedataREP1110Or1130.replay_list[listNumber];
+                        var group1 = replayData.group_list.Find(data => data.group == replayData.home_group);
+                        var group2 = replayData.group_list.Find(data => data.group != replayData.home_group);
 
                         SetCharaSprite(ref scriptItem.imgPlayer1Icon, 5, group1.player_list[0].job_id);
                         SetCharaSprite(ref scriptItem.imgPlayer2Icon, 5, group2.player_list[0].job_id);
