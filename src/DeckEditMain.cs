@@ -1003,8 +1003,8 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
         {
             return data.deck_id == this.SelectedDeckID;
         });
-        // The starting snapshot is taken before any deck cards are assigned, so it reflects the
-        // slots as they are at this point. isEditDeck compares against this snapshot.
+        // isEditDeck compares against this snapshot of the empty slots, so a deck started from
+        // another deck counts as edited; the selected deck's own cards are taken in below.
         this.StartDeckCardIndexList = this.GetDeckCardIndexList();
 
         // If no deck matches the selected ID, an automatic or starter deck (DeckEditType 1, 2)
@@ -1045,6 +1045,10 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler
                 {
                     yield return null;
                 }
+            }
+            if (UserDeckData.deck_id == this.SelectedDeckID)
+            {
+                this.StartDeckCardIndexList = this.GetDeckCardIndexList();
             }
         }
 

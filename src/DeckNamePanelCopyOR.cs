@@ -56,7 +56,7 @@ public class DeckNamePanelCopyOR : MonoBehaviour
                         { "dst_deck_id", copydeckID }
                     };
         var send_parameters = new Dictionary<string, object>() { { "node_param", node_param } };
-        SingletonMonoBehaviour<NetworkManager>.Instance.Connect<NodeDataDEC1240>(ConnectionCode.dec1240, send_parameters,
+        SingletonMonoBehaviour<NetworkManager>.Instance.Connect<NodeDataDEC1240>(ConnectionCode.dec1220, send_parameters,
             Success =>
             {
                 SingletonMonoBehaviour<UserData>.Instance.QID_OR++;

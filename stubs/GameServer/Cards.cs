@@ -33,7 +33,7 @@ namespace GameServer
 			return Decks(p, 1);
 		}
 
-		// dec1220 (sent under enum dec1240): copies src_deck_id to an unused dst_deck_id; 3 = no such deck, id taken or no room
+		// dec1220: copies src_deck_id to an unused dst_deck_id; 3 = no such deck, id taken or no room
 		static object CopyDeck(Player p, JsonElement q)
 		{
 			JsonObject from = p.Deck(Num(q, "src_deck_id"));

@@ -97,10 +97,20 @@ public class DeckTests
 		NewPlayer();
 		StarterDeck();
 		Assert.Equal("ファイターデッキ", Game.Text("0/DeckPanel0/DeckName"));
+		// a saved deck left unchanged goes back without asking
+		Menu("0/DeckPanel0", 1);
+		EditOpen();
+		Tap("backButton");
+		ToMainPage();
+		// the copy is sent under its own code
+		var logged = new System.Collections.Generic.List<string>();
+		Debug.logged += logged.Add;
 		Menu("0/DeckPanel1", 2);
 		Tap("CopyPanel0");
 		Tap("Right");
 		Assert.True(Engine.RunUntil(() => Game.Text("0/DeckPanel1/DeckName") == "ファイターデッキ", 300));
+		Debug.logged -= logged.Add;
+		Assert.Contains(logged, line => line.Contains("dec1220 : Success"));
 		Assert.Equal(new[] { 1, 2, 3, 4, 201, 202 }, Server().user_deck_data.Select(d => (int)d["deck_id"]).OrderBy(i => i));
 
 		// an automatic deck opens with the starter's ten cards; leaving unsaved asks, and "no" saves nothing
